@@ -1,0 +1,7 @@
+namespace BraraVel.Logic.Handlers
+{
+
+    partial class csExcelHandler
+    {
+    }
+}
