@@ -218,9 +218,9 @@ namespace BraraVel
 
         public csAppConfig() {
         }
-        internal static string baseStr;
-        internal static string generalStr;
-        internal static string analyticsBaseStr;
+        internal static string baseStr = "name=scheduleClientEntities";
+        internal static string generalStr = "name=generalEntities";
+        internal static string analyticsBaseStr = "name=analyticsEntities";
         internal static string reportTab = "";
         internal static int reportUser = -1;
 

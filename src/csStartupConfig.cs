@@ -4,7 +4,6 @@ using System.Linq;
 using System.Security.Permissions;
 using BraraVel.View.Forms;
 using Newtonsoft.Json;
-using BraraVel.Model.entities.customization;
 using Microsoft.Win32;
 
 namespace BraraVel
