@@ -1,7 +1,5 @@
 using BraraVel.Logic.Enums;
 using BraraVel.Logic.Objects;
-using BraraVel.ProjectForms.Forms;
-using BraraVel.ProjectForms.Forms.SelectWayPointForm;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,7 +1,10 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
+using BraraVel.DataAccessLayer;
 using BraraVel.Logic;
+using BraraVel.Logic.Enums;
 
 namespace BraraVel.View
 {
@@ -21,6 +24,31 @@ namespace BraraVel.View
 
             AppTheme.ThemeChanged += OnThemeChanged;
             FormClosed += (s, e) => AppTheme.ThemeChanged -= OnThemeChanged;
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            loadCompanySettings();
+        }
+
+        /// <summary>
+        /// Reads the company's settings into csAppConfig: every flag through getCompanySetting (a
+        /// missing one is stored with the app default), the day's work hours and the special days.
+        /// </summary>
+        private static void loadCompanySettings()
+        {
+            int companyId = csAppConfig.CompanyID;
+            foreach (csEnum.CompanySettingsName name in Enum.GetValues(typeof(csEnum.CompanySettingsName)))
+            {
+                if (name == csEnum.CompanySettingsName.CompanyHours || name == csEnum.CompanySettingsName.SpecialDays)
+                    continue;
+                typeof(csAppConfig).GetProperty(name.ToString()).SetValue(null, repoCompanySetting.getCompanySetting(name, companyId));
+            }
+            csAppConfig.companyDayWorkHour = double.Parse(repoCompanySetting.getCompanySettingString(
+                csEnum.CompanySettingsName.CompanyHours, companyId, "9"), CultureInfo.InvariantCulture);
+            csAppConfig.SpecialDays = csSpecialDays.ParseLines(
+                repoCompanySetting.getCompanySettingStringList(csEnum.CompanySettingsName.SpecialDays, companyId));
         }
 
         private void OnThemeChanged(object sender, EventArgs e)

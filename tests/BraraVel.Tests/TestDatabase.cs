@@ -9,7 +9,8 @@ namespace BraraVel.Tests
 {
     /// <summary>
     /// Fresh SQLite files made from the shipped SQL files, reached through the program's own
-    /// App.config names (|DataDirectory| points at them). Also makes what a Windows machine has.
+    /// App.config names (|DataDirectory| points at them), and the program's defaults. Also makes
+    /// what a Windows machine has.
     /// </summary>
     public sealed class TestDatabase : IDisposable
     {
@@ -31,6 +32,13 @@ namespace BraraVel.Tests
                     Execute(name, File.ReadAllText(script));
             }
             AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
+
+            // The program's static state starts from its defaults in every test.
+            csAppConfig.CompanyID = 1;
+            csAppConfig.companyDayWorkHour = 0;
+            csAppConfig.ShowDurationInHours = false;
+            csAppConfig.SpecialDays = new System.Collections.Generic.Dictionary<DateTime, Logic.csSpecialDay>();
+            Properties.Settings.Default.Reset();
         }
 
         /// <summary>
