@@ -102,8 +102,8 @@ namespace BraraVel.Logic.Handlers
 
         internal static string CreatePersonReport(csPersonReportData data)
         {
-            // Excel is created from its COM class ID, so it must be installed on the machine.
-            Microsoft.Office.Interop.Excel.Application excelApp = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+            // Excel must be installed on the machine.
+            Microsoft.Office.Interop.Excel.Application excelApp = new Microsoft.Office.Interop.Excel.Application();
             excelApp.Visible = false;
             // With alerts off, SaveAs overwrites an existing file of the same name without asking.
             excelApp.DisplayAlerts = false;

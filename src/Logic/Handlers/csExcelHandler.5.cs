@@ -28,9 +28,7 @@ namespace BraraVel.Logic.Handlers
             List<MeetingNote> notes
         ) GetAssignmentsFromFile(string filePath, int projectId, int meetingId)
         {
-            Excel.Application xlApp =
-                (Excel.Application)Activator.CreateInstance(
-                    Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+            Excel.Application xlApp = new Excel.Application();
 
             Excel.Workbook wb = xlApp.Workbooks.Open(filePath);
             // Excel sheet indexes start at 1, so this is the first sheet.

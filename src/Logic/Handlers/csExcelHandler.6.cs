@@ -1,4 +1,3 @@
-using DevExpress.Xpo;
 using Newtonsoft.Json;
 using BraraVel.Logic;
 using BraraVel.Logic.Objects;
