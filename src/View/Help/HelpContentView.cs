@@ -635,9 +635,9 @@ namespace BraraVel.View.Help
 
         private void LayRelated(Graphics g, HelpBlock b)
         {
-            // Ids that HelpContent.ById cannot resolve are dropped. If none resolve, the whole
+            // Ids that csHelpContent.ById cannot resolve are dropped. If none resolve, the whole
             // "See also" block, heading included, is omitted.
-            var targets = b.Items.Select(id => HelpContent.ById(id)).Where(t => t != null).ToList();
+            var targets = b.Items.Select(id => csHelpContent.ById(id)).Where(t => t != null).ToList();
             if (targets.Count == 0)
             {
                 return;
