@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using BraraVel.DataAccessLayer;
 using BraraVel.Logic;
 using BraraVel.Logic.Enums;
+using BraraVel.Logic.Help;
 
 namespace BraraVel.View
 {
@@ -13,6 +14,11 @@ namespace BraraVel.View
     /// </summary>
     class FormMainPanel : Form
     {
+        /// <summary>
+        /// The page shown in the panel. There are no pages yet, so F1 opens the welcome topic.
+        /// </summary>
+        private UserControl activePage = null;
+
         public FormMainPanel()
         {
             Text = "ValvivelScheduler";
@@ -21,6 +27,14 @@ namespace BraraVel.View
             MinimumSize = new Size(800, 500);
             Icon = Properties.Resources.Valvivel_Software_Scheduler_ICO_2;
             ApplyTheme();
+
+            // F1 from any control, and the Help menu, open the guide on the page shown.
+            KeyPreview = true;
+            KeyDown += (s, e) => { if (e.KeyCode == Keys.F1) { ShowHelp(); e.Handled = true; } };
+            MenuStrip menu = new MenuStrip();
+            menu.Items.Add("&Help", null, (s, e) => ShowHelp());
+            MainMenuStrip = menu;
+            Controls.Add(menu);
 
             AppTheme.ThemeChanged += OnThemeChanged;
             FormClosed += (s, e) => AppTheme.ThemeChanged -= OnThemeChanged;
@@ -49,6 +63,11 @@ namespace BraraVel.View
                 csEnum.CompanySettingsName.CompanyHours, companyId, "9"), CultureInfo.InvariantCulture);
             csAppConfig.SpecialDays = csSpecialDays.ParseLines(
                 repoCompanySetting.getCompanySettingStringList(csEnum.CompanySettingsName.SpecialDays, companyId));
+        }
+
+        private void ShowHelp()
+        {
+            FormHelp.ShowHelp(csHelpContent.TopicIdForPage(activePage?.GetType()));
         }
 
         private void OnThemeChanged(object sender, EventArgs e)
