@@ -38,8 +38,10 @@ namespace BraraVel.Tests
             typeof(FormHelp).GetMethod("ProcessCmdKey", Hidden).Invoke(Window, new object[] { new Message(), key });
 
         [Fact]
+        [Trait(TestDatabase.Trait, "sqlite")]
         public void F1AndTheHelpMenuOfTheMainPanelOpenTheWelcomeTopic()
         {
+            using (new TestDatabase())
             using (var panel = new FormMainPanel())
             {
                 panel.Show();
