@@ -1,5 +1,6 @@
 // Stand-in glue, not part of the product: lets SQLite (System.Data.SQLite.EF6) stand in for SQL Server
-// under Mono, where the netstandard SQLiteConnection gives EF no provider factory of its own.
+// under Mono, where the netstandard SQLiteConnection gives EF no provider factory of its own; it also
+// registers the dbo interceptor (SQLiteDboInterceptor.cs).
 using System.Data.Common;
 using System.Data.Entity;
 using System.Data.Entity.Core.EntityClient;
@@ -20,6 +21,7 @@ namespace BraraVel.Stubs
             SetProviderServices("System.Data.SQLite", services);
             SetProviderServices("System.Data.SQLite.EF6", services);
             SetProviderFactoryResolver(new FactoryResolver());
+            AddInterceptor(new SQLiteDboInterceptor());
         }
 
         private sealed class FactoryResolver : IDbProviderFactoryResolver

@@ -1,7 +1,5 @@
-using Microsoft.Toolkit.Uwp.Notifications;
 using BraraVel.Logic.Enums;
 using BraraVel.Logic.Objects;
-using BraraVel.ProjectForms.Forms.DocumentRevisionForm;
 using BraraVel.Properties;
 using System;
 using System.Collections.Generic;
