@@ -958,9 +958,9 @@ namespace BraraVel.DataAccessLayer
                         // Fallback: an analytics-created system already exists under the "(Analytics)"
                         // suffix (the only kind this function ever creates - only newly-created records
                         // get that suffix), so reuse it instead of creating an exact duplicate.
-                        if (foundSystem == null && rawCategoryName.Length > 0)
+                        if (foundSystem == null)
                         {
-                            var suffixedKey = NormalizeCatalogName(rawCategoryName + " (Analytics)");
+                            var suffixedKey = NormalizeCatalogName(rawCategoryName.Length > 0 ? rawCategoryName + " (Analytics)" : "Uncategorized (Analytics)");
                             foundSystem = existingSystems.FirstOrDefault(s => NormalizeCatalogName(s.Name) == suffixedKey);
                         }
 
