@@ -30,6 +30,28 @@ namespace BraraVel.View
         {
             base.OnLoad(e);
             loadCompanySettings();
+            startNotificationTimer();
+        }
+
+        /// <summary>
+        /// Every csAppConfig.dataRefreshTime seconds, while data refresh is on, polls the user's
+        /// notifications: the Monday checks once on a Monday, the rejection warning once a day, and
+        /// this panel as what the evening work-entry question shows.
+        /// </summary>
+        private void startNotificationTimer()
+        {
+            var timer = new Timer { Interval = csAppConfig.dataRefreshTime * 1000 };
+            timer.Tick += async (s, e) =>
+            {
+                if (!csAppConfig.DataRefreshIsActive)
+                    return;
+                DateTime today = DateTime.Today;
+                await Logic.Handlers.csNotificationHandler.NotificationControl(
+                    today.DayOfWeek == DayOfWeek.Monday && Properties.Settings.Default.PreviousWarnMondayDate.Date != today,
+                    Properties.Settings.Default.PreviousRejectWarnDate.Date != today, false, Visible, this);
+            };
+            FormClosed += (s, e) => timer.Dispose();
+            timer.Start();
         }
 
         /// <summary>

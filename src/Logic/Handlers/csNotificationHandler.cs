@@ -3,7 +3,6 @@ using BraraVel.DataAccessLayer;
 using BraraVel.Logic.Objects;
 using BraraVel.Properties;
 using BraraVel.View.Forms;
-using BraraVel.View.UserControls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

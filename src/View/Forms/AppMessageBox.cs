@@ -45,19 +45,28 @@ namespace BraraVel.View.Forms
             }
         }
 
+        /// <summary>
+        /// The look of the application's dialogs: a fixed, centred, themed window with no taskbar
+        /// entry.
+        /// </summary>
+        internal static void ApplyDialogLook(Form dialog, string caption)
+        {
+            dialog.Text = caption;
+            dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
+            dialog.StartPosition = FormStartPosition.CenterScreen;
+            dialog.MaximizeBox = false;
+            dialog.MinimizeBox = false;
+            dialog.ShowInTaskbar = false;
+            dialog.BackColor = AppTheme.CardBg;
+            dialog.ForeColor = AppTheme.TextPrimary;
+            dialog.Font = new Font("Segoe UI", 9.5f);
+        }
+
         private sealed class MessageForm : Form
         {
             public MessageForm(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
             {
-                Text = caption;
-                FormBorderStyle = FormBorderStyle.FixedDialog;
-                StartPosition = FormStartPosition.CenterScreen;
-                MaximizeBox = false;
-                MinimizeBox = false;
-                ShowInTaskbar = false;
-                BackColor = AppTheme.CardBg;
-                ForeColor = AppTheme.TextPrimary;
-                Font = new Font("Segoe UI", 9.5f);
+                ApplyDialogLook(this, caption);
                 ClientSize = new Size(420, 150);
 
                 Image glyph = IconFor(icon);
