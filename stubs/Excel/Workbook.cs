@@ -1,7 +1,6 @@
 // Stand-in for Microsoft.Office.Interop.Excel (Excel is a host program not available here): reads
 // and writes .xlsx files through ClosedXML.
 using System;
-using System.IO;
 using System.Linq;
 using ClosedXML.Excel;
 
@@ -50,7 +49,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             if (!Workbooks.IsMissing(FileFormat) && !XlFileFormat.xlOpenXMLWorkbook.Equals(FileFormat))
                 throw new NotSupportedException("Only XlFileFormat.xlOpenXMLWorkbook (.xlsx) can be saved.");
-            book.SaveAs(LocalPath(Filename));
+            book.SaveAs(BraraVel.Stubs.WindowsPath.ToLocal(Filename));
         }
 
         /// <summary>Closes the workbook without saving it; closing twice does nothing.</summary>
@@ -60,13 +59,6 @@ namespace Microsoft.Office.Interop.Excel
                 throw new NotSupportedException("Close(SaveChanges: true) is not supported; call SaveAs first.");
             book?.Dispose();
             book = null;
-        }
-
-        /// <summary>The code builds paths the Windows way (folder + "\\" + name); where the separator
-        /// is '/', the backslashes become slashes so "/root/Desktop\\x.xlsx" is /root/Desktop/x.xlsx.</summary>
-        internal static string LocalPath(string path)
-        {
-            return Path.DirectorySeparatorChar == '/' ? path.Replace('\\', '/') : path;
         }
     }
 

@@ -40,11 +40,7 @@ namespace iText.Layout
 
         public void Close()
         {
-            string path = pdf.Writer.Path;
-            if (Path.DirectorySeparatorChar == '/')
-            {
-                path = path.Replace('\\', '/');
-            }
+            string path = BraraVel.Stubs.WindowsPath.ToLocal(pdf.Writer.Path);
             using (PdfSharp.Pdf.PdfDocument output = new PdfSharp.Pdf.PdfDocument())
             {
                 Renderer renderer = new Renderer(output);
