@@ -62,6 +62,44 @@ namespace BraraVel.View.Forms
             dialog.Font = new Font("Segoe UI", 9.5f);
         }
 
+        /// <summary>
+        /// The dialog's message, from left to 20 px short of the right edge.
+        /// </summary>
+        internal static void AddDialogText(Form dialog, string text, int left)
+        {
+            dialog.Controls.Add(new Label
+            {
+                Text = text,
+                Location = new Point(left, 22),
+                Size = new Size(dialog.ClientSize.Width - left - 20, 70),
+                ForeColor = AppTheme.TextPrimary,
+                UseMnemonic = false
+            });
+        }
+
+        /// <summary>
+        /// A themed button on the dialog's bottom row, placed with its right edge at right; right
+        /// then moves left past it and an 8 px gap. The primary button is filled with the accent.
+        /// </summary>
+        internal static Button AddDialogButton(Form dialog, string text, DialogResult result, int width, bool primary, ref int right)
+        {
+            Button button = new Button
+            {
+                Text = text,
+                DialogResult = result,
+                Size = new Size(width, 30),
+                FlatStyle = FlatStyle.Flat,
+                BackColor = primary ? AppTheme.Accent : AppTheme.CardBg,
+                ForeColor = primary ? Color.White : AppTheme.TextPrimary
+            };
+            button.FlatAppearance.BorderColor = AppTheme.Border;
+            right -= width;
+            button.Location = new Point(right, dialog.ClientSize.Height - 46);
+            right -= 8;
+            dialog.Controls.Add(button);
+            return button;
+        }
+
         private sealed class MessageForm : Form
         {
             public MessageForm(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
@@ -76,33 +114,13 @@ namespace BraraVel.View.Forms
                     Controls.Add(new PictureBox { Image = glyph, SizeMode = PictureBoxSizeMode.AutoSize, Location = new Point(20, 22) });
                     textLeft = 68;
                 }
-                Controls.Add(new Label
-                {
-                    Text = text,
-                    Location = new Point(textLeft, 22),
-                    Size = new Size(ClientSize.Width - textLeft - 20, 70),
-                    ForeColor = AppTheme.TextPrimary,
-                    UseMnemonic = false
-                });
+                AddDialogText(this, text, textLeft);
 
                 int right = ClientSize.Width - 16;
                 List<KeyValuePair<string, DialogResult>> answers = AnswersFor(buttons);
                 for (int i = answers.Count - 1; i >= 0; i--)
                 {
-                    Button button = new Button
-                    {
-                        Text = answers[i].Key,
-                        DialogResult = answers[i].Value,
-                        Size = new Size(90, 30),
-                        FlatStyle = FlatStyle.Flat,
-                        BackColor = i == 0 ? AppTheme.Accent : AppTheme.CardBg,
-                        ForeColor = i == 0 ? Color.White : AppTheme.TextPrimary
-                    };
-                    button.FlatAppearance.BorderColor = AppTheme.Border;
-                    right -= button.Width;
-                    button.Location = new Point(right, ClientSize.Height - 46);
-                    right -= 8;
-                    Controls.Add(button);
+                    Button button = AddDialogButton(this, answers[i].Key, answers[i].Value, 90, i == 0, ref right);
                     if (i == 0)
                         AcceptButton = button;
                     if (answers[i].Value == DialogResult.Cancel || answers[i].Value == DialogResult.No || answers.Count == 1)

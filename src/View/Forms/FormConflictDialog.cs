@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using BraraVel.Logic;
 
 namespace BraraVel.View.Forms
 {
@@ -27,33 +26,15 @@ namespace BraraVel.View.Forms
             AppMessageBox.ApplyDialogLook(this, "Conflict");
             ClientSize = new Size(460, 150);
 
-            Controls.Add(new Label
-            {
-                Text = conflictCount + " work(s) already exist. Update them, skip them, or cancel?",
-                Location = new Point(20, 22),
-                Size = new Size(ClientSize.Width - 40, 70),
-                ForeColor = AppTheme.TextPrimary,
-                UseMnemonic = false
-            });
+            AppMessageBox.AddDialogText(this, conflictCount + " work(s) already exist. Update them, skip them, or cancel?", 20);
 
             int right = ClientSize.Width - 16;
             foreach (var answer in new[] { ("Cancel", ConflictResult.Cancel), ("Skip Existing", ConflictResult.SkipExisting), ("Update Existing", ConflictResult.UpdateExisting) })
             {
-                Button button = new Button
-                {
-                    Text = answer.Item1,
-                    DialogResult = answer.Item2 == ConflictResult.Cancel ? DialogResult.Cancel : DialogResult.OK,
-                    Size = new Size(120, 30),
-                    FlatStyle = FlatStyle.Flat,
-                    BackColor = answer.Item2 == ConflictResult.UpdateExisting ? AppTheme.Accent : AppTheme.CardBg,
-                    ForeColor = answer.Item2 == ConflictResult.UpdateExisting ? Color.White : AppTheme.TextPrimary
-                };
-                button.FlatAppearance.BorderColor = AppTheme.Border;
+                Button button = AppMessageBox.AddDialogButton(this, answer.Item1,
+                    answer.Item2 == ConflictResult.Cancel ? DialogResult.Cancel : DialogResult.OK, 120,
+                    answer.Item2 == ConflictResult.UpdateExisting, ref right);
                 button.Click += (s, e) => Result = answer.Item2;
-                right -= button.Width;
-                button.Location = new Point(right, ClientSize.Height - 46);
-                right -= 8;
-                Controls.Add(button);
                 if (answer.Item2 == ConflictResult.Cancel)
                     CancelButton = button;
             }
