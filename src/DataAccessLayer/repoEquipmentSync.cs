@@ -28,6 +28,7 @@ namespace BraraVel.DataAccessLayer
                 using (var analytics = new analyticsEntities())
                 {
                     var rows = x.ProjectEquipment.Where(pe => projectEquipmentIds.Contains(pe.ID)).ToList();
+                    var subCategories = analytics.SubCategory.ToList();
                     var items = new List<WeightInfo>();
                     foreach (var pe in rows)
                     {
@@ -38,7 +39,7 @@ namespace BraraVel.DataAccessLayer
                             Item = pe.Equipment.GeneralDescription,
                             Brand = pe.Equipment.Brand,
                             Category = pe.Equipment.EquipmentSystem.Name,
-                            SubCategoryID = SubCategoryId(analytics, x.EquipmentSubCategory.Find(pe.Equipment.EquipmentSubCategoryID)?.Name),
+                            SubCategoryID = SubCategoryId(subCategories, x.EquipmentSubCategory.Find(pe.Equipment.EquipmentSubCategoryID)?.Name),
                             Location = pe.Position,
                             Quantity = pe.Quantity,
                             UnitWeight = unitWeight,
@@ -73,6 +74,7 @@ namespace BraraVel.DataAccessLayer
 
                 using (var analytics = new analyticsEntities())
                 {
+                    var subCategories = analytics.SubCategory.ToList();
                     foreach (var ed in edits)
                     {
                         if (ed?.Equipment == null || !linked.TryGetValue(ed.ProjectEquipmentId, out int weightId)) continue;
@@ -83,7 +85,7 @@ namespace BraraVel.DataAccessLayer
                         item.Item = ed.Equipment.GeneralDescription;
                         item.Brand = ed.Equipment.Brand;
                         item.Category = ed.CategoryName;
-                        item.SubCategoryID = SubCategoryId(analytics, ed.SubCategoryName);
+                        item.SubCategoryID = SubCategoryId(subCategories, ed.SubCategoryName);
                         item.UnitWeight = unitWeight;
                         item.Weight = (unitWeight ?? 0) * (item.Quantity ?? 1);
                         item.LastEdit = DateTime.Now;
@@ -107,13 +109,13 @@ namespace BraraVel.DataAccessLayer
         }
 
         /// <summary>
-        /// The analytics sub-category with the same name (matched as NormalizeCatalogName does), or null.
+        /// The sub-category of the list with the same name (matched as NormalizeCatalogName does), or null.
         /// </summary>
-        private static int? SubCategoryId(analyticsEntities analytics, string name)
+        private static int? SubCategoryId(List<SubCategory> subCategories, string name)
         {
             if (string.IsNullOrWhiteSpace(name)) return null;
             string key = repoEquipment.NormalizeCatalogName(name);
-            return analytics.SubCategory.ToList().FirstOrDefault(s => repoEquipment.NormalizeCatalogName(s.Name) == key)?.ID;
+            return subCategories.FirstOrDefault(s => repoEquipment.NormalizeCatalogName(s.Name) == key)?.ID;
         }
     }
 }
