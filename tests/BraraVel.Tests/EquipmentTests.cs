@@ -25,7 +25,7 @@ namespace BraraVel.Tests
 
         private int Add(string database, string sql, params object[] values)
         {
-            return Convert.ToInt32(db.Scalar(database, sql + "; SELECT last_insert_rowid()", values));
+            return db.Insert(database, sql, values);
         }
 
         private int Row(int project, int equipment)

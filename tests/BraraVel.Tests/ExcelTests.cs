@@ -220,7 +220,7 @@ namespace BraraVel.Tests
             csAppConfig.CompanyID = 13;
             csAppConfig.ShowDurationInHours = true;
             int project = WorkRows.Project(db, "Yacht 13", 13);
-            int crane = Convert.ToInt32(db.Value("INSERT INTO [Resource] ([Name], [CompanyID]) VALUES ('Crane', 13); SELECT last_insert_rowid()"));
+            int crane = db.Insert("scheduleClient", "INSERT INTO [Resource] ([Name], [CompanyID]) VALUES ('Crane', 13)");
             string file = Book(new object[] { "Folder", "Discipline", "Drawing No", "Name", "Budget(hours)", "Start", "End", "Completed", "Resource", "Started", "Activation" },
                 new object[] { "Hull", "Steel", "VD-101", "Hull plan", 18, first, null, "no", "crane", " YES ", " A-7 " },
                 new object[] { "Hull", "Steel", null, "Deck plan", 4.5, null, null, null, "Welder", "maybe" });
@@ -256,8 +256,8 @@ namespace BraraVel.Tests
         public void EquipmentIsImportedFromSeventeenColumnsAndSaved()
         {
             int project = WorkRows.Project(db, "Alpha");
-            int deck = Convert.ToInt32(db.Value("INSERT INTO [EquipmentSystem] ([Name], [CompanyID]) VALUES ('Deck', 1); SELECT last_insert_rowid()"));
-            int pump = Convert.ToInt32(db.Value("INSERT INTO [Equipment] ([EquipmentSystemID], [CompanyID], [GeneralDescription]) VALUES (@p0, 1, 'Pump'); SELECT last_insert_rowid()", deck));
+            int deck = db.Insert("scheduleClient", "INSERT INTO [EquipmentSystem] ([Name], [CompanyID]) VALUES ('Deck', 1)");
+            int pump = db.Insert("scheduleClient", "INSERT INTO [Equipment] ([EquipmentSystemID], [CompanyID], [GeneralDescription]) VALUES (@p0, 1, 'Pump')", deck);
             object[] row(string system, string sub, string pose, string description, int quantity, string drawing, string ordered) =>
                 new object[] { system, sub, pose, description, "Bow", quantity, "Lewmar", "W1", "note", "300", "WT", "1x2", "1x3", "A60", drawing, ordered, "12.5" };
             string file = Book(Enumerable.Repeat<object>("Head", 17).ToArray(), row("deck", "Fwd", "P1", "Winch", 2, "x", "No"), row("Deck", "Fwd", "P2", "PUMP", 1, "yes", "1"),
@@ -283,7 +283,7 @@ namespace BraraVel.Tests
         public void MeetingRowsBecomeNotesAndActionRowsAssignments()
         {
             int project = WorkRows.Project(db, "Alpha"), ana = WorkRows.User(db, "Ana");
-            int meeting = Convert.ToInt32(db.Value("INSERT INTO [Meeting] ([Name], [Date], [ProjectID]) VALUES ('Kickoff', @p0, @p1); SELECT last_insert_rowid()", first, project));
+            int meeting = db.Insert("scheduleClient", "INSERT INTO [Meeting] ([Name], [Date], [ProjectID]) VALUES ('Kickoff', @p0, @p1)", first, project);
             Settings.Default.userId = ana;
             string file = Book(new object[] { "No", "Text", "Type", "Responsible", "Due" }, new object[] { 1, "Fix hatch", "Action", "ana", last },
                 new object[] { 2, "Paint chosen", "Info" }, new object[] { 3, "Order winch", "Action", "Nobody", "soon" }, new object[] { 4, "Weld", "action", "Ana" });

@@ -39,7 +39,7 @@ namespace BraraVel.Tests
 
         private int Add(string sql, params object[] values)
         {
-            return Convert.ToInt32(db.Scalar("scheduleClient", sql + "; SELECT last_insert_rowid()", values));
+            return db.Insert("scheduleClient", sql, values);
         }
 
         private long[] Counts()

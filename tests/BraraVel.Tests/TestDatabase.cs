@@ -58,6 +58,14 @@ namespace BraraVel.Tests
             }
         }
 
+        /// <summary>
+        /// Runs an INSERT on one of the databases and returns the new row's id.
+        /// </summary>
+        public int Insert(string database, string sql, params object[] values)
+        {
+            return Convert.ToInt32(Scalar(database, sql + "; SELECT last_insert_rowid()", values));
+        }
+
         public void Execute(string database, string sql, params object[] values)
         {
             Scalar(database, sql, values);

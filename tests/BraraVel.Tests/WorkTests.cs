@@ -21,7 +21,7 @@ namespace BraraVel.Tests
         private static int insert(TestDatabase db, string table, string columns, params object[] values)
         {
             string parameters = string.Join(", ", values.Select((v, i) => "@p" + i));
-            return Convert.ToInt32(db.Value($"INSERT INTO [{table}] ({columns}) VALUES ({parameters}); SELECT last_insert_rowid()", values));
+            return db.Insert("scheduleClient", $"INSERT INTO [{table}] ({columns}) VALUES ({parameters})", values);
         }
 
         public static int User(TestDatabase db, string name, string status = "Engineer") => insert(db, "User", "[Name], [Status], [CompanyID]", name, status, 1);
