@@ -1,3 +1,4 @@
+using Microsoft.Toolkit.Uwp.Notifications;
 using BraraVel.Logic.Enums;
 using BraraVel.Logic.Objects;
 using BraraVel.Properties;

@@ -45,7 +45,7 @@ namespace Microsoft.Office.Interop.Excel
             object Origin = null, object Delimiter = null, object Editable = null, object Notify = null,
             object Converter = null, object AddToMru = null, object Local = null, object CorruptLoad = null)
         {
-            return Track(new Workbook(new XLWorkbook(BraraVel.Stubs.WindowsPath.ToLocal(Filename))));
+            return Track(new Workbook(new XLWorkbook(Filename)));
         }
 
         private Workbook Track(Workbook workbook)

@@ -49,7 +49,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             if (!Workbooks.IsMissing(FileFormat) && !XlFileFormat.xlOpenXMLWorkbook.Equals(FileFormat))
                 throw new NotSupportedException("Only XlFileFormat.xlOpenXMLWorkbook (.xlsx) can be saved.");
-            book.SaveAs(BraraVel.Stubs.WindowsPath.ToLocal(Filename));
+            book.SaveAs(Filename);
         }
 
         /// <summary>Closes the workbook without saving it; closing twice does nothing.</summary>

@@ -40,7 +40,6 @@ namespace iText.Layout
 
         public void Close()
         {
-            string path = BraraVel.Stubs.WindowsPath.ToLocal(pdf.Writer.Path);
             using (PdfSharp.Pdf.PdfDocument output = new PdfSharp.Pdf.PdfDocument())
             {
                 Renderer renderer = new Renderer(output);
@@ -52,7 +51,7 @@ namespace iText.Layout
                     else throw new NotSupportedException(element.GetType().Name);
                 }
                 renderer.Finish();
-                output.Save(path);
+                output.Save(pdf.Writer.Path);
             }
         }
 
