@@ -294,10 +294,9 @@ namespace BraraVel.DataAccessLayer
         }
 
         /// <summary>
-        /// Rows for the work grid. Actual sums the EstimatedDuration of the work once for each
-        /// WorkAfford row dated on or before filterDate, not the logged Hours, so it equals
-        /// estimate × count of such rows. Example: estimate 2 days with 3 rows gives 6. The
-        /// nullable cast makes an empty set sum to null, which becomes 0.
+        /// Rows for the work grid. Actual is the Hours logged on or before filterDate turned into
+        /// days. Example: 24 hours at 8 hours per day gives 3. The nullable cast makes an empty
+        /// set sum to null, which becomes 0.
         /// </summary>
         public static List<WorkGridDto> GetWorkGridData(int projectId, DateTime filterDate)
         {
@@ -316,7 +315,7 @@ namespace BraraVel.DataAccessLayer
 
                         Actual = db.WorkAfford
                             .Where(a => a.WorkID == w.ID && a.Date <= filterDate)
-                            .Sum(a => (double?)a.Work.EstimatedDuration)
+                            .Sum(a => (double?)a.Hours) / csAppConfig.WorkHoursPerDay
                             ?? 0.0,
 
                         Completed = w.Completed,

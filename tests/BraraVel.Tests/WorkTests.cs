@@ -154,8 +154,9 @@ namespace BraraVel.Tests
         }
 
         [Fact]
-        public void GridRowsSumTheEstimateOncePerEntryUpToTheDate()
+        public void GridRowsSumTheLoggedDaysUpToTheDate()
         {
+            csAppConfig.companyDayWorkHour = 8;
             int work = WorkRows.Work(db, project, hull, steel, "Frame", 2);
             WorkRows.Work(db, project, hull, steel, "Deck", 1);
             foreach (int day in new[] { 1, 2, 3, 9 })
@@ -163,7 +164,7 @@ namespace BraraVel.Tests
 
             var rows = repoWork.GetWorkGridData(project, new DateTime(2026, 1, 5));
 
-            Assert.Equal(new[] { ("Frame", "Hull", "Steel", 6.0), ("Deck", "Hull", "Steel", 0.0) }, rows.Select(r => (r.Name, r.Phase, r.Discipline, r.Actual)));
+            Assert.Equal(new[] { ("Frame", "Hull", "Steel", 3.0), ("Deck", "Hull", "Steel", 0.0) }, rows.Select(r => (r.Name, r.Phase, r.Discipline, r.Actual)));
         }
 
         [Fact]
