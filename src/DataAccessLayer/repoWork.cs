@@ -548,6 +548,15 @@ namespace BraraVel.DataAccessLayer
                             .OrderBy(r => r.Name)
                             .ToList();
                     }
+                    else // user applied a name filter
+                    {
+                        workList = db.Work.Include("Project")
+                            .Include("Folder")
+                            .Include("Discipline")
+                            .Where(r => r.ProjectID == projectID && r.Name.Contains(nameFilter))
+                            .OrderBy(r => r.Name)
+                            .ToList();
+                    }
                 }
                 else//(records of one discipline or more)
                 {

@@ -210,6 +210,7 @@ namespace BraraVel.Tests
 
             Assert.Equal(new[] { "Fairing", "Frame" }, repoWork.getWorkObjectsOfProject(project, new List<string> { "All" }, new List<int>(), anna).Select(w => w.Name));
             Assert.Equal(new[] { "Frame" }, repoWork.getWorkObjectsOfProject(project, new List<string> { "Steel" }, new List<int> { steel }, anna).Select(w => w.Name));
+            Assert.Equal(new[] { "Frame" }, repoWork.getWorkObjectsOfProject(project, new List<string> { "All" }, new List<int>(), anna, "Fra").Select(w => w.Name));
             Assert.Equal(new[] { "Fairing" }, repoWork.getWorkObjectsOfProject(project, new List<string> { "Steel", "Paint" }, new List<int> { steel, paint }, anna, "Fai").Select(w => w.Name));
             Assert.Empty(repoWork.getWorkObjectsOfProject(project, new List<string> { "All" }, new List<int>(), boss + 1));
         }
