@@ -174,8 +174,8 @@ namespace BraraVel.DataAccessLayer
         }
 
         /// <summary>
-        /// Renaming a folder also renames every work item in it, so work names stay equal to their
-        /// folder name. An unknown or foreign-company id is ignored silently.
+        /// Renames the folder only; its work items keep their names. An unknown or foreign-company
+        /// id is ignored silently.
         /// </summary>
         internal static void updateRecord(Folder folder)
         {
@@ -186,10 +186,6 @@ namespace BraraVel.DataAccessLayer
                 {
                     return;
                 }
-                // Both changes are saved in one SaveChanges call, so they succeed or fail
-                // together.
-                var workItems = db.Work.Where(w => w.FolderID == folder.ID).ToList();
-                workItems.ForEach(w => w.Name = folder.Name);
                 existingFolder.Name = folder.Name;
                 db.SaveChanges();
             }

@@ -60,7 +60,7 @@ namespace BraraVel.Tests
         }
 
         [Fact]
-        public void PhasesAreCreatedAndRenamedWithTheirWorks()
+        public void PhasesAreCreatedAndRenamedWithoutTheirWorks()
         {
             rows("Folder", "[ID], [Name], [CompanyID]", new object[] { 1, "Concept", 1 }, new object[] { 2, "Tender", 2 });
             work(1, 1, 1, 1);
@@ -73,7 +73,7 @@ namespace BraraVel.Tests
             repoFolder.updateRecord(new Folder { ID = 1, Name = "Preliminary" });
             repoFolder.updateRecord(new Folder { ID = 2, Name = "Preliminary" });
             Assert.Equal("Preliminary", repoFolder.getFolderRecordById(1).Name);
-            Assert.Equal("Preliminary", workName(1));
+            Assert.Equal("W1", workName(1));
             Assert.Equal("W2", workName(2));
         }
 
