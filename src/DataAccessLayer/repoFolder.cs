@@ -81,10 +81,11 @@ namespace BraraVel.DataAccessLayer
                     }
                     // else: No start date or end date -> contributes 0 to accumulation
                     double currentTaskAffordHours = db.WorkAfford
-                            .Where(a => a.WorkID == w.ID && a.Date <= filterDate)
+                            .Where(a => a.WorkID == w.ID && a.Date <= filterDate && (a.Status == null || !a.Status.Contains("Rejected")))
                             .Sum(a => (double?)a.Hours) ?? 0;
-                    // Logged hours up to filterDate are turned into days so they share a unit with
-                    // EstimatedDuration. For example, 16 hours at 8 hours per day is 2 days.
+                    // Logged hours up to filterDate, rejected ones left out, are turned into days so
+                    // they share a unit with EstimatedDuration. For example, 16 hours at 8 hours per
+                    // day is 2 days.
                     actualWorkDone += currentTaskAffordHours / csAppConfig.WorkHoursPerDay;
                 }
 

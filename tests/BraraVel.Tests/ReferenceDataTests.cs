@@ -105,6 +105,7 @@ namespace BraraVel.Tests
             rows("WorkAfford", "[WorkID], [Hours], [Date], [OVERWORK], [PersonID], [ProjectID]",
                 new object[] { 1, 9, new DateTime(2026, 3, 1), false, 1, 1 }, new object[] { 2, 16, new DateTime(2026, 3, 3), false, 1, 1 },
                 new object[] { 2, 8, new DateTime(2026, 3, 4), false, 1, 1 }, new object[] { 5, 80, new DateTime(2026, 3, 1), false, 1, 1 });
+            rows("WorkAfford", "[WorkID], [Hours], [Date], [OVERWORK], [PersonID], [ProjectID], [Status]", new object[] { 2, 3, new DateTime(2026, 3, 2), false, 1, 1, "DMRejected" });
 
             var (planned, actual) = repoFolder.GetEngineeringPhaseFromDisciplines(1, "Design", new DateTime(2026, 3, 3), false);
             Assert.Equal(9.0 / 20, planned, 6);
