@@ -862,9 +862,9 @@ namespace BraraVel.DataAccessLayer
         {
             using (var db = new scheduleClientEntities())
             {
-                // Folders are matched by name across all rows with no project filter, so the first
-                // folder with that name wins. An unknown folder name leaves FolderID 0.
-                var folders = db.Folder.ToList();
+                // Folders are matched by name among the company's own, as the disciplines are. An
+                // unknown folder name leaves FolderID 0.
+                var folders = db.Folder.Where(r => r.CompanyID == csAppConfig.CompanyID).ToList();
                 var disciplines = db.Discipline.Where(r => r.CompanyID == csAppConfig.CompanyID).ToList();
 
                 var generalDiscipline = disciplines.FirstOrDefault(r => r.Name == "General");

@@ -113,6 +113,7 @@ namespace BraraVel.Tests
         public void ABatchMatchesFoldersAndDisciplinesByNameAndMakesGeneral()
         {
             int existing = WorkRows.Work(db, project, hull, steel, "Frame", 1, "A-01");
+            db.Value("INSERT INTO [Folder] ([Name], [CompanyID]) VALUES ('Deck', 2)");
             int deck = WorkRows.Named(db, "Folder", "Deck");
             var works = new List<csWork>
             {
