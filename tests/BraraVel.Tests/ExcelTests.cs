@@ -223,16 +223,17 @@ namespace BraraVel.Tests
             int crane = db.Insert("scheduleClient", "INSERT INTO [Resource] ([Name], [CompanyID]) VALUES ('Crane', 13)");
             string file = Book(new object[] { "Folder", "Discipline", "Drawing No", "Name", "Budget(hours)", "Start", "End", "Completed", "Resource", "Started", "Activation" },
                 new object[] { "Hull", "Steel", "VD-101", "Hull plan", 18, first, null, "no", "crane", " YES ", " A-7 " },
-                new object[] { "Hull", "Steel", null, "Deck plan", 4.5, null, null, null, "Welder", "maybe" });
+                new object[] { "Hull", "Steel", null, "Deck plan", 4.5, null, null, null, "Welder", "maybe" },
+                new object[] { "Hull", "Steel", null, "Rail plan", 9, null, null, null, "Welder" });
 
             List<csWork> works = csExcelHandler.GetWorksFromFile(file);
 
-            // The unknown resource is created, but the row is left without one.
-            Assert.Equal(1L, db.Value("SELECT COUNT(*) FROM [Resource] WHERE [Name] = 'Welder' AND [CompanyID] = 13"));
+            // The unknown resource is created once and both its rows get it.
+            object welder = db.Value("SELECT group_concat([ID]) FROM [Resource] WHERE [Name] = 'Welder' AND [CompanyID] = 13");
             Assert.True(repoWork.CreateOrUpdateRecords(works, project));
             int general = Convert.ToInt32(db.Value("SELECT [ID] FROM [Discipline] WHERE [Name] = 'General' AND [CompanyID] = 13"));
             Assert.Equal($"Hull plan||||0|{general}|Hull plan||VD-101|2|01.12.2026||{crane}|True|A-7;" +
-                $"Deck plan||||0|{general}|Deck plan|||0.5|||||", Saved(project));
+                $"Deck plan||||0|{general}|Deck plan|||0.5|||{welder}||;Rail plan||||0|{general}|Rail plan|||1|||{welder}||", Saved(project));
         }
 
         [Theory]

@@ -123,10 +123,11 @@ namespace BraraVel.Logic.Handlers
 
                         if (resource == null)
                         {
-                            // The new resource is created in the repository only. The local
-                            // resources list was loaded once before the loop and is not reloaded,
-                            // so later rows with the same name also find no match.
+                            // The new resource is created and the list reloaded, so this row and
+                            // later rows with the same name get it.
                             repoResource.ResourceCreate(resourceName);
+                            resources = repoResource.getAllRecords();
+                            resource = resources.FirstOrDefault(r => r.Name == resourceName);
                         }
 
                         work.ResourceId = resource?.ID;
