@@ -81,10 +81,11 @@ namespace BraraVel.DataAccessLayer
                     }
                     // else: No start date or end date -> contributes 0 to accumulation
                     double currentTaskAffordHours = db.WorkAfford
-                            .Where(a => a.WorkID == w.ID && a.Date <= filterDate)
+                            .Where(a => a.WorkID == w.ID && a.Date <= filterDate && (a.Status == null || !a.Status.Contains("Rejected")))
                             .Sum(a => (double?)a.Hours) ?? 0;
-                    // Logged hours up to filterDate are turned into days so they share a unit with
-                    // EstimatedDuration. For example, 16 hours at 8 hours per day is 2 days.
+                    // Logged hours up to filterDate, rejected ones left out, are turned into days so
+                    // they share a unit with EstimatedDuration. For example, 16 hours at 8 hours per
+                    // day is 2 days.
                     actualWorkDone += currentTaskAffordHours / csAppConfig.WorkHoursPerDay;
                 }
 
@@ -174,8 +175,8 @@ namespace BraraVel.DataAccessLayer
         }
 
         /// <summary>
-        /// Renaming a folder also renames every work item in it, so work names stay equal to their
-        /// folder name. An unknown or foreign-company id is ignored silently.
+        /// Renames the folder only; its work items keep their names. An unknown or foreign-company
+        /// id is ignored silently.
         /// </summary>
         internal static void updateRecord(Folder folder)
         {
@@ -186,10 +187,6 @@ namespace BraraVel.DataAccessLayer
                 {
                     return;
                 }
-                // Both changes are saved in one SaveChanges call, so they succeed or fail
-                // together.
-                var workItems = db.Work.Where(w => w.FolderID == folder.ID).ToList();
-                workItems.ForEach(w => w.Name = folder.Name);
                 existingFolder.Name = folder.Name;
                 db.SaveChanges();
             }

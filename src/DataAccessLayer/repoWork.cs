@@ -294,10 +294,9 @@ namespace BraraVel.DataAccessLayer
         }
 
         /// <summary>
-        /// Rows for the work grid. Actual sums the EstimatedDuration of the work once for each
-        /// WorkAfford row dated on or before filterDate, not the logged Hours, so it equals
-        /// estimate × count of such rows. Example: estimate 2 days with 3 rows gives 6. The
-        /// nullable cast makes an empty set sum to null, which becomes 0.
+        /// Rows for the work grid. Actual is the Hours logged on or before filterDate turned into
+        /// days. Example: 24 hours at 8 hours per day gives 3. The nullable cast makes an empty
+        /// set sum to null, which becomes 0.
         /// </summary>
         public static List<WorkGridDto> GetWorkGridData(int projectId, DateTime filterDate)
         {
@@ -316,7 +315,7 @@ namespace BraraVel.DataAccessLayer
 
                         Actual = db.WorkAfford
                             .Where(a => a.WorkID == w.ID && a.Date <= filterDate)
-                            .Sum(a => (double?)a.Work.EstimatedDuration)
+                            .Sum(a => (double?)a.Hours) / csAppConfig.WorkHoursPerDay
                             ?? 0.0,
 
                         Completed = w.Completed,
@@ -546,6 +545,15 @@ namespace BraraVel.DataAccessLayer
                             .Include("Folder")
                             .Include("Discipline")
                             .Where(r => r.ProjectID == projectID)
+                            .OrderBy(r => r.Name)
+                            .ToList();
+                    }
+                    else // user applied a name filter
+                    {
+                        workList = db.Work.Include("Project")
+                            .Include("Folder")
+                            .Include("Discipline")
+                            .Where(r => r.ProjectID == projectID && r.Name.Contains(nameFilter))
                             .OrderBy(r => r.Name)
                             .ToList();
                     }
@@ -854,9 +862,9 @@ namespace BraraVel.DataAccessLayer
         {
             using (var db = new scheduleClientEntities())
             {
-                // Folders are matched by name across all rows with no project filter, so the first
-                // folder with that name wins. An unknown folder name leaves FolderID 0.
-                var folders = db.Folder.ToList();
+                // Folders are matched by name among the company's own, as the disciplines are. An
+                // unknown folder name leaves FolderID 0.
+                var folders = db.Folder.Where(r => r.CompanyID == csAppConfig.CompanyID).ToList();
                 var disciplines = db.Discipline.Where(r => r.CompanyID == csAppConfig.CompanyID).ToList();
 
                 var generalDiscipline = disciplines.FirstOrDefault(r => r.Name == "General");

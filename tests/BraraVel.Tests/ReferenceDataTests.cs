@@ -60,7 +60,7 @@ namespace BraraVel.Tests
         }
 
         [Fact]
-        public void PhasesAreCreatedAndRenamedWithTheirWorks()
+        public void PhasesAreCreatedAndRenamedWithoutTheirWorks()
         {
             rows("Folder", "[ID], [Name], [CompanyID]", new object[] { 1, "Concept", 1 }, new object[] { 2, "Tender", 2 });
             work(1, 1, 1, 1);
@@ -73,7 +73,7 @@ namespace BraraVel.Tests
             repoFolder.updateRecord(new Folder { ID = 1, Name = "Preliminary" });
             repoFolder.updateRecord(new Folder { ID = 2, Name = "Preliminary" });
             Assert.Equal("Preliminary", repoFolder.getFolderRecordById(1).Name);
-            Assert.Equal("Preliminary", workName(1));
+            Assert.Equal("W1", workName(1));
             Assert.Equal("W2", workName(2));
         }
 
@@ -105,6 +105,7 @@ namespace BraraVel.Tests
             rows("WorkAfford", "[WorkID], [Hours], [Date], [OVERWORK], [PersonID], [ProjectID]",
                 new object[] { 1, 9, new DateTime(2026, 3, 1), false, 1, 1 }, new object[] { 2, 16, new DateTime(2026, 3, 3), false, 1, 1 },
                 new object[] { 2, 8, new DateTime(2026, 3, 4), false, 1, 1 }, new object[] { 5, 80, new DateTime(2026, 3, 1), false, 1, 1 });
+            rows("WorkAfford", "[WorkID], [Hours], [Date], [OVERWORK], [PersonID], [ProjectID], [Status]", new object[] { 2, 3, new DateTime(2026, 3, 2), false, 1, 1, "DMRejected" });
 
             var (planned, actual) = repoFolder.GetEngineeringPhaseFromDisciplines(1, "Design", new DateTime(2026, 3, 3), false);
             Assert.Equal(9.0 / 20, planned, 6);

@@ -113,6 +113,7 @@ namespace BraraVel.Tests
         public void ABatchMatchesFoldersAndDisciplinesByNameAndMakesGeneral()
         {
             int existing = WorkRows.Work(db, project, hull, steel, "Frame", 1, "A-01");
+            db.Value("INSERT INTO [Folder] ([Name], [CompanyID]) VALUES ('Deck', 2)");
             int deck = WorkRows.Named(db, "Folder", "Deck");
             var works = new List<csWork>
             {
@@ -154,8 +155,9 @@ namespace BraraVel.Tests
         }
 
         [Fact]
-        public void GridRowsSumTheEstimateOncePerEntryUpToTheDate()
+        public void GridRowsSumTheLoggedDaysUpToTheDate()
         {
+            csAppConfig.companyDayWorkHour = 8;
             int work = WorkRows.Work(db, project, hull, steel, "Frame", 2);
             WorkRows.Work(db, project, hull, steel, "Deck", 1);
             foreach (int day in new[] { 1, 2, 3, 9 })
@@ -163,7 +165,7 @@ namespace BraraVel.Tests
 
             var rows = repoWork.GetWorkGridData(project, new DateTime(2026, 1, 5));
 
-            Assert.Equal(new[] { ("Frame", "Hull", "Steel", 6.0), ("Deck", "Hull", "Steel", 0.0) }, rows.Select(r => (r.Name, r.Phase, r.Discipline, r.Actual)));
+            Assert.Equal(new[] { ("Frame", "Hull", "Steel", 3.0), ("Deck", "Hull", "Steel", 0.0) }, rows.Select(r => (r.Name, r.Phase, r.Discipline, r.Actual)));
         }
 
         [Fact]
@@ -209,6 +211,7 @@ namespace BraraVel.Tests
 
             Assert.Equal(new[] { "Fairing", "Frame" }, repoWork.getWorkObjectsOfProject(project, new List<string> { "All" }, new List<int>(), anna).Select(w => w.Name));
             Assert.Equal(new[] { "Frame" }, repoWork.getWorkObjectsOfProject(project, new List<string> { "Steel" }, new List<int> { steel }, anna).Select(w => w.Name));
+            Assert.Equal(new[] { "Frame" }, repoWork.getWorkObjectsOfProject(project, new List<string> { "All" }, new List<int>(), anna, "Fra").Select(w => w.Name));
             Assert.Equal(new[] { "Fairing" }, repoWork.getWorkObjectsOfProject(project, new List<string> { "Steel", "Paint" }, new List<int> { steel, paint }, anna, "Fai").Select(w => w.Name));
             Assert.Empty(repoWork.getWorkObjectsOfProject(project, new List<string> { "All" }, new List<int>(), boss + 1));
         }
