@@ -70,7 +70,7 @@ namespace BraraVel.Tests
             csWorkAfford entry(int work, int person, double hours, bool revision = false) =>
                 new csWorkAfford { WorkID = work, PersonID = person, PersonName = person == 1 ? "Anna" : "Ben", FolderName = "Hull", Hours = hours, isRevision = revision };
             var selected = new List<csWorkAfford> { entry(1, 2, 4), entry(1, 1, 5), entry(1, 1, 3, true), entry(2, 2, 6) };
-            var all = selected.Select(e => new WorkAfford { WorkID = e.WorkID, PersonID = e.PersonID, Hours = e.Hours })
+            var all = selected.Select(e => new WorkAfford { WorkID = e.WorkID, PersonID = e.PersonID, Hours = e.Hours, isRevision = e.isRevision })
                 .Append(new WorkAfford { WorkID = 1, PersonID = 1, Hours = 8 }).ToList();
 
             var data = new csProjectReportData { projectName = "Yacht 1", startDate = first, endDate = last, WorkEmployeePairs = csExcelHandler.ExtractEmployeeWorks(selected, works, all) };
@@ -92,12 +92,12 @@ namespace BraraVel.Tests
                 "Hull|Hull plan||16.00|9.00|56.25%|20.00|125.00%|-4.00|-25.00%",
                 "||Anna||5.00|31.25%|16.00|100.00%",
                 "||Ben||4.00|25.00%|4.00|25.00%",
-                "Hull|Hull plan - Revision||16.00|3.00|18.75%|16.00|100.00%|0.00|0.00%",
-                "||Anna||3.00|18.75%|16.00|100.00%",
+                "Hull|Hull plan - Revision||16.00|3.00|18.75%|3.00|18.75%|13.00|81.25%",
+                "||Anna||3.00|18.75%|3.00|18.75%",
                 "Hull|Deck plan||8.00|6.00|75.00%|6.00|75.00%|2.00|25.00%",
                 "||Ben||6.00|75.00%|6.00|75.00%",
-                "Revision Total|||24.00|3.00|12.50%|16.00|66.67%|8.00|33.33%",
-                "Grand Total|||24.00|18.00|75.00%|42.00|175.00%|-18.00|-75.00%",
+                "Revision Total|||24.00|3.00|12.50%|3.00|12.50%|21.00|87.50%",
+                "Grand Total|||24.00|18.00|75.00%|26.00|108.33%|-2.00|-8.33%",
             }), Rows(rows));
         }
 
@@ -109,7 +109,7 @@ namespace BraraVel.Tests
             Assert.Equal("Yacht 1|Date : 01.12.2026 - 14.12.2026|Metric:Days|First Work Afford Entry Date: 03.11.2026", rows[0]);
             Assert.Equal("Hull|Hull plan||2.00|1.13|56.50%|2.50|125.00%|-0.50|-25.00%", rows[4]);
             Assert.Equal("||Anna||0.63|31.50%|2.00|100.00%", rows[5]);
-            Assert.Equal("||Anna||0.38|19.00%|2.00|100.00%", rows[8]);
+            Assert.Equal("||Anna||0.38|19.00%|0.38|19.00%", rows[8]);
         }
 
         [Fact]

@@ -72,11 +72,13 @@ namespace BraraVel.Logic.Handlers
                         IsRevision = false
                     });
                     // Revision time is reported on its own row so it never inflates the main
-                    // selected-date figure; both rows repeat the same cumulative value.
+                    // selected-date figure; its cumulative counts the revision entries alone.
                     if (revisionAffordsList.Count > 0)
                     {
                         Double actualSelectedDateRevision = Properties.Settings.Default.projectReportMetric == "Hours" ? revisionAffordsList.Select(r => r.Hours).Sum() :
                         Math.Round(revisionAffordsList.Select(r => r.Hours).Sum() / csAppConfig.WorkHoursPerDay, 2, MidpointRounding.AwayFromZero);
+                        Double actualCumulativeRevision = Properties.Settings.Default.projectReportMetric == "Hours" ? allAffordsWithCurrentEmployeeSelectedWork.Where(r => r.isRevision == true).Select(r => r.Hours).Sum() :
+                        Math.Round(allAffordsWithCurrentEmployeeSelectedWork.Where(r => r.isRevision == true).Select(r => r.Hours).Sum() / csAppConfig.WorkHoursPerDay, 2, MidpointRounding.AwayFromZero);
                         reportItems.Add(new csWorkReportItem()
                         {
                             Employee = employeeAfford.PersonName,
@@ -85,8 +87,8 @@ namespace BraraVel.Logic.Handlers
                             Estimated = estimatedDays,
                             ActualSelectedDate = actualSelectedDateRevision,
                             ActualSelectedDatePercentage = (100 * actualSelectedDateRevision) / estimatedDays,
-                            ActualCumulative = actualCumulative,
-                            ActualCumulativePercentage = (100 * actualCumulative) / estimatedDays,
+                            ActualCumulative = actualCumulativeRevision,
+                            ActualCumulativePercentage = (100 * actualCumulativeRevision) / estimatedDays,
                             Variance = 0,
                             VariancePercentage = 0,
                             IsRevision = true

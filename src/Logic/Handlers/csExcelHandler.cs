@@ -73,10 +73,11 @@ namespace BraraVel.Logic.Handlers
             // carry the same estimate and every list must hold at least one item. Works estimated
             // 10 and 5 give 15. The revision total uses this same all-work estimate.
             double total_estimated_hours = employeesWorks.Select(r => r.Value.First().Estimated).Sum();
-            // The revision total sums only revision items. The grand total sums every item, so it
-            // already includes the revision hours.
+            // The revision total sums only revision items. The grand total sums every item's
+            // selected-date hours, but the cumulative of regular items alone, since a regular
+            // item's cumulative already includes the revision hours.
             double total_actual_selected_date_hours = revisionTotal ? employeesWorks.Select(r=>r.Value.Where(m=>m.IsRevision).Select(w=>w.ActualSelectedDate).Sum()).Sum() : employeesWorks.Select(r => r.Value.Select(w => w.ActualSelectedDate).Sum()).Sum();
-            double total_actual_cummulative_hours = revisionTotal ? employeesWorks.Select(r => r.Value.Where(m => m.IsRevision).Select(w => w.ActualCumulative).Sum()).Sum() : employeesWorks.Select(r => r.Value.Select(w => w.ActualCumulative).Sum()).Sum();
+            double total_actual_cummulative_hours = revisionTotal ? employeesWorks.Select(r => r.Value.Where(m => m.IsRevision).Select(w => w.ActualCumulative).Sum()).Sum() : employeesWorks.Select(r => r.Value.Where(m => !m.IsRevision).Select(w => w.ActualCumulative).Sum()).Sum();
             string totalText  = "Grand Total";
 
             if (revisionTotal)
