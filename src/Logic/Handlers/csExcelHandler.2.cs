@@ -151,8 +151,8 @@ namespace BraraVel.Logic.Handlers
             // cumulative values are not totalled.
             var actualTimeTotal = pairs.Select(r => r.Value.Select(w => w.ActualSelectedDate).Sum()).Sum();
 
-            totalRange.Value2 = new string[,] {{ "Grand Total", "", "", "", "", 
-                FormatDecimal(actualTimeTotal), "", "", "", "", "" } };
+            totalRange.Value2 = new string[,] {{ "Grand Total", "", "", "", "", "", 
+                FormatDecimal(actualTimeTotal), "", "", "", "" } };
 
             totalRange.EntireRow.Font.Bold = true;
             totalRange.Interior.Color = ColorTranslator.ToOle(Color.Teal);
