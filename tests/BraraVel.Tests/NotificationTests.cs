@@ -29,6 +29,8 @@ namespace BraraVel.Tests
             WorkRows.Assignment(db, project, department, deck, "Deck", anna, boss, null, "Pending");
             WorkRows.Assignment(db, project, department, deck, "Deck", anna, boss, null, "Pending");
             controlled = WorkRows.Assignment(db, project, department, deck, "Deck", boss, boss, anna, "Pending");
+            // A Closed one Anna controls is left out of every poll's controls.
+            WorkRows.Assignment(db, project, department, frame, "Frame", boss, boss, anna, "Closed");
             WorkRows.Afford(db, frame, project, anna, DateTime.Today, 2, "TLRejected");
             Settings.Default.userId = anna;
             Settings.Default.userAssign = "";

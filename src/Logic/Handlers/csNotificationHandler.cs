@@ -111,7 +111,7 @@ namespace BraraVel.Logic.Handlers
                 List<csAssignment> responsibleAssignments = allAssignments.Item1;
 
                 // controller assignments
-                List<csAssignment> controlAssignments = allAssignments.Item2;
+                List<csAssignment> controlAssignments = allAssignments.Item2.Where(r => r.Status != "Closed").ToList();
 
 
                 #region *** RESPONSIBLE RELATED ***
@@ -322,7 +322,7 @@ namespace BraraVel.Logic.Handlers
                 List<csAssignment> responsibleAssignments = allAssignments.Item1;
 
                 // controller assignments
-                List<csAssignment> controlAssignments = allAssignments.Item2;
+                List<csAssignment> controlAssignments = allAssignments.Item2.Where(r => r.Status != "Closed").ToList();
 
                 #region *** RESPONSIBLE RELATED ***
 
