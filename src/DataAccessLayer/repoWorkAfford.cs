@@ -491,7 +491,7 @@ namespace BraraVel.DataAccessLayer
             using (var dbContext = new scheduleClientEntities())
             {
                 var recs = dbContext.WorkAfford
-                    .Where(r => r.PersonID == userId && r.Date > startDate && r.Date < endDate)
+                    .Where(r => r.PersonID == userId && r.Date >= startDate && r.Date < endDate)
                     .ToList();
                 return ConvertRecsToObjects(recs);
             }

@@ -148,7 +148,7 @@ namespace BraraVel.Tests
             Assert.Equal(new[] { 1.0, 2 }, repoWorkAfford.getRejectedAffords(anna).Select(a => a.Hours));
             var children = new List<csRelation> { new csRelation { ChildID = anna, ChildStatus = "Engineer" }, new csRelation { ChildID = carl, ChildStatus = "Specialist" } };
             Assert.Equal(new[] { 4.0, 8 }, repoWorkAfford.getPendingAffords(children).Select(a => a.Hours));
-            Assert.Equal(new[] { 2.0 }, repoWorkAfford.getUserAffords(anna, day1, day1.AddDays(2)).Select(a => a.Hours));
+            Assert.Equal(new[] { 1.0, 2 }, repoWorkAfford.getUserAffords(anna, day1, day1.AddDays(2)).Select(a => a.Hours));
         }
 
         [Fact]
