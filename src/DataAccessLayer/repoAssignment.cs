@@ -307,30 +307,29 @@ namespace BraraVel.DataAccessLayer
                                 originalRec.WorkName = assignment.WorkName;
                                 originalRec.WorkID = assignment.WorkID;
                             }
-                            originalRec.Status   = assignment.Status;
                             originalRec.Deadline = assignment.Deadline;
-                            // Status was already copied from the input above, so each check below
-                            // holds. The matching timestamp is refreshed to now on every update
-                            // that carries that status, even when the status did not change.
+                            // The matching timestamp is set to now only when the saved status
+                            // differs from the stored one; the status is copied after the checks.
                             switch (assignment.Status)
                             {
                                 case "In Progress":
-                                    if (originalRec.Status == assignment.Status)
+                                    if (originalRec.Status != assignment.Status)
                                         originalRec.ProgressStartDate = DateTime.Now;
                                     break;
                                 case "Employee Completed":
-                                    if (originalRec.Status == assignment.Status)
+                                    if (originalRec.Status != assignment.Status)
                                         originalRec.EmployeeCompleteDate = DateTime.Now;
                                     break;
                                 case "Controller Approved":
-                                    if (originalRec.Status == assignment.Status)
+                                    if (originalRec.Status != assignment.Status)
                                         originalRec.ControllerApproveDate = DateTime.Now;
                                     break;
                                 case "Closed":
-                                    if (originalRec.Status == assignment.Status)
+                                    if (originalRec.Status != assignment.Status)
                                         originalRec.CloseDate = DateTime.Now;
                                     break;
                             }
+                            originalRec.Status   = assignment.Status;
                             // Saved once per record, so a later record that throws does not undo
                             // earlier ones.
                             db.SaveChanges();

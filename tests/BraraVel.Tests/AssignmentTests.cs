@@ -109,6 +109,11 @@ namespace BraraVel.Tests
             Assert.Equal("Closed", column("Status", mine));
             Assert.NotEqual(DBNull.Value, column("CloseDate", mine));
             Assert.Equal(DBNull.Value, column("ProgressStartDate", mine));
+            // Saving it again with only a new priority keeps its CloseDate.
+            db.Value("UPDATE [Assignment] SET [CloseDate] = @p0 WHERE [ID] = @p1", new DateTime(2026, 5, 2), mine);
+            closing.Priority = 3;
+            repoAssignment.updateRecs(new List<csAssignment> { closing });
+            Assert.Equal((new DateTime(2026, 5, 2), 3L), (column("CloseDate", mine), column("Priority", mine)));
 
             var moving = data(boss, "In Progress");
             moving.ID = mine;
