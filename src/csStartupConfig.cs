@@ -31,10 +31,10 @@ namespace BraraVel
                     return;
 
                 string NVersion = csMethods.getAssemblyVersion();
-                long currentVersion = long.Parse(NVersion.Replace(".", ""));
+                System.Version currentVersion = new System.Version(NVersion);
                 Params storedVersionParam = entities.Params.Where(r => r.Name.Equals("Version")).SingleOrDefault();
                 // A Version row must exist in Params.
-                long storedVersion = long.Parse(storedVersionParam.Value.Replace(".", ""));
+                System.Version storedVersion = new System.Version(storedVersionParam.Value);
                 if (currentVersion > storedVersion)// anlaşmalı paketleri yükledikten sonra versiyon düzelemek için
                 {
                     storedVersionParam.Value = NVersion;

@@ -29,7 +29,7 @@ namespace BraraVel.Tests
         [Fact]
         public void ControlVersionRaisesAnOlderStoredVersion()
         {
-            db.Execute("scheduleClient", "UPDATE [Params] SET [Value] = '0.9.0.0' WHERE [Name] = 'Version'");
+            db.Execute("scheduleClient", "UPDATE [Params] SET [Value] = '0.99.0.0' WHERE [Name] = 'Version'");
             csStartupConfig.controlVersion();
             Assert.Equal(csMethods.getAssemblyVersion(), storedVersion());
         }
