@@ -6,26 +6,29 @@ using System.Windows.Forms;
 namespace BraraVel.Tests
 {
     /// <summary>
-    /// Answers the program's own modal dialogs: a WinForms timer finds the open dialog that
-    /// holds the named button, records the dialog's texts and clicks the button.
+    /// Answers the program's own modal dialogs while show runs: a WinForms timer finds each open
+    /// dialog that holds the named button, records the dialog's texts, pastes paste into its
+    /// editable boxes when given, and clicks the button.
     /// </summary>
     public static class Dialogs
     {
-        public static List<string> Answer(string button, Action show)
+        public static List<string> Answer(string button, Action show, string paste = null)
         {
             var seen = new List<string>();
+            var answered = new HashSet<Form>();
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
                     Button target = All(form).OfType<Button>().FirstOrDefault(b => b.Text == button && b.Visible);
-                    if (target == null)
+                    if (target == null || !answered.Add(form))
                         continue;
-                    timer.Stop();
                     seen.Add(form.Text);
-                    seen.AddRange(All(form).OfType<Label>().Select(l => l.Text));
-                    target.PerformClick();
+                    seen.AddRange(All(form).Where(c => c is Label || c is TextBox).Select(c => c.Text));
+                    foreach (TextBox box in All(form).OfType<TextBox>().Where(b => paste != null && !b.ReadOnly))
+                        box.Text = paste;
+                    form.BeginInvoke((Action)target.PerformClick);
                     return;
                 }
             };

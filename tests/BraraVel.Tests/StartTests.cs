@@ -21,9 +21,13 @@ namespace BraraVel.Tests
         }
 
         [Fact]
-        public void LicenceIsRefusedOnTheShippedSeed()
+        public void WithoutALicenceFileTheActivationWindowShowsTheUIDAndRefusesABogusString()
         {
-            Assert.False(csStartupConfig.checkLicense());
+            var seen = Dialogs.Answer("OK", () => Assert.False(csStartupConfig.checkLicense()), "bogus");
+            Assert.Contains("Your copy of this application is not activated", seen);
+            Assert.Contains(Environment.MachineName, seen);
+            Assert.Contains("This license string is not valid for this UID!", seen);
+            Assert.False(File.Exists(View.Forms.FormLicenseInfoControl.LicenseFile));
         }
 
         [Fact]
