@@ -273,8 +273,11 @@ namespace BraraVel.DataAccessLayer
                 // Remove related ProjectEquipment records first
                 var projectEquipmentToRemove = x.ProjectEquipment.Where(pe => recIds.Contains(pe.EquipmentID)).ToList();
                 // Project rows that refer to the equipment are removed in the same save, so no
-                // project row is left pointing at deleted equipment. Links to those project rows
-                // are not removed here.
+                // project row is left pointing at deleted equipment, and their links go before them.
+                var projectEquipmentIds = projectEquipmentToRemove.Select(pe => pe.ID).ToList();
+                x.EquipmentLink.RemoveRange(
+                    x.EquipmentLink.Where(el => el.SchedulerID.HasValue && projectEquipmentIds.Contains(el.SchedulerID.Value))
+                );
                 x.ProjectEquipment.RemoveRange(projectEquipmentToRemove);
 
                 // Now remove the Equipment records

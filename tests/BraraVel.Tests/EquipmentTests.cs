@@ -103,12 +103,12 @@ namespace BraraVel.Tests
             Assert.Equal(new[] { "Fan", "Pump", "Valve" }, repoEquipment.getAllEquipments().Select(e => e.GeneralDescription));
             Assert.Equal("M2", repoEquipment.getEquipmentsById(pump).Model);
 
-            // Project rows of deleted equipment go too; their links stay.
+            // Project rows of deleted equipment go too, with their links.
             Link(Row(alpha, fan), 1);
             repoEquipment.deleteEquipmentRecords(new List<int> { fan });
             Assert.Null(repoEquipment.getEquipmentsById(fan));
             Assert.Equal(0, Count("scheduleClient", "[ProjectEquipment]"));
-            Assert.Equal(1, Count("scheduleClient", "[EquipmentLink]"));
+            Assert.Equal(0, Count("scheduleClient", "[EquipmentLink]"));
         }
 
         [Fact]
