@@ -13,6 +13,7 @@ namespace BraraVel
         public bool IsControlled { get; set; }
         public string Note { get; set; }
     
+        public virtual QAReport QAReport { get; set; }
         public virtual QAReportItemType QAReportItemType { get; set; }
     }
 }

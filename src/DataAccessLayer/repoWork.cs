@@ -855,7 +855,8 @@ namespace BraraVel.DataAccessLayer
             using (var db = new scheduleClientEntities())
             {
                 // Folders are matched by name across all rows with no project filter, so the first
-                // folder with that name wins. An unknown folder name leaves FolderID 0.
+                // folder with that name wins. An unknown folder name gives FolderID 0, which the
+                // foreign key on Work.FolderID rejects at the save, so the whole import fails.
                 var folders = db.Folder.ToList();
                 var disciplines = db.Discipline.Where(r => r.CompanyID == csAppConfig.CompanyID).ToList();
 

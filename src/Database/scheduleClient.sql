@@ -1,6 +1,6 @@
 -- schedule database: the office's works, assignments, hours and inventory (SQLite stands in for SQL Server).
--- Foreign keys are declared where the code's comments say the server has them and no job's insert breaks them;
--- SQLite leaves them unenforced.
+-- Foreign keys are declared where the code's comments say the server has them; the connection strings
+-- turn SQLite's enforcement on, as SQL Server enforces them.
 CREATE TABLE [Company] (
   [ID] integer PRIMARY KEY AUTOINCREMENT,
   [Name] nvarchar
@@ -81,7 +81,7 @@ CREATE TABLE [Work] (
   [JDOC] nvarchar,
   [WBS] nvarchar,
   [Sheet] nvarchar,
-  [FolderID] integer NOT NULL,
+  [FolderID] integer NOT NULL REFERENCES [Folder] ([ID]),
   [DisciplineID] integer NOT NULL,
   [Title] nvarchar,
   [Subtitle] nvarchar,

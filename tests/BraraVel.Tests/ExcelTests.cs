@@ -207,11 +207,16 @@ namespace BraraVel.Tests
             List<csWork> works = csExcelHandler.GetWorksFromFile(file);
 
             Assert.Equal(new[] { true, false }, works.Select(w => w.IsCompleted));
+            // An unknown folder fails the whole import; an unknown discipline takes the company's new "General".
+            bool saved = true;
+            Assert.NotEmpty(Dialogs.Answer("OK", () => saved = repoWork.CreateOrUpdateRecords(works, project)));
+            Assert.False(saved);
+            Assert.Equal("", Saved(project));
+            int nowhere = WorkRows.Named(db, "Folder", "Nowhere");
             Assert.True(repoWork.CreateOrUpdateRecords(works, project));
-            // An unknown folder leaves 0 and an unknown discipline takes the company's new "General".
             int general = Convert.ToInt32(db.Value("SELECT [ID] FROM [Discipline] WHERE [Name] = 'General'"));
             Assert.Equal($"Hull plan|J-1|W-1|S-1|{hull}|{steel}|Hull title|Aft|VD-101|2.5|01.12.2026|14.12.2026|||;" +
-                $"Deck plan||||0|{general}|Deck plan|||1|||||", Saved(project));
+                $"Deck plan||||{nowhere}|{general}|Deck plan|||1|||||", Saved(project));
         }
 
         [Fact]
@@ -221,6 +226,7 @@ namespace BraraVel.Tests
             csAppConfig.ShowDurationInHours = true;
             int project = WorkRows.Project(db, "Yacht 13", 13);
             int crane = db.Insert("scheduleClient", "INSERT INTO [Resource] ([Name], [CompanyID]) VALUES ('Crane', 13)");
+            int hull = db.Insert("scheduleClient", "INSERT INTO [Folder] ([Name], [CompanyID]) VALUES ('Hull', 13)");
             string file = Book(new object[] { "Folder", "Discipline", "Drawing No", "Name", "Budget(hours)", "Start", "End", "Completed", "Resource", "Started", "Activation" },
                 new object[] { "Hull", "Steel", "VD-101", "Hull plan", 18, first, null, "no", "crane", " YES ", " A-7 " },
                 new object[] { "Hull", "Steel", null, "Deck plan", 4.5, null, null, null, "Welder", "maybe" });
@@ -231,8 +237,8 @@ namespace BraraVel.Tests
             Assert.Equal(1L, db.Value("SELECT COUNT(*) FROM [Resource] WHERE [Name] = 'Welder' AND [CompanyID] = 13"));
             Assert.True(repoWork.CreateOrUpdateRecords(works, project));
             int general = Convert.ToInt32(db.Value("SELECT [ID] FROM [Discipline] WHERE [Name] = 'General' AND [CompanyID] = 13"));
-            Assert.Equal($"Hull plan||||0|{general}|Hull plan||VD-101|2|01.12.2026||{crane}|True|A-7;" +
-                $"Deck plan||||0|{general}|Deck plan|||0.5|||||", Saved(project));
+            Assert.Equal($"Hull plan||||{hull}|{general}|Hull plan||VD-101|2|01.12.2026||{crane}|True|A-7;" +
+                $"Deck plan||||{hull}|{general}|Deck plan|||0.5|||||", Saved(project));
         }
 
         [Theory]

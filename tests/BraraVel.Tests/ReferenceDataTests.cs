@@ -158,6 +158,11 @@ namespace BraraVel.Tests
             string message;
             Assert.False(repoResource.deleteResourceIfEmpty(2, out message));
             Assert.Equal("Resource not found.", message);
+            // Ali is still a work's resource: the foreign key refuses the delete.
+            rows("Folder", "[ID], [Name], [CompanyID]", new object[] { 1, "Concept", 1 });
+            work(1, 1, 0, 1);
+            db.Execute("scheduleClient", "UPDATE [Work] SET [ResourceID] = 3");
+            Assert.Throws<System.Data.Entity.Infrastructure.DbUpdateException>(() => repoResource.deleteResourceIfEmpty(3, out message));
             Assert.True(repoResource.deleteResourceIfEmpty(1, out message));
             Assert.Equal("", message);
             Assert.Equal(new[] { "Ali" }, repoResource.getAllRecords().Select(r => r.Name));
