@@ -14,8 +14,9 @@ namespace BraraVel.DataAccessLayer
     {
         /// <summary>
         /// Adds a Pending WeightInfo on the yacht linked to the project for each given
-        /// ProjectEquipment row, and an EquipmentLink from the row to it. A project without a
-        /// linked yacht is left alone.
+        /// ProjectEquipment row, and an EquipmentLink from the row to it; a row whose item and
+        /// brand match a WeightInfo already on that yacht is linked to it instead (adopted, as the
+        /// help topic "analytics-sync" says). A project without a linked yacht is left alone.
         /// </summary>
         internal static void PushNewSchedulerItemsToAnalytics(int schedulerProjectId, List<int> projectEquipmentIds)
         {
@@ -29,9 +30,16 @@ namespace BraraVel.DataAccessLayer
                 {
                     var rows = x.ProjectEquipment.Where(pe => projectEquipmentIds.Contains(pe.ID)).ToList();
                     var subCategories = analytics.SubCategory.ToList();
+                    var yachtItems = analytics.WeightInfo.Where(w => w.YachtID == link.WeightID.Value).ToList();
                     var items = new List<WeightInfo>();
                     foreach (var pe in rows)
                     {
+                        var existing = yachtItems.FirstOrDefault(w => w.Item == pe.Equipment.GeneralDescription && w.Brand == pe.Equipment.Brand);
+                        if (existing != null)
+                        {
+                            items.Add(existing);
+                            continue;
+                        }
                         double? unitWeight = ParseWeight(pe.Equipment.Weight);
                         items.Add(analytics.WeightInfo.Add(new WeightInfo
                         {

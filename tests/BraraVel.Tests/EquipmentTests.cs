@@ -146,6 +146,19 @@ namespace BraraVel.Tests
         }
 
         [Fact]
+        public void ANewSchedulerRowMatchingAnItemOnTheLinkedYachtIsLinkedToItNotAddedAgain()
+        {
+            db.Execute("scheduleClient", "INSERT INTO [ProjectLink] ([SchedulerID], [WeightID]) VALUES (@p0, 7)", alpha);
+            const string insert = "INSERT INTO [WeightInfo] ([YachtID], [Weight], [LCG], [TCG], [VCG], [Item], [Brand], [Status]) VALUES (@p0, 0, 0, 0, 0, 'Pump', @p1, 'Accepted')";
+            Add("analytics", insert, 8, "X");
+            Add("analytics", insert, 7, "Y");
+            int accepted = Add("analytics", insert, 7, "X");
+            Assert.Equal((0, "", 1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = pump, ProjectID = alpha } }));
+            Assert.Equal(3, Count("analytics", "[WeightInfo]"));
+            Assert.Equal(accepted, repoEquipment.GetLinkedWeightIds(new List<int> { repoEquipment.GetProjectEquipmentByEquipmentID(pump, alpha).ID }).Values.Single());
+        }
+
+        [Fact]
         public void NewRowsOfAnUnlinkedProjectStayInTheScheduler()
         {
             Assert.Equal((0, "", 1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = pump, ProjectID = alpha } }));
