@@ -7,8 +7,9 @@ namespace BraraVel.DataAccessLayer
 {
     /// <summary>
     /// Keeps project equipment in step with ValvivelAnalytics: new scheduler rows go up as Pending
-    /// weight items on the linked yacht, and catalog edits are mirrored to the linked items. Best
-    /// effort: an Analytics outage never blocks the scheduler save that came before.
+    /// weight items on the linked yacht, and catalog edits are mirrored to the linked items. Both
+    /// run after the scheduler save, which an Analytics outage never undoes: a failed push is
+    /// thrown to the caller, a failed mirror is shown to the user.
     /// </summary>
     internal static class repoEquipmentSync
     {
@@ -20,52 +21,45 @@ namespace BraraVel.DataAccessLayer
         /// </summary>
         internal static void PushNewSchedulerItemsToAnalytics(int schedulerProjectId, List<int> projectEquipmentIds)
         {
-            try
-            {
-                var link = repoProjectLink.GetLinkForProject(schedulerProjectId);
-                if (link == null || !link.WeightID.HasValue) return;
+            var link = repoProjectLink.GetLinkForProject(schedulerProjectId);
+            if (link == null || !link.WeightID.HasValue) return;
 
-                using (var x = new scheduleClientEntities())
-                using (var analytics = new analyticsEntities())
+            using (var x = new scheduleClientEntities())
+            using (var analytics = new analyticsEntities())
+            {
+                var rows = x.ProjectEquipment.Where(pe => projectEquipmentIds.Contains(pe.ID)).ToList();
+                var subCategories = analytics.SubCategory.ToList();
+                var yachtItems = analytics.WeightInfo.Where(w => w.YachtID == link.WeightID.Value).ToList();
+                var items = new List<WeightInfo>();
+                foreach (var pe in rows)
                 {
-                    var rows = x.ProjectEquipment.Where(pe => projectEquipmentIds.Contains(pe.ID)).ToList();
-                    var subCategories = analytics.SubCategory.ToList();
-                    var yachtItems = analytics.WeightInfo.Where(w => w.YachtID == link.WeightID.Value).ToList();
-                    var items = new List<WeightInfo>();
-                    foreach (var pe in rows)
+                    var existing = yachtItems.FirstOrDefault(w => w.Item == pe.Equipment.GeneralDescription && w.Brand == pe.Equipment.Brand);
+                    if (existing != null)
                     {
-                        var existing = yachtItems.FirstOrDefault(w => w.Item == pe.Equipment.GeneralDescription && w.Brand == pe.Equipment.Brand);
-                        if (existing != null)
-                        {
-                            items.Add(existing);
-                            continue;
-                        }
-                        double? unitWeight = ParseWeight(pe.Equipment.Weight);
-                        items.Add(analytics.WeightInfo.Add(new WeightInfo
-                        {
-                            YachtID = link.WeightID.Value,
-                            Item = pe.Equipment.GeneralDescription,
-                            Brand = pe.Equipment.Brand,
-                            Category = pe.Equipment.EquipmentSystem.Name,
-                            SubCategoryID = SubCategoryId(subCategories, x.EquipmentSubCategory.Find(pe.Equipment.EquipmentSubCategoryID)?.Name),
-                            Location = pe.Position,
-                            Quantity = pe.Quantity,
-                            UnitWeight = unitWeight,
-                            Weight = (unitWeight ?? 0) * pe.Quantity,
-                            Status = "Pending",
-                            LastEdit = DateTime.Now
-                        }));
+                        items.Add(existing);
+                        continue;
                     }
-                    analytics.SaveChanges();
-
-                    for (int i = 0; i < rows.Count; i++)
-                        x.EquipmentLink.Add(new EquipmentLink { SchedulerID = rows[i].ID, WeightID = items[i].ID });
-                    x.SaveChanges();
+                    double? unitWeight = ParseWeight(pe.Equipment.Weight);
+                    items.Add(analytics.WeightInfo.Add(new WeightInfo
+                    {
+                        YachtID = link.WeightID.Value,
+                        Item = pe.Equipment.GeneralDescription,
+                        Brand = pe.Equipment.Brand,
+                        Category = pe.Equipment.EquipmentSystem.Name,
+                        SubCategoryID = SubCategoryId(subCategories, x.EquipmentSubCategory.Find(pe.Equipment.EquipmentSubCategoryID)?.Name),
+                        Location = pe.Position,
+                        Quantity = pe.Quantity,
+                        UnitWeight = unitWeight,
+                        Weight = (unitWeight ?? 0) * pe.Quantity,
+                        Status = "Pending",
+                        LastEdit = DateTime.Now
+                    }));
                 }
-            }
-            catch
-            {
-                // Best effort: the scheduler rows are already saved.
+                analytics.SaveChanges();
+
+                for (int i = 0; i < rows.Count; i++)
+                    x.EquipmentLink.Add(new EquipmentLink { SchedulerID = rows[i].ID, WeightID = items[i].ID });
+                x.SaveChanges();
             }
         }
 
@@ -101,9 +95,10 @@ namespace BraraVel.DataAccessLayer
                     analytics.SaveChanges();
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                // Best effort: the scheduler edit is already saved.
+                BraraVel.Logic.Handlers.csLogHandler.msb(
+                    "Equipment details saved, but the linked Analytics item(s) could not be updated: " + (ex.InnerException?.Message ?? ex.Message), false);
             }
         }
 

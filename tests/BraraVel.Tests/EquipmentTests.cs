@@ -175,9 +175,11 @@ namespace BraraVel.Tests
             int fan = Add("scheduleClient", "INSERT INTO [Equipment] ([EquipmentSystemID], [CompanyID], [GeneralDescription]) VALUES (@p0, 1, 'Fan')", deck);
             AnalyticsOutage();
 
-            Assert.Equal((0, "", 1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = fan, ProjectID = alpha, Position = "Aft" } }));
+            // The failed push is reported (-1) and the failed mirror shown; the scheduler side stays saved.
+            Assert.Equal((-1, "", -1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = fan, ProjectID = alpha, Position = "Aft" } }));
             Assert.Equal(1, Count("scheduleClient", "[EquipmentLink]"));
-            repoEquipment.equipmentUpdateAndSync(new List<repoEquipment.EquipmentEditInfo> { new repoEquipment.EquipmentEditInfo { ProjectEquipmentId = row, Equipment = new Equipment { ID = pump, GeneralDescription = "Bilge pump" } } });
+            var mirror = Dialogs.Answer("OK", () => repoEquipment.equipmentUpdateAndSync(new List<repoEquipment.EquipmentEditInfo> { new repoEquipment.EquipmentEditInfo { ProjectEquipmentId = row, Equipment = new Equipment { ID = pump, GeneralDescription = "Bilge pump" } } }));
+            Assert.Contains(mirror, s => s.StartsWith("Equipment details saved, but the linked Analytics item(s) could not be updated: "));
             Assert.Equal("Bilge pump", repoEquipment.getEquipmentsById(pump).GeneralDescription);
             Assert.Empty(repoEquipment.GetLinkedWeightItemNames(new List<int> { 3 }));
             Assert.Empty(repoProjectLink.GetCompanyYachts());
