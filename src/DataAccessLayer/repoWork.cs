@@ -863,7 +863,8 @@ namespace BraraVel.DataAccessLayer
             using (var db = new scheduleClientEntities())
             {
                 // Folders are matched by name among the company's own, as the disciplines are. An
-                // unknown folder name leaves FolderID 0.
+                // unknown folder name gives FolderID 0, which the foreign key on Work.FolderID
+                // rejects at the save, so the whole import fails.
                 var folders = db.Folder.Where(r => r.CompanyID == csAppConfig.CompanyID).ToList();
                 var disciplines = db.Discipline.Where(r => r.CompanyID == csAppConfig.CompanyID).ToList();
 

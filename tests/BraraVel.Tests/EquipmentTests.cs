@@ -103,12 +103,12 @@ namespace BraraVel.Tests
             Assert.Equal(new[] { "Fan", "Pump", "Valve" }, repoEquipment.getAllEquipments().Select(e => e.GeneralDescription));
             Assert.Equal("M2", repoEquipment.getEquipmentsById(pump).Model);
 
-            // Project rows of deleted equipment go too; their links stay.
+            // Project rows of deleted equipment go too, with their links.
             Link(Row(alpha, fan), 1);
             repoEquipment.deleteEquipmentRecords(new List<int> { fan });
             Assert.Null(repoEquipment.getEquipmentsById(fan));
             Assert.Equal(0, Count("scheduleClient", "[ProjectEquipment]"));
-            Assert.Equal(1, Count("scheduleClient", "[EquipmentLink]"));
+            Assert.Equal(0, Count("scheduleClient", "[EquipmentLink]"));
         }
 
         [Fact]
@@ -146,6 +146,19 @@ namespace BraraVel.Tests
         }
 
         [Fact]
+        public void ANewSchedulerRowMatchingAnItemOnTheLinkedYachtIsLinkedToItNotAddedAgain()
+        {
+            db.Execute("scheduleClient", "INSERT INTO [ProjectLink] ([SchedulerID], [WeightID]) VALUES (@p0, 7)", alpha);
+            const string insert = "INSERT INTO [WeightInfo] ([YachtID], [Weight], [LCG], [TCG], [VCG], [Item], [Brand], [Status]) VALUES (@p0, 0, 0, 0, 0, 'Pump', @p1, 'Accepted')";
+            Add("analytics", insert, 8, "X");
+            Add("analytics", insert, 7, "Y");
+            int accepted = Add("analytics", insert, 7, "X");
+            Assert.Equal((0, "", 1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = pump, ProjectID = alpha } }));
+            Assert.Equal(3, Count("analytics", "[WeightInfo]"));
+            Assert.Equal(accepted, repoEquipment.GetLinkedWeightIds(new List<int> { repoEquipment.GetProjectEquipmentByEquipmentID(pump, alpha).ID }).Values.Single());
+        }
+
+        [Fact]
         public void NewRowsOfAnUnlinkedProjectStayInTheScheduler()
         {
             Assert.Equal((0, "", 1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = pump, ProjectID = alpha } }));
@@ -162,9 +175,11 @@ namespace BraraVel.Tests
             int fan = Add("scheduleClient", "INSERT INTO [Equipment] ([EquipmentSystemID], [CompanyID], [GeneralDescription]) VALUES (@p0, 1, 'Fan')", deck);
             AnalyticsOutage();
 
-            Assert.Equal((0, "", 1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = fan, ProjectID = alpha, Position = "Aft" } }));
+            // The failed push is reported (-1) and the failed mirror shown; the scheduler side stays saved.
+            Assert.Equal((-1, "", -1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = fan, ProjectID = alpha, Position = "Aft" } }));
             Assert.Equal(1, Count("scheduleClient", "[EquipmentLink]"));
-            repoEquipment.equipmentUpdateAndSync(new List<repoEquipment.EquipmentEditInfo> { new repoEquipment.EquipmentEditInfo { ProjectEquipmentId = row, Equipment = new Equipment { ID = pump, GeneralDescription = "Bilge pump" } } });
+            var mirror = Dialogs.Answer("OK", () => repoEquipment.equipmentUpdateAndSync(new List<repoEquipment.EquipmentEditInfo> { new repoEquipment.EquipmentEditInfo { ProjectEquipmentId = row, Equipment = new Equipment { ID = pump, GeneralDescription = "Bilge pump" } } }));
+            Assert.Contains(mirror, s => s.StartsWith("Equipment details saved, but the linked Analytics item(s) could not be updated: "));
             Assert.Equal("Bilge pump", repoEquipment.getEquipmentsById(pump).GeneralDescription);
             Assert.Empty(repoEquipment.GetLinkedWeightItemNames(new List<int> { 3 }));
             Assert.Empty(repoProjectLink.GetCompanyYachts());
