@@ -197,7 +197,8 @@ CREATE TABLE [Equipment] (
   [Notes] nvarchar,
   [CompanyID] integer NOT NULL,
   [GeneralDescription] nvarchar,
-  [EquipmentSubCategoryID] integer REFERENCES [EquipmentSubCategory] ([ID]),
+  -- Checked at commit: the model has no association here, so EF can't order a system's deletes by it.
+  [EquipmentSubCategoryID] integer REFERENCES [EquipmentSubCategory] ([ID]) DEFERRABLE INITIALLY DEFERRED,
   [Watertightness] nvarchar,
   [ClearOpeningHxB] nvarchar,
   [CutoutHxB] nvarchar,

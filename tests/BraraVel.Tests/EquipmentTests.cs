@@ -77,7 +77,8 @@ namespace BraraVel.Tests
         [Fact]
         public void DeletingASystemTakesItsSubCategoriesCatalogProjectRowsAndLinks()
         {
-            db.Execute("scheduleClient", "INSERT INTO [EquipmentSubCategory] ([Name], [EquipmentSystemID]) VALUES ('Aft', @p0)", deck);
+            int aftId = Add("scheduleClient", "INSERT INTO [EquipmentSubCategory] ([Name], [EquipmentSystemID]) VALUES ('Aft', @p0)", deck);
+            db.Execute("scheduleClient", "UPDATE [Equipment] SET [EquipmentSubCategoryID] = @p0", aftId);
             Link(Row(alpha, pump), Item("Pump"));
             repoEquipment.deleteEquipmentSystemRecords(new List<int> { deck });
             foreach (string table in new[] { "EquipmentSystem", "EquipmentSubCategory", "Equipment", "ProjectEquipment", "EquipmentLink" })
