@@ -31,7 +31,6 @@ namespace BraraVel
 
             if (!csStartupConfig.checkLicense())
             {
-                // Main ends after the version check below; no Application.Exit(), which under Mono closed its prompt at once.
                 csLogHandler.msb("License duration is ended!", false);
             }
             else
