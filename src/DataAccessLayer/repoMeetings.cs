@@ -88,7 +88,7 @@ namespace BraraVel.DataAccessLayer
         }
 
         /// <summary>
-        /// Returns (some duplicate was skipped, some Action note had no responsible). Valid notes
+        /// Returns (some duplicate was skipped, some Action note had no responsible user). Valid notes
         /// are still saved when others are skipped.
         /// </summary>
         internal static (bool, bool) createMeetingNote(List<MeetingNote> notes, int projectId)
@@ -99,12 +99,13 @@ namespace BraraVel.DataAccessLayer
                 bool userNotFound = false;
                 foreach (var note in notes)
                 {
-                    // Responsible is matched to a user name ignoring case, and the stored value
-                    // becomes the user's own spelling. A name with no match becomes null.
-                    var name = db.User.Where(r => r.Name.ToLower() == note.Responsible.ToLower())
+                    // Responsible is matched to a user name of the company ignoring case, and the
+                    // stored value becomes the user's own spelling. A name with no match, or none,
+                    // becomes null.
+                    var name = db.User.Where(r => r.Name.ToLower() == (note.Responsible ?? "").ToLower() && r.CompanyID == csAppConfig.CompanyID)
                         .Select(r => r.Name)
                         .FirstOrDefault();
-                    if (note.Type == "Action" && string.IsNullOrEmpty(note.Responsible))
+                    if (note.Type == "Action" && string.IsNullOrEmpty(name))
                     {
                         userNotFound = true;
                         continue;
@@ -126,7 +127,8 @@ namespace BraraVel.DataAccessLayer
 
         /// <summary>
         /// Adds the note and also a pending assignment for the responsible user, unless one with
-        /// the same text already exists in the project.
+        /// the same text already exists in the project. A responsible who is no user of the company
+        /// gives Failed, and nothing is saved.
         /// </summary>
         internal static csEnum.DatabaseRecordCreateResult createMeetingNote(string text, string type, string responsible, int meetingId, DateTime date, int projectId)
         {
@@ -145,7 +147,11 @@ namespace BraraVel.DataAccessLayer
                     DueDate = date.Date
                 });
                 // An unknown name gives an id of 0, because FirstOrDefault on an int returns 0.
-                int assignedToId = db.User.Where(r => r.Name.ToLower() == responsible.ToLower()).Select(r => r.ID).FirstOrDefault();
+                int assignedToId = db.User.Where(r => r.Name.ToLower() == responsible.ToLower() && r.CompanyID == csAppConfig.CompanyID).Select(r => r.ID).FirstOrDefault();
+                if (assignedToId == 0)
+                {
+                    return csEnum.DatabaseRecordCreateResult.Failed;
+                }
                 var existingAssignment = db.Assignment
                    .FirstOrDefault(a => a.AssignedToID == assignedToId && a.ProjectID == projectId && a.WorkName == text);
 
@@ -200,11 +206,18 @@ namespace BraraVel.DataAccessLayer
                             }
                             else
                             {
-                                // An Action note whose assignment already exists is rejected
-                                // completely, and the note itself is not inserted either.
+                                // An Action note whose assignment already exists, or whose
+                                // responsible is no user of the company, is rejected completely,
+                                // and the note itself is not inserted either.
                                 if (data.Type == "Action")
                                 {
-                                    int assignedToId = db.User.Where(r => r.Name.ToLower() == data.Responsible.ToLower()).Select(r => r.ID).FirstOrDefault();
+                                    int assignedToId = db.User.Where(r => r.Name.ToLower() == (data.Responsible ?? "").ToLower() && r.CompanyID == csAppConfig.CompanyID).Select(r => r.ID).FirstOrDefault();
+                                    if (assignedToId == 0)
+                                    {
+                                        fail++;
+                                        reasons += $"Responsible: \"{data.Responsible}\" of \"{data.Text}\" is not a user.\n---------------------------------------\n";
+                                        continue;
+                                    }
                                     var existingAssignment = db.Assignment
                                        .FirstOrDefault(a => a.AssignedToID == assignedToId && a.ProjectID == projectId && a.WorkName == data.Text);
                                     if (existingAssignment == null)
@@ -275,8 +288,15 @@ namespace BraraVel.DataAccessLayer
                                 fail++;
                                 reasons += $"Meeting Note: \"{note.Text}\" (Type: {note.Type}, Responsible: {note.Responsible}) already exists.\n---------------------------------------\n";
                             }
+                            else if (note.Type == "Action" && !db.User.Any(r => r.Name.ToLower() == (note.Responsible ?? "").ToLower() && r.CompanyID == csAppConfig.CompanyID))
+                            {
+                                fail++;
+                                reasons += $"Responsible: \"{note.Responsible}\" of \"{note.Text}\" is not a user.\n---------------------------------------\n";
+                            }
                             else
                             {
+                                // The assignment of the note is found by its values before this edit.
+                                string previousText = existingRecord.Text, previousType = existingRecord.Type, previousResponsible = existingRecord.Responsible ?? "";
                                 existingRecord.MeetingID = note.MeetingID;
                                 existingRecord.Text = note.Text;
                                 existingRecord.Type = note.Type;
@@ -285,11 +305,13 @@ namespace BraraVel.DataAccessLayer
 
                                 if (note.Type == "Action")
                                 {
-                                    // Unlike the insert paths, this lookup is limited to users of
+                                    // As in the insert paths, this lookup is limited to users of
                                     // the configured company.
                                     int assignedToId = db.User.Where(r => r.Name.ToLower() == note.Responsible.ToLower() && r.CompanyID == csAppConfig.CompanyID).Select(r => r.ID).FirstOrDefault();
+                                    int previousAssignedToId = db.User.Where(r => r.Name.ToLower() == previousResponsible.ToLower() && r.CompanyID == csAppConfig.CompanyID).Select(r => r.ID).FirstOrDefault();
                                     var existingAssignment = db.Assignment
-                                       .FirstOrDefault(a => a.ProjectID == projectId && a.AssignedToID == assignedToId && a.WorkName == note.Text);
+                                       .FirstOrDefault(a => a.ProjectID == projectId && a.AssignedToID == previousAssignedToId && a.WorkName == previousText)
+                                       ?? db.Assignment.FirstOrDefault(a => a.ProjectID == projectId && a.AssignedToID == assignedToId && a.WorkName == note.Text);
 
                                     if (existingAssignment == null)
                                     {
@@ -306,18 +328,20 @@ namespace BraraVel.DataAccessLayer
                                     }
                                     else
                                     {
-                                        // An existing assignment keeps its status, and only its
-                                        // deadline follows the note.
+                                        // An existing assignment keeps its status; its deadline,
+                                        // text and assignee follow the note.
                                         existingAssignment.Deadline = note.DueDate;
+                                        existingAssignment.WorkName = note.Text;
+                                        existingAssignment.AssignedToID = assignedToId;
                                     }
                                 }
-                                else
+                                else if (previousType == "Action")
                                 {
                                     // When a note stops being an Action, the project assignment
-                                    // with the same text is removed, and the note's responsible
+                                    // with its previous text is removed, and the note's responsible
                                     // and due date are cleared. The lookup ignores the assignee.
                                     var existingAssignment = db.Assignment
-                                       .FirstOrDefault(r => r.ProjectID == projectId && r.WorkName == note.Text);
+                                       .FirstOrDefault(r => r.ProjectID == projectId && r.WorkName == previousText);
                                     if (existingAssignment != null)
                                     {
                                         existingRecord.Responsible = "";

@@ -303,16 +303,17 @@ namespace BraraVel.Tests
                 $"{n.Text}|{n.Type}|{n.Responsible}|{n.DueDate}")));
             Assert.All(notes, n => Assert.Equal(meeting, n.MeetingID));
 
-            Assert.Equal((false, false), repoMeetings.createMeetingNote(notes, project));
+            // The Action whose responsible is no user is left out and flagged.
+            Assert.Equal((false, true), repoMeetings.createMeetingNote(notes, project));
             Assert.Equal((false, true), repoAssignment.createAssignments(assignments));
             Assert.Equal($"Fix hatch {ana} Pending", db.Value("SELECT group_concat([WorkName] || ' ' || [AssignedToID] || ' ' || [Status]) FROM [Assignment]"));
-            Assert.Equal(4L, db.Value("SELECT COUNT(*) FROM [MeetingNote]"));
+            Assert.Equal(3L, db.Value("SELECT COUNT(*) FROM [MeetingNote]"));
 
             // The same file again: every note and the assignment are duplicates.
             (assignments, notes) = csExcelHandler.GetAssignmentsFromFile(file, project, meeting);
-            Assert.Equal((true, false), repoMeetings.createMeetingNote(notes, project));
+            Assert.Equal((true, true), repoMeetings.createMeetingNote(notes, project));
             Assert.Equal((true, true), repoAssignment.createAssignments(assignments));
-            Assert.Equal(4L, db.Value("SELECT COUNT(*) FROM [MeetingNote]"));
+            Assert.Equal(3L, db.Value("SELECT COUNT(*) FROM [MeetingNote]"));
             Assert.Equal(1L, db.Value("SELECT COUNT(*) FROM [Assignment]"));
         }
     }

@@ -165,6 +165,48 @@ namespace BraraVel.Tests
         }
 
         [Fact]
+        public void AResponsibleWhoIsNoUserOfTheCompanyGetsNoAssignment()
+        {
+            Add("INSERT INTO [User] ([Name], [Status], [CompanyID]) VALUES ('Ola', 'Engineer', 2)");
+            Assert.Equal(csEnum.DatabaseRecordCreateResult.Failed, repoMeetings.createMeetingNote("Weld", "Action", "Nobody", kickoff, day, alpha));
+            Assert.Equal((false, true), repoMeetings.createMeetingNote(new List<MeetingNote>
+            {
+                new MeetingNote { MeetingID = kickoff, Text = "Paint", Type = "Action", Responsible = "Ola" },
+                new MeetingNote { MeetingID = kickoff, Text = "Memo", Type = "Info", Responsible = null },
+            }, alpha));
+            var (failed, reasons, saved) = repoMeetings.meetingNotesInsertRecs(new List<MeetingNote>
+            {
+                new MeetingNote { MeetingID = kickoff, Text = "Hatch", Type = "Action", Responsible = "Nobody", DueDate = day },
+                new MeetingNote { MeetingID = kickoff, Text = "Deck", Type = "Action", Responsible = "Ana", DueDate = day },
+            }, alpha);
+            Assert.Equal((1, 1), (failed, saved));
+            Assert.Contains("Responsible: \"Nobody\" of \"Hatch\" is not a user.", reasons);
+            int memo = Notes().First(n => n.Text == "Memo").ID;
+            var update = repoMeetings.meetingNotesUpdateRecs(new List<MeetingNote> { new MeetingNote { ID = memo, MeetingID = kickoff, Text = "Memo", Type = "Action", Responsible = "Ola" } }, alpha);
+            Assert.Equal((1, 0), (update.Item1, update.Item3));
+            Assert.Equal(new[] { "Memo", "Deck" }, Notes().Select(n => n.Text));
+            Assert.Equal("Info", Notes().First().Type);
+            Assert.Equal(new[] { (ana, "Deck") }, Assignments().Select(a => (a.AssignedToID.Value, a.WorkName)));
+        }
+
+        [Fact]
+        public void EditingANoteMovesItsOwnAssignmentAndTouchesNoOther()
+        {
+            int bo = Add("INSERT INTO [User] ([Name], [Status], [CompanyID]) VALUES ('Bo', 'Engineer', 1)");
+            int paint = Note(kickoff, "Paint", "Action", "Ana"), memo = Note(kickoff, "Memo", "Info");
+            Assignment("Paint", day);
+            Assignment("Weld", day);
+            var (failed, reasons, saved) = repoMeetings.meetingNotesUpdateRecs(new List<MeetingNote>
+            {
+                new MeetingNote { ID = paint, MeetingID = kickoff, Text = "Paint hull", Type = "Action", Responsible = "Bo", DueDate = day.AddDays(2) },
+                new MeetingNote { ID = memo, MeetingID = kickoff, Text = "Weld", Type = "Info", Responsible = "" },
+            }, alpha);
+            Assert.Equal((0, 2), (failed, saved));
+            Assert.Equal(new[] { (bo, "Paint hull", day.AddDays(2)), (ana, "Weld", day) },
+                         Assignments().Select(a => (a.AssignedToID.Value, a.WorkName, a.Deadline.Value)));
+        }
+
+        [Fact]
         public void MeetingsAreInsertedUpdatedAndDeletedInBatches()
         {
             var (missing, reasons, saved) = repoMeetings.updateMeetingRecords(new List<Meeting>
