@@ -72,7 +72,7 @@ namespace BraraVel.DataAccessLayer
                         {
                             //جستجوی نام رشته ، بازیابی آیدی رشته 
                             int? disciplineId
-                                = db.Discipline.Where(d => d.Name == "All")
+                                = db.Discipline.Where(d => d.Name == "All" && d.CompanyID == csAppConfig.CompanyID)
                                       .Select(d => (int?)d.ID)
                                       .FirstOrDefault();
                             if (disciplineId != null)

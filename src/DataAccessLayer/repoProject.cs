@@ -32,9 +32,8 @@ namespace BraraVel.DataAccessLayer
                 Project projectRec = sce.Project.Where(r => r.CompanyID == csAppConfig.CompanyID && r.ID == projectId)
                                                 .OrderBy(r => r.Name)
                                                 .FirstOrDefault();
-                // Throws NullReferenceException when no project matches, since FirstOrDefault then
-                // yields null.
-                return projectRec.Name;
+                // Null when no project matches.
+                return projectRec?.Name;
             }
         }
 

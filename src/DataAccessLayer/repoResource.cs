@@ -46,7 +46,8 @@ namespace BraraVel.DataAccessLayer
         /// <returns>returns true if deleted, false if not deleted or not found</returns>
         internal static bool deleteResourceIfEmpty(int resourceId, out string message)
         {
-            // The message stays empty on success and is set only when the resource is not found.
+            // The message stays empty on success and is set only when the resource is not found
+            // or still used by a work.
             message = "";
             using(var sce = new scheduleClientEntities())
             {
@@ -58,8 +59,12 @@ namespace BraraVel.DataAccessLayer
                     return false;
                 }
 
-                // The resource is removed without checking whether it is in use; a foreign-key
-                // failure surfaces as an exception.
+                if (sce.Work.Any(w => w.ResourceID == resourceId))
+                {
+                    message = "Resource is in use.";
+                    return false;
+                }
+
                 sce.Resource.Remove(resourceRecord);
                 sce.SaveChanges();
                 return true;

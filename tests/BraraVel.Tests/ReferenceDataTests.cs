@@ -42,7 +42,7 @@ namespace BraraVel.Tests
             Assert.Equal(new[] { "Alpha" }, repoProject.getFinishedRecords().Select(p => p.Name));
             Assert.Equal(new[] { "Bravo", "Charlie" }, repoProject.getUnFinishedRecords().Select(p => p.Name));
             Assert.Equal("Bravo", repoProject.getProjectByProjectId(1));
-            Assert.Throws<NullReferenceException>(() => repoProject.getProjectByProjectId(3));
+            Assert.Null(repoProject.getProjectByProjectId(3));
             csAppConfig.CompanyID = 2;
             Assert.Equal(new[] { "Other" }, repoProject.getAllRecords().Select(p => p.Name));
         }
@@ -117,9 +117,9 @@ namespace BraraVel.Tests
         public void DisciplinesByPhaseCompanyAndUserWithAllGrantedOnceToManagers()
         {
             rows("Folder", "[ID], [Name], [CompanyID]", new object[] { 1, "Design", 1 }, new object[] { 2, "Tender", 1 });
-            rows("Discipline", "[ID], [Name], [CompanyID]", new object[] { 1, "Structure", 1 }, new object[] { 2, "Interior", 1 }, new object[] { 3, "Electric", 1 }, new object[] { 4, "All", 1 }, new object[] { 5, "Naval", 2 });
+            rows("Discipline", "[ID], [Name], [CompanyID]", new object[] { 1, "Structure", 1 }, new object[] { 2, "Interior", 1 }, new object[] { 3, "Electric", 1 }, new object[] { 4, "All", 2 }, new object[] { 5, "Naval", 2 }, new object[] { 6, "All", 1 });
             rows("User", "[ID], [Name], [Status], [CompanyID]", new object[] { 1, "Ada", "Administrator", 1 }, new object[] { 2, "Berk", "DesignManager", 1 }, new object[] { 3, "Can", "Engineer", 1 });
-            rows("UserDiscipline", "[UserID], [DisciplineID]", new object[] { 3, 1 }, new object[] { 3, 2 }, new object[] { 2, 4 });
+            rows("UserDiscipline", "[UserID], [DisciplineID]", new object[] { 3, 1 }, new object[] { 3, 2 }, new object[] { 2, 6 });
             work(1, 1, 1, 1);
             work(2, 1, 2, 1);
             work(3, 1, 1, 1);
@@ -131,7 +131,7 @@ namespace BraraVel.Tests
 
             foreach (int user in new[] { 1, 1, 2, 3, 99 })
                 repoDiscipline.setUserDisciplinesAllForDMandAdmin(user);
-            Assert.Equal(new[] { "All" }, repoDiscipline.getUserDisciplinesName(1));
+            Assert.Equal(new[] { 6 }, repoDiscipline.getUserDisciplinesId(1).Select(d => d.ID));
             Assert.Equal(new[] { "All" }, repoDiscipline.getUserDisciplinesName(2));
             Assert.DoesNotContain("All", repoDiscipline.getUserDisciplinesName(3));
         }
@@ -159,11 +159,12 @@ namespace BraraVel.Tests
             string message;
             Assert.False(repoResource.deleteResourceIfEmpty(2, out message));
             Assert.Equal("Resource not found.", message);
-            // Ali is still a work's resource: the foreign key refuses the delete.
+            // Ali is still a work's resource: it is not deleted.
             rows("Folder", "[ID], [Name], [CompanyID]", new object[] { 1, "Concept", 1 });
             work(1, 1, 0, 1);
             db.Execute("scheduleClient", "UPDATE [Work] SET [ResourceID] = 3");
-            Assert.Throws<System.Data.Entity.Infrastructure.DbUpdateException>(() => repoResource.deleteResourceIfEmpty(3, out message));
+            Assert.False(repoResource.deleteResourceIfEmpty(3, out message));
+            Assert.Equal("Resource is in use.", message);
             Assert.True(repoResource.deleteResourceIfEmpty(1, out message));
             Assert.Equal("", message);
             Assert.Equal(new[] { "Ali" }, repoResource.getAllRecords().Select(r => r.Name));
