@@ -19,8 +19,7 @@ namespace BraraVel.DataAccessLayer
             {
                 var reportRec = sce.QAReport.Where(r => r.ID == reportId).FirstOrDefault();
 
-                // reportRec is null for an unknown reportId, which throws here.
-                if(user== reportRec.UserID)
+                if(reportRec != null && user== reportRec.UserID)
                 {
                     // Items are removed and saved before the report itself, so no item still
                     // points at a deleted report.

@@ -111,7 +111,7 @@ namespace BraraVel.Tests
             Settings.Default.userId = ana;
             Assert.True(repoQAReport.DeleteIfUserMatches(report));
             Assert.Equal((0L, 0L), (Count("QAReport"), Count("QAReportItem")));
-            Assert.Throws<NullReferenceException>(() => repoQAReport.DeleteIfUserMatches(report));
+            Assert.False(repoQAReport.DeleteIfUserMatches(report));
         }
     }
 }
