@@ -256,8 +256,8 @@ namespace BraraVel.DataAccessLayer
         private static List<Assignment> subSortRecs(List<Assignment> recs)
         {
             // Reads Project and Department through navigation properties, so the records must
-            // still be attached to a live context. A record with no Department throws here.
-            return recs.OrderBy(r => r.Project.Name).ThenBy(r => r.Status).ThenBy(r => r.Department.Name).ThenBy(r => r.Priority)
+            // still be attached to a live context. A record with no Department sorts first.
+            return recs.OrderBy(r => r.Project.Name).ThenBy(r => r.Status).ThenBy(r => r.Department?.Name).ThenBy(r => r.Priority)
                 .ThenBy(r => r.WorkName).ToList();
         }
 
@@ -281,7 +281,7 @@ namespace BraraVel.DataAccessLayer
                             && r.WorkID == assignment.WorkID && r.WorkName == assignment.WorkName).FirstOrDefault();
 
                         //Duplicate assignment found, skip processing this record
-                        if (duplicateAssignment != null && duplicateAssignment.AssignedToID != originalRec.AssignedToID)
+                        if (duplicateAssignment != null && originalRec != null && duplicateAssignment.AssignedToID != originalRec.AssignedToID)
                         {
                             duplicateAssignmentsCount++;
                             duplicateAssignments += "Project: " + originalRec.Project.Name + "\nWork: " + assignment.WorkName + "\n" +

@@ -79,6 +79,14 @@ namespace BraraVel.Tests
         }
 
         [Fact]
+        public void AnAssignmentWithNoDepartmentIsListedFirstAmongItsPeers()
+        {
+            int withDepartment = assignment("Pending");
+            int withoutDepartment = WorkRows.Assignment(db, project, 0, null, "From a meeting", anna, boss, null, "Pending");
+            Assert.Equal(new[] { withoutDepartment, withDepartment }, repoAssignment.GetAssignments(project).Select(a => a.ID));
+        }
+
+        [Fact]
         public void TheSortsOrderByTheirOwnKey()
         {
             int zed = WorkRows.User(db, "Zed");
@@ -124,16 +132,18 @@ namespace BraraVel.Tests
         }
 
         [Fact]
-        public void UpdatingAMissingAssignmentIsCountedOrFails()
+        public void UpdatingAMissingAssignmentIsCountedAndShown()
         {
             var missing = data(WorkRows.User(db, "Nobody"));
             missing.ID = 99;
             var seen = Dialogs.Answer("OK", () => Assert.Equal((0, "", 1), repoAssignment.updateRecs(new List<csAssignment> { missing })));
             Assert.Contains("FAILED TO FIND ASSIGNMENT WITH RECORD ID 99! IT MIGHT BE DELETED FROM THE DATABASE!", seen);
 
+            // Also when another assignment matches its assignee and work.
             assignment("Pending");
             missing.AssignedToID = anna;
-            Assert.Equal((-1, "", -1), repoAssignment.updateRecs(new List<csAssignment> { missing }));
+            seen = Dialogs.Answer("OK", () => Assert.Equal((0, "", 1), repoAssignment.updateRecs(new List<csAssignment> { missing })));
+            Assert.Contains("FAILED TO FIND ASSIGNMENT WITH RECORD ID 99! IT MIGHT BE DELETED FROM THE DATABASE!", seen);
         }
 
         [Fact]
