@@ -370,9 +370,11 @@ namespace BraraVel.DataAccessLayer
                         {
                             var selectedProjectEquipment = x.ProjectEquipment.Where(r => r.ID == projectEquipment.ID).FirstOrDefault();
                             var occuredProjectEquipment = x.ProjectEquipment.Where(r => r.EquipmentID == projectEquipment.EquipmentID 
-                                                                                     && r.ProjectID == projectEquipment.ProjectID).FirstOrDefault();
-                            // The duplicate check is on equipment plus project only; the same pair
-                            // with a different ID is reported instead of saved. That branch reads
+                                                                                     && r.ProjectID == projectEquipment.ProjectID
+                                                                                     && (r.PoseNumber ?? "") == (projectEquipment.PoseNumber ?? "")).FirstOrDefault();
+                            // The duplicate check is on equipment, project and pose number (null and
+                            // empty alike, as the import compares them); the same row with a
+                            // different ID is reported instead of saved. That branch reads
                             // Equipment and Project navigation properties, so the incoming object
                             // must have them loaded.
                             if (occuredProjectEquipment != null && occuredProjectEquipment.ID != projectEquipment.ID)
@@ -856,9 +858,8 @@ namespace BraraVel.DataAccessLayer
         internal static string NormalizeCatalogName(string name)
         {
             // Null, empty and whitespace-only input all become "", so such names match each other.
-            // Example: "  Glass/ Ports\tAFT " becomes "glass/ ports aft". Spaces next to
-            // punctuation are kept, so the "Ports/" and "Ports/ " forms still differ after this
-            // step.
+            // Example: "  Glass/ Ports\tAFT " becomes "glass/ports aft". Spaces after a slash are
+            // dropped, so the "Ports/" and "Ports/ " forms match.
             if (string.IsNullOrWhiteSpace(name)) return "";
 
             var sb = new System.Text.StringBuilder(name.Length);
@@ -869,7 +870,7 @@ namespace BraraVel.DataAccessLayer
             {
                 if (char.IsWhiteSpace(ch))
                 {
-                    if (!inWhitespace)
+                    if (!inWhitespace && sb[sb.Length - 1] != '/')
                     {
                         sb.Append(' ');
                         inWhitespace = true;

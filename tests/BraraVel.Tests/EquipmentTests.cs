@@ -160,6 +160,16 @@ namespace BraraVel.Tests
         }
 
         [Fact]
+        public void EditingOneOfTwoRowsOfAnEquipmentUnderOtherPoseNumbersIsSaved()
+        {
+            const string insert = "INSERT INTO [ProjectEquipment] ([EquipmentID], [ProjectID], [Quantity], [HasDrawing], [IsOrdered], [PoseNumber]) VALUES (@p0, @p1, 1, 0, 0, @p2)";
+            Add("scheduleClient", insert, pump, alpha, "P1");
+            int second = Add("scheduleClient", insert, pump, alpha, "P2");
+            Assert.Equal((0, "", 1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { ID = second, EquipmentID = pump, ProjectID = alpha, PoseNumber = "P2", Quantity = 4 } }));
+            Assert.Equal(new[] { 1, 4 }, repoEquipment.getAllProjectEquipmentByProjectId(alpha).OrderBy(r => r.ID).Select(r => r.Quantity));
+        }
+
+        [Fact]
         public void NewRowsOfAnUnlinkedProjectStayInTheScheduler()
         {
             Assert.Equal((0, "", 1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = pump, ProjectID = alpha } }));
@@ -246,7 +256,7 @@ namespace BraraVel.Tests
         [Fact]
         public void CatalogNamesAreComparedWithoutCaseOrRunsOfWhitespace()
         {
-            Assert.Equal("glass/ ports aft", repoEquipment.NormalizeCatalogName("  Glass/ Ports\t AFT "));
+            Assert.Equal("glass/ports aft", repoEquipment.NormalizeCatalogName("  Glass/ Ports\t AFT "));
             Assert.Equal("", repoEquipment.NormalizeCatalogName(" \t"));
             Assert.Equal("", repoEquipment.NormalizeCatalogName(null));
         }
