@@ -55,11 +55,12 @@ namespace BraraVel
         private static Color ClrMuted    => AppTheme.TextMuted;
         private static Color ClrAccent   => AppTheme.Accent;
         // The TOC is one continuous list - no boxes or stripes between rows, just a hairline
-        // divider; that clean list is the whole feel of the left pane.
-        private static readonly Color ClrRowHover  = Color.FromArgb(244, 246, 250);
-        private static readonly Color ClrRowSelect = Color.FromArgb(226, 243, 243);
+        // divider; that clean list is the whole feel of the left pane. The fills follow the
+        // theme, as the text drawn on them does; the selection is a faint accent over the card.
+        private static Color ClrRowHover  => AppTheme.PageBg;
+        private static Color ClrRowSelect => Color.FromArgb(30, AppTheme.Accent);
         // --- custom tree renderer state ---
-        private static readonly Color ClrToolbar2   = Color.FromArgb(248, 249, 252);
+        private static Color ClrToolbar2   => AppTheme.PageBg;
         private readonly Font _fCatNode        = new Font("Segoe UI", 8f, FontStyle.Bold);
         private readonly Font _fTopicNode      = new Font("Segoe UI", 9f, FontStyle.Regular);
         private readonly Font _fTopicNodeSel   = new Font("Segoe UI", 9f, FontStyle.Bold);

@@ -150,6 +150,19 @@ namespace BraraVel.Tests
             }
             finally { AppTheme.SetMode(true); }
         }
+
+        [Fact]
+        public void InTheDarkThemeTheSearchTextStandsOutFromItsBox()
+        {
+            AppTheme.SetMode(false);
+            try
+            {
+                FormHelp.ShowHelp();
+                TextBox search = Find<TextBox>();
+                Assert.True(Math.Abs(search.ForeColor.GetBrightness() - search.BackColor.GetBrightness()) > 0.5f);
+            }
+            finally { AppTheme.SetMode(true); }
+        }
     }
 
     public class HelpContentTests
