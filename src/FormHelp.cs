@@ -206,6 +206,12 @@ namespace BraraVel
             tvTopics.MouseLeave += (s, e) => SetHoverNode(null);
             tvTopics.AfterExpand += (s, e) => tvTopics.Invalidate();
             tvTopics.AfterCollapse += (s, e) => tvTopics.Invalidate();
+            // The Expand all / Collapse all label follows the sections' state, whether a rebuild,
+            // a click on a section or the button itself opened or closed them.
+            TreeViewEventHandler relabel = (s, e) => btnExpand.Text =
+                tvTopics.Nodes.Cast<TreeNode>().Any(n => !n.IsExpanded) ? "Expand all" : "Collapse all";
+            tvTopics.AfterExpand += relabel;
+            tvTopics.AfterCollapse += relabel;
             pnlTreeHost.Controls.Add(tvTopics);
 
             pnlLeftHead = new Panel { Dock = DockStyle.Top, Height = 74, Padding = new Padding(12, 12, 12, 0) };
