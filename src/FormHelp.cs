@@ -533,6 +533,9 @@ namespace BraraVel
             string id = e.Node != null ? e.Node.Tag as string : null;
             if (!string.IsNullOrEmpty(id))
                 Navigate(id, true);
+            // Navigate focuses the viewer; arrow-key browsing keeps the focus in the tree.
+            if (e.Action == TreeViewAction.ByKeyboard)
+                tvTopics.Focus();
         }
 
         private void SelectNodeFor(string topicId)
