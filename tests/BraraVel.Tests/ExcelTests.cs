@@ -287,6 +287,14 @@ namespace BraraVel.Tests
         }
 
         [Fact]
+        public void AnEmptySheetGivesNoAssignmentsAndNoNotes()
+        {
+            var (assignments, notes) = csExcelHandler.GetAssignmentsFromFile(Book(), WorkRows.Project(db, "Alpha"), 1);
+            Assert.Empty(assignments);
+            Assert.Empty(notes);
+        }
+
+        [Fact]
         public void MeetingRowsBecomeNotesAndActionRowsAssignments()
         {
             int project = WorkRows.Project(db, "Alpha"), ana = WorkRows.User(db, "Ana");

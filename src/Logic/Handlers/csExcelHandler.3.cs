@@ -39,8 +39,8 @@ namespace BraraVel.Logic.Handlers
                 usedRange = worksheet.UsedRange;
                 // Searching backwards by rows for any value finds the last row that holds data.
                 // This ignores trailing rows that are only formatted, which UsedRange would still
-                // include.
-                lastRow = worksheet.Cells.Find("*", Missing.Value, Missing.Value, Missing.Value, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, false, Missing.Value, Missing.Value).Row;
+                // include. On a sheet with no values Find gives null, so no row is read.
+                lastRow = worksheet.Cells.Find("*", Missing.Value, Missing.Value, Missing.Value, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, false, Missing.Value, Missing.Value)?.Row ?? 0;
                 works = new List<csWork>();
 
 
@@ -171,7 +171,7 @@ namespace BraraVel.Logic.Handlers
                 wb = xlapp.Workbooks.Open(filePath, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
                 worksheet = (_Worksheet)wb.Sheets[1];
                 usedRange = worksheet.UsedRange;
-                lastRow = worksheet.Cells.Find("*", Missing.Value, Missing.Value, Missing.Value, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, false, Missing.Value, Missing.Value).Row;
+                lastRow = worksheet.Cells.Find("*", Missing.Value, Missing.Value, Missing.Value, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, false, Missing.Value, Missing.Value)?.Row ?? 0;
                 works = new List<csWork>();
 
 

@@ -18,9 +18,9 @@ namespace BraraVel.Logic.Handlers
 
             // Searching backwards by rows for any value gives the last row that has content, so
             // trailing formatted but empty rows are not read. On a sheet with no values, Find
-            // returns null and reading Row throws.
+            // returns null and no row is read.
             int rowCount = worksheet.Cells.Find("*", Type.Missing, Type.Missing, Type.Missing,
-                Excel.XlSearchOrder.xlByRows, Excel.XlSearchDirection.xlPrevious, false, Type.Missing, Type.Missing).Row;
+                Excel.XlSearchOrder.xlByRows, Excel.XlSearchDirection.xlPrevious, false, Type.Missing, Type.Missing)?.Row ?? 0;
 
             // DB State Loading
             var dbEquipments = repoEquipment.getAllEquipments();

@@ -37,7 +37,7 @@ namespace BraraVel.Logic.Handlers
 
             // Searching backwards by rows from the start for any value ("*") finds the last row
             // that actually holds a value. UsedRange can also count rows that are formatted but
-            // empty.
+            // empty. On a sheet with no values Find gives null, so no row is read.
             int lastUsedRow =
                 ws.Cells.Find(
                     "*",
@@ -49,7 +49,7 @@ namespace BraraVel.Logic.Handlers
                     false,
                     System.Reflection.Missing.Value,
                     System.Reflection.Missing.Value
-                ).Row;
+                )?.Row ?? 0;
 
             List<Logic.Objects.csAssignment> assignments = new List<Logic.Objects.csAssignment>();
             List<MeetingNote> notes = new List<MeetingNote>();
