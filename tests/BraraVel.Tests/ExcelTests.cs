@@ -287,6 +287,20 @@ namespace BraraVel.Tests
         }
 
         [Fact]
+        public void AnEquipmentsSubCategoryIsTakenFromItsOwnSystem()
+        {
+            int deck = db.Insert("scheduleClient", "INSERT INTO [EquipmentSystem] ([Name], [CompanyID]) VALUES ('Deck', 1)");
+            int hull = db.Insert("scheduleClient", "INSERT INTO [EquipmentSystem] ([Name], [CompanyID]) VALUES ('Hull', 1)");
+            db.Insert("scheduleClient", "INSERT INTO [EquipmentSubCategory] ([Name], [EquipmentSystemID]) VALUES ('Fwd', @p0)", deck);
+            int hullFwd = db.Insert("scheduleClient", "INSERT INTO [EquipmentSubCategory] ([Name], [EquipmentSystemID]) VALUES ('Fwd', @p0)", hull);
+            string file = Book(Enumerable.Repeat<object>("Head", 6).ToArray(), new object[] { "Hull", "Fwd", "P1", "Hatch", "Bow", 1 });
+
+            var (equipment, _, _, _) = csExcelHandler.GetEquipmentFromFile(file, 1, WorkRows.Project(db, "Alpha"));
+
+            Assert.Equal($"Hatch {hull} {hullFwd}", string.Join("|", equipment.Select(e => $"{e.GeneralDescription} {e.EquipmentSystemID} {e.EquipmentSubCategoryID}")));
+        }
+
+        [Fact]
         public void AnEmptySheetGivesNoAssignmentsAndNoNotes()
         {
             var (assignments, notes) = csExcelHandler.GetAssignmentsFromFile(Book(), WorkRows.Project(db, "Alpha"), 1);

@@ -74,13 +74,12 @@ namespace BraraVel.Logic.Handlers
                     dbSystems.Add(dbSystem);
                 }
 
-                // 2. Resolve SubCategory (In-Memory)
-                var dbSubCategory = dbSubCategories.FirstOrDefault(sc => sc.Name?.ToLower() == subCategory.ToLower());
+                // 2. Resolve SubCategory (In-Memory), among the resolved system's own
+                var dbSubCategory = dbSubCategories.FirstOrDefault(sc => sc.EquipmentSystemID == dbSystem.ID && sc.Name?.ToLower() == subCategory.ToLower());
                 if (dbSubCategory == null)
                 {
-                    // A new subcategory is linked to the system resolved for the first row that
-                    // names it; later rows with the same subcategory name under a different
-                    // category reuse it unchanged.
+                    // A new subcategory is linked to the system resolved for its row; the same
+                    // name under a different category becomes a subcategory of that category.
                     dbSubCategory = new EquipmentSubCategory { ID = tempSubId--, Name = subCategory, EquipmentSystemID = dbSystem.ID };
                     dbSubCategories.Add(dbSubCategory);
                 }
