@@ -113,6 +113,20 @@ namespace BraraVel.Tests
         }
 
         [Fact]
+        public void TwoWorksOfOneNameInThePeriodGetATableEach()
+        {
+            Settings.Default.projectReportMetric = "Hours";
+            var works = new List<Work> { new Work { ID = 1, Name = "Hull plan", EstimatedDuration = 2 }, new Work { ID = 2, Name = "Hull plan", EstimatedDuration = 1 } };
+            var selected = new List<csWorkAfford> { new csWorkAfford { WorkID = 1, PersonID = 1, PersonName = "Anna", FolderName = "Hull", Hours = 4 },
+                new csWorkAfford { WorkID = 2, PersonID = 1, PersonName = "Anna", FolderName = "Deck", Hours = 2 } };
+            var data = new csProjectReportData { projectName = "Yacht 1", startDate = first, endDate = last, WorkEmployeePairs = csExcelHandler.ExtractEmployeeWorks(selected, works, new List<WorkAfford>()) };
+
+            Assert.True(csExcelHandler.CreateProjectReport(data, "03.11.2026"));
+            string[] rows = Read(Path.Combine(desktop, "Yacht 1_01.12.2026_14.12.2026_Metric-Hours.xlsx"));
+            Assert.Equal(new[] { "Hull|Hull plan", "Deck|Hull plan (2)" }, rows.Where(r => r.Contains(" plan")).Select(r => string.Join("|", r.Split('|').Take(2))));
+        }
+
+        [Fact]
         public void ThePersonReportListsEachPersonsWorksByProjectThenWorkWithTheGrandTotal()
         {
             csWorkReportItem item(string project, string work, double hours) => new csWorkReportItem

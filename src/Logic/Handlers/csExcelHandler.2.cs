@@ -95,9 +95,9 @@ namespace BraraVel.Logic.Handlers
                         });
                     }
                 }
-                // Dictionary.Add throws on a duplicate key, so two distinct work IDs sharing the
-                // same Name make this throw.
-                results.Add(currentWork.Name, reportItems);
+                // The key is the table's heading; a work whose name an earlier work of the period
+                // already took gets its ID after the name, so each work keeps its own table.
+                results.Add(results.ContainsKey(currentWork.Name) ? $"{currentWork.Name} ({currentWork.ID})" : currentWork.Name, reportItems);
             }
             return results;
         }
