@@ -20,8 +20,8 @@ namespace BraraVel.Logic.Handlers
 
             Application xlapp = null;
             Workbook wb = null;
-            _Worksheet worksheet;
-            Range usedRange;
+            _Worksheet worksheet = null;
+            Range usedRange = null;
             int lastRow;
 
             List<csWork> works = null;
@@ -29,237 +29,239 @@ namespace BraraVel.Logic.Handlers
             csWork work;
             double estimatedDays;
 
-            // Company IDs 13 and 8 use the eleven-column layout with resource and activation
-            // columns. All other companies use the thirteen-column layout.
-            if (csAppConfig.CompanyID == 13 || csAppConfig.CompanyID == 8)
+            try
             {
-                xlapp = new Application();
-                wb = xlapp.Workbooks.Open(filePath, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
-                worksheet = (_Worksheet)wb.Sheets[1];
-                usedRange = worksheet.UsedRange;
-                // Searching backwards by rows for any value finds the last row that holds data.
-                // This ignores trailing rows that are only formatted, which UsedRange would still
-                // include. On a sheet with no values Find gives null, so no row is read.
-                lastRow = worksheet.Cells.Find("*", Missing.Value, Missing.Value, Missing.Value, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, false, Missing.Value, Missing.Value)?.Row ?? 0;
-                works = new List<csWork>();
-
-
-                // The loop starts at row 2 because row 1 holds the column headers. Cell indexes
-                // are counted from the top-left cell of the used range, so the column layout
-                // assumes the data starts in column A.
-                for (i = 2; i <= lastRow; i++)
+                // Company IDs 13 and 8 use the eleven-column layout with resource and activation
+                // columns. All other companies use the thirteen-column layout.
+                if (csAppConfig.CompanyID == 13 || csAppConfig.CompanyID == 8)
                 {
-                    work = new csWork();
+                    xlapp = new Application();
+                    wb = xlapp.Workbooks.Open(filePath, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+                    worksheet = (_Worksheet)wb.Sheets[1];
+                    usedRange = worksheet.UsedRange;
+                    // Searching backwards by rows for any value finds the last row that holds data.
+                    // This ignores trailing rows that are only formatted, which UsedRange would still
+                    // include. On a sheet with no values Find gives null, so no row is read.
+                    lastRow = worksheet.Cells.Find("*", Missing.Value, Missing.Value, Missing.Value, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, false, Missing.Value, Missing.Value)?.Row ?? 0;
+                    works = new List<csWork>();
 
-                    if (usedRange.Cells[i, 1] != null && ((Range)usedRange.Cells[i, 1]).Value2 != null)
-                        work.FolderName = ((Range)usedRange.Cells[i, 1]).Value2.ToString();
-                    else
-                        work.FolderName = "";
 
-                    if (usedRange.Cells[i, 2] != null && ((Range)usedRange.Cells[i, 2]).Value2 != null)
-                        work.DisciplineName = ((Range)usedRange.Cells[i, 2]).Value2.ToString();
-                    else
-                        work.DisciplineName = "";
-
-                    if (usedRange.Cells[i, 3] != null && ((Range)usedRange.Cells[i, 3]).Value2 != null)
-                        work.DrawingNo = ((Range)usedRange.Cells[i, 3]).Value2.ToString();
-                    else
-                        work.DrawingNo = "";
-
-                    if (usedRange.Cells[i, 4] != null && ((Range)usedRange.Cells[i, 4]).Value2 != null)
-                        work.Name = ((Range)usedRange.Cells[i, 4]).Value2.ToString();
-                    else
-                        work.Name = "";
-
-                    if (usedRange.Cells[i, 5] != null && ((Range)usedRange.Cells[i, 5]).Value2 != null)
+                    // The loop starts at row 2 because row 1 holds the column headers. Cell indexes
+                    // are counted from the top-left cell of the used range, so the column layout
+                    // assumes the data starts in column A.
+                    for (i = 2; i <= lastRow; i++)
                     {
-                        // The value is converted to text with the invariant culture and parsed
-                        // back with the invariant culture, so a numeric cell such as 2.5 reads the
-                        // same on any machine culture. A text cell holding "2,5" or words throws
-                        // FormatException here.
-                        estimatedDays = double.Parse(Convert.ToString(((Range)usedRange.Cells[i, 5]).Value2, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-                        // The value typed in the sheet is in display units.
-                        // DisplayToDbEstimatedDuration converts it to the unit that is stored.
-                        work.EstimatedDays = csAppConfig.DisplayToDbEstimatedDuration(estimatedDays);
-                    }
-                    else
-                    {
-                        // One empty duration cell drops the whole import. The workbook is closed
-                        // and null is returned, not a partial list, so callers must handle null.
-                        csLogHandler.msb("There is an empty 'Budget(hours)' field!", false);
-                        releaseCOM(usedRange, worksheet, wb, xlapp);
-                        return null;
-                    }
+                        work = new csWork();
 
-                    if ((_temp = ((Range)usedRange.Cells[i, 6]).Value2) != null)
-                        work.StartDate = DateTime.FromOADate(Convert.ToDouble(_temp));
-                    else
-                        work.StartDate = null;
+                        if (usedRange.Cells[i, 1] != null && ((Range)usedRange.Cells[i, 1]).Value2 != null)
+                            work.FolderName = ((Range)usedRange.Cells[i, 1]).Value2.ToString();
+                        else
+                            work.FolderName = "";
 
-                    if ((_temp = ((Range)usedRange.Cells[i, 7]).Value2) != null)
-                        work.EndDate = DateTime.FromOADate(Convert.ToDouble(_temp));
-                    else
-                        work.EndDate = null;
+                        if (usedRange.Cells[i, 2] != null && ((Range)usedRange.Cells[i, 2]).Value2 != null)
+                            work.DisciplineName = ((Range)usedRange.Cells[i, 2]).Value2.ToString();
+                        else
+                            work.DisciplineName = "";
 
-                    if (usedRange.Cells[i, 8] != null && ((Range)usedRange.Cells[i, 8]).Value2 != null)
-                        work.IsCompleted = ((Range)usedRange.Cells[i, 8]).Value2.ToString() == "yes";
-                    else
-                        work.IsCompleted = false;
+                        if (usedRange.Cells[i, 3] != null && ((Range)usedRange.Cells[i, 3]).Value2 != null)
+                            work.DrawingNo = ((Range)usedRange.Cells[i, 3]).Value2.ToString();
+                        else
+                            work.DrawingNo = "";
 
-                    // A missing or whitespace-only name leaves the work without a resource.
-                    var resourceName = ((Range)usedRange.Cells[i, 9])?.Value2?.ToString();
+                        if (usedRange.Cells[i, 4] != null && ((Range)usedRange.Cells[i, 4]).Value2 != null)
+                            work.Name = ((Range)usedRange.Cells[i, 4]).Value2.ToString();
+                        else
+                            work.Name = "";
 
-                    if (string.IsNullOrWhiteSpace(resourceName))
-                    {
-                        work.ResourceId = null;
-                    }
-                    else
-                    {
-                        // Name matching ignores case and skips stored resources whose names are
-                        // blank, so a cell reading "crane" matches a stored "Crane". When more
-                        // than one resource matches, the first one returned by the repository is
-                        // used.
-                        Resource resource = resources.FirstOrDefault(r => !string.IsNullOrWhiteSpace(r.Name) && r.Name.Equals(resourceName, StringComparison.OrdinalIgnoreCase));
-
-                        if (resource == null)
+                        if (usedRange.Cells[i, 5] != null && ((Range)usedRange.Cells[i, 5]).Value2 != null)
                         {
-                            // The new resource is created and the list reloaded, so this row and
-                            // later rows with the same name get it.
-                            repoResource.ResourceCreate(resourceName);
-                            resources = repoResource.getAllRecords();
-                            resource = resources.FirstOrDefault(r => r.Name == resourceName);
+                            // The value is converted to text with the invariant culture and parsed
+                            // back with the invariant culture, so a numeric cell such as 2.5 reads the
+                            // same on any machine culture. A text cell holding "2,5" or words throws
+                            // FormatException here.
+                            estimatedDays = double.Parse(Convert.ToString(((Range)usedRange.Cells[i, 5]).Value2, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+                            // The value typed in the sheet is in display units.
+                            // DisplayToDbEstimatedDuration converts it to the unit that is stored.
+                            work.EstimatedDays = csAppConfig.DisplayToDbEstimatedDuration(estimatedDays);
+                        }
+                        else
+                        {
+                            // One empty duration cell drops the whole import. The workbook is closed
+                            // and null is returned, not a partial list, so callers must handle null.
+                            csLogHandler.msb("There is an empty 'Budget(hours)' field!", false);
+                            return null;
                         }
 
-                        work.ResourceId = resource?.ID;
-                    }
+                        if ((_temp = ((Range)usedRange.Cells[i, 6]).Value2) != null)
+                            work.StartDate = DateTime.FromOADate(Convert.ToDouble(_temp));
+                        else
+                            work.StartDate = null;
 
-                    _temp = ((Range)usedRange.Cells[i, 10])?.Value2;
-                    if (_temp != null)
-                    {
-                        // Unlike the completed column, this value is trimmed and lowercased first.
-                        // "YES" and " No " are accepted, and any other text leaves the started
-                        // state unknown (null) rather than false.
-                        string started = _temp.ToString().Trim().ToLower();
-                        if (started == "yes")
-                            work.IsStarted = true;
-                        else if (started == "no")
-                            work.IsStarted = false;
+                        if ((_temp = ((Range)usedRange.Cells[i, 7]).Value2) != null)
+                            work.EndDate = DateTime.FromOADate(Convert.ToDouble(_temp));
+                        else
+                            work.EndDate = null;
+
+                        if (usedRange.Cells[i, 8] != null && ((Range)usedRange.Cells[i, 8]).Value2 != null)
+                            work.IsCompleted = ((Range)usedRange.Cells[i, 8]).Value2.ToString() == "yes";
+                        else
+                            work.IsCompleted = false;
+
+                        // A missing or whitespace-only name leaves the work without a resource.
+                        var resourceName = ((Range)usedRange.Cells[i, 9])?.Value2?.ToString();
+
+                        if (string.IsNullOrWhiteSpace(resourceName))
+                        {
+                            work.ResourceId = null;
+                        }
+                        else
+                        {
+                            // Name matching ignores case and skips stored resources whose names are
+                            // blank, so a cell reading "crane" matches a stored "Crane". When more
+                            // than one resource matches, the first one returned by the repository is
+                            // used.
+                            Resource resource = resources.FirstOrDefault(r => !string.IsNullOrWhiteSpace(r.Name) && r.Name.Equals(resourceName, StringComparison.OrdinalIgnoreCase));
+
+                            if (resource == null)
+                            {
+                                // The new resource is created and the list reloaded, so this row and
+                                // later rows with the same name get it.
+                                repoResource.ResourceCreate(resourceName);
+                                resources = repoResource.getAllRecords();
+                                resource = resources.FirstOrDefault(r => r.Name == resourceName);
+                            }
+
+                            work.ResourceId = resource?.ID;
+                        }
+
+                        _temp = ((Range)usedRange.Cells[i, 10])?.Value2;
+                        if (_temp != null)
+                        {
+                            // Unlike the completed column, this value is trimmed and lowercased first.
+                            // "YES" and " No " are accepted, and any other text leaves the started
+                            // state unknown (null) rather than false.
+                            string started = _temp.ToString().Trim().ToLower();
+                            if (started == "yes")
+                                work.IsStarted = true;
+                            else if (started == "no")
+                                work.IsStarted = false;
+                            else
+                                work.IsStarted = null;
+                        }
                         else
                             work.IsStarted = null;
+
+                        _temp = ((Range)usedRange.Cells[i, 11])?.Value2;
+                        if (_temp != null)
+                            work.ActivationId = _temp.ToString().Trim();
+                        else
+                            work.ActivationId = "";
+
+
+                        works.Add(work);
                     }
-                    else
-                        work.IsStarted = null;
-
-                    _temp = ((Range)usedRange.Cells[i, 11])?.Value2;
-                    if (_temp != null)
-                        work.ActivationId = _temp.ToString().Trim();
-                    else
-                        work.ActivationId = "";
-
-
-                    works.Add(work);
+                    return works;
                 }
-                // The Excel objects are released on every exit path shown, both here and before
-                // the early returns. This keeps the Excel process from staying open after the
-                // import.
-                releaseCOM(usedRange, worksheet, wb, xlapp);
-                return works;
-            }
-            else
-            {
-                xlapp = new Application();
-                wb = xlapp.Workbooks.Open(filePath, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
-                worksheet = (_Worksheet)wb.Sheets[1];
-                usedRange = worksheet.UsedRange;
-                lastRow = worksheet.Cells.Find("*", Missing.Value, Missing.Value, Missing.Value, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, false, Missing.Value, Missing.Value)?.Row ?? 0;
-                works = new List<csWork>();
-
-
-                for (i = 2; i <= lastRow; i++)
+                else
                 {
-                    work = new csWork();
-
-                    if (usedRange.Cells[i, 1] != null && ((Range)usedRange.Cells[i, 1]).Value2 != null)
-                        work.JDOC = ((Range)usedRange.Cells[i, 1]).Value2.ToString();
-                    else
-                        work.JDOC = "";
-
-                    if (usedRange.Cells[i, 2] != null && ((Range)usedRange.Cells[i, 2]).Value2 != null)
-                        work.WBS = ((Range)usedRange.Cells[i, 2]).Value2.ToString();
-                    else
-                        work.WBS = "";
+                    xlapp = new Application();
+                    wb = xlapp.Workbooks.Open(filePath, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+                    worksheet = (_Worksheet)wb.Sheets[1];
+                    usedRange = worksheet.UsedRange;
+                    lastRow = worksheet.Cells.Find("*", Missing.Value, Missing.Value, Missing.Value, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, false, Missing.Value, Missing.Value)?.Row ?? 0;
+                    works = new List<csWork>();
 
 
-                    if (usedRange.Cells[i, 3] != null && ((Range)usedRange.Cells[i, 3]).Value2 != null)
-                        work.Sheet = ((Range)usedRange.Cells[i, 3]).Value2.ToString();
-                    else
-                        work.Sheet = "";
-
-                    if (usedRange.Cells[i, 4] != null && ((Range)usedRange.Cells[i, 4]).Value2 != null)
-                        work.FolderName = ((Range)usedRange.Cells[i, 4]).Value2.ToString();
-                    else
-                        work.FolderName = "";
-
-                    if (usedRange.Cells[i, 5] != null && ((Range)usedRange.Cells[i, 5]).Value2 != null)
-                        work.DisciplineName = ((Range)usedRange.Cells[i, 5]).Value2.ToString();
-                    else
-                        work.DisciplineName = "";
-
-                    if (usedRange.Cells[i, 6] != null && ((Range)usedRange.Cells[i, 6]).Value2 != null)
-                        work.Title = ((Range)usedRange.Cells[i, 6]).Value2.ToString();
-                    else
-                        work.Title = "";
-
-                    if (usedRange.Cells[i, 7] != null && ((Range)usedRange.Cells[i, 7]).Value2 != null)
-                        work.Subtitle = ((Range)usedRange.Cells[i, 7]).Value2.ToString();
-                    else
-                        work.Subtitle = "";
-
-                    if (usedRange.Cells[i, 8] != null && ((Range)usedRange.Cells[i, 8]).Value2 != null)
-                        work.Name = ((Range)usedRange.Cells[i, 8]).Value2.ToString();
-                    else
-                        work.Name = "";
-
-                    if (usedRange.Cells[i, 9] != null && ((Range)usedRange.Cells[i, 9]).Value2 != null)
-                        work.DrawingNo = ((Range)usedRange.Cells[i, 9]).Value2.ToString();
-                    else
-                        work.DrawingNo = "";
-
-                    // In this layout the duration sits in column 10. As in the other layout, an
-                    // empty cell aborts the import and returns null.
-                    if (usedRange.Cells[i, 10] != null && ((Range)usedRange.Cells[i, 10]).Value2 != null)
+                    for (i = 2; i <= lastRow; i++)
                     {
-                        estimatedDays = double.Parse(Convert.ToString(((Range)usedRange.Cells[i, 10]).Value2, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-                        work.EstimatedDays = csAppConfig.DisplayToDbEstimatedDuration(estimatedDays);
+                        work = new csWork();
+
+                        if (usedRange.Cells[i, 1] != null && ((Range)usedRange.Cells[i, 1]).Value2 != null)
+                            work.JDOC = ((Range)usedRange.Cells[i, 1]).Value2.ToString();
+                        else
+                            work.JDOC = "";
+
+                        if (usedRange.Cells[i, 2] != null && ((Range)usedRange.Cells[i, 2]).Value2 != null)
+                            work.WBS = ((Range)usedRange.Cells[i, 2]).Value2.ToString();
+                        else
+                            work.WBS = "";
+
+
+                        if (usedRange.Cells[i, 3] != null && ((Range)usedRange.Cells[i, 3]).Value2 != null)
+                            work.Sheet = ((Range)usedRange.Cells[i, 3]).Value2.ToString();
+                        else
+                            work.Sheet = "";
+
+                        if (usedRange.Cells[i, 4] != null && ((Range)usedRange.Cells[i, 4]).Value2 != null)
+                            work.FolderName = ((Range)usedRange.Cells[i, 4]).Value2.ToString();
+                        else
+                            work.FolderName = "";
+
+                        if (usedRange.Cells[i, 5] != null && ((Range)usedRange.Cells[i, 5]).Value2 != null)
+                            work.DisciplineName = ((Range)usedRange.Cells[i, 5]).Value2.ToString();
+                        else
+                            work.DisciplineName = "";
+
+                        if (usedRange.Cells[i, 6] != null && ((Range)usedRange.Cells[i, 6]).Value2 != null)
+                            work.Title = ((Range)usedRange.Cells[i, 6]).Value2.ToString();
+                        else
+                            work.Title = "";
+
+                        if (usedRange.Cells[i, 7] != null && ((Range)usedRange.Cells[i, 7]).Value2 != null)
+                            work.Subtitle = ((Range)usedRange.Cells[i, 7]).Value2.ToString();
+                        else
+                            work.Subtitle = "";
+
+                        if (usedRange.Cells[i, 8] != null && ((Range)usedRange.Cells[i, 8]).Value2 != null)
+                            work.Name = ((Range)usedRange.Cells[i, 8]).Value2.ToString();
+                        else
+                            work.Name = "";
+
+                        if (usedRange.Cells[i, 9] != null && ((Range)usedRange.Cells[i, 9]).Value2 != null)
+                            work.DrawingNo = ((Range)usedRange.Cells[i, 9]).Value2.ToString();
+                        else
+                            work.DrawingNo = "";
+
+                        // In this layout the duration sits in column 10. As in the other layout, an
+                        // empty cell aborts the import and returns null.
+                        if (usedRange.Cells[i, 10] != null && ((Range)usedRange.Cells[i, 10]).Value2 != null)
+                        {
+                            estimatedDays = double.Parse(Convert.ToString(((Range)usedRange.Cells[i, 10]).Value2, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+                            work.EstimatedDays = csAppConfig.DisplayToDbEstimatedDuration(estimatedDays);
+                        }
+                        else
+                        {
+                            csLogHandler.msb("There is an empty 'Estimated Days' field in the rows!", false);
+                            return null;
+                        }
+
+                        if ((_temp = ((Range)usedRange.Cells[i, 11]).Value2) != null)
+                            work.StartDate = DateTime.FromOADate(Convert.ToDouble(_temp));
+                        else
+                            work.StartDate = null;
+
+                        if ((_temp = ((Range)usedRange.Cells[i, 12]).Value2) != null)
+                            work.EndDate = DateTime.FromOADate(Convert.ToDouble(_temp));
+                        else
+                            work.EndDate = null;
+
+                        // Completion is read from column 13 and matched against exact lowercase "yes".
+                        if (usedRange.Cells[i, 13] != null && ((Range)usedRange.Cells[i, 13]).Value2 != null)
+                            work.IsCompleted = ((Range)usedRange.Cells[i, 13]).Value2.ToString() == "yes";
+                        else
+                            work.IsCompleted = false;
+
+                        works.Add(work);
                     }
-                    else
-                    {
-                        csLogHandler.msb("There is an empty 'Estimated Days' field in the rows!", false);
-                        releaseCOM(usedRange, worksheet, wb, xlapp);
-                        return null;
-                    }
+                    return works;
 
-                    if ((_temp = ((Range)usedRange.Cells[i, 11]).Value2) != null)
-                        work.StartDate = DateTime.FromOADate(Convert.ToDouble(_temp));
-                    else
-                        work.StartDate = null;
-
-                    if ((_temp = ((Range)usedRange.Cells[i, 12]).Value2) != null)
-                        work.EndDate = DateTime.FromOADate(Convert.ToDouble(_temp));
-                    else
-                        work.EndDate = null;
-
-                    // Completion is read from column 13 and matched against exact lowercase "yes".
-                    if (usedRange.Cells[i, 13] != null && ((Range)usedRange.Cells[i, 13]).Value2 != null)
-                        work.IsCompleted = ((Range)usedRange.Cells[i, 13]).Value2.ToString() == "yes";
-                    else
-                        work.IsCompleted = false;
-
-                    works.Add(work);
                 }
+            }
+            finally
+            {
+                // The Excel objects are released on every exit, the early returns and exceptions
+                // included, so no Excel process stays open after the import.
                 releaseCOM(usedRange, worksheet, wb, xlapp);
-                return works;
-
             }
         }
 

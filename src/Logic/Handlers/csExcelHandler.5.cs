@@ -29,65 +29,72 @@ namespace BraraVel.Logic.Handlers
         ) GetAssignmentsFromFile(string filePath, int projectId, int meetingId)
         {
             Excel.Application xlApp = new Excel.Application();
-
-            Excel.Workbook wb = xlApp.Workbooks.Open(filePath);
-            // Excel sheet indexes start at 1, so this is the first sheet.
-            Excel._Worksheet ws = wb.Sheets[1];
-            Excel.Range range = ws.UsedRange;
-
-            // Searching backwards by rows from the start for any value ("*") finds the last row
-            // that actually holds a value. UsedRange can also count rows that are formatted but
-            // empty. On a sheet with no values Find gives null, so no row is read.
-            int lastUsedRow =
-                ws.Cells.Find(
-                    "*",
-                    System.Reflection.Missing.Value,
-                    System.Reflection.Missing.Value,
-                    System.Reflection.Missing.Value,
-                    Excel.XlSearchOrder.xlByRows,
-                    Excel.XlSearchDirection.xlPrevious,
-                    false,
-                    System.Reflection.Missing.Value,
-                    System.Reflection.Missing.Value
-                )?.Row ?? 0;
-
-            List<Logic.Objects.csAssignment> assignments = new List<Logic.Objects.csAssignment>();
-            List<MeetingNote> notes = new List<MeetingNote>();
-
-            // Row 1 is the header. Columns are 2 = text, 3 = type, 4 = responsible, 5 = due date.
-            for (int i = 2; i <= lastUsedRow; i++)
+            Excel.Workbook wb = null;
+            Excel._Worksheet ws = null;
+            Excel.Range range = null;
+            try
             {
-                var type = range.Cells[i, 3]?.Value2?.ToString();
+                wb = xlApp.Workbooks.Open(filePath);
+                // Excel sheet indexes start at 1, so this is the first sheet.
+                ws = wb.Sheets[1];
+                range = ws.UsedRange;
 
-                // The match is exact and case-sensitive, so a cell reading "action" adds only a
-                // note.
-                if (type == "Action")
+                // Searching backwards by rows from the start for any value ("*") finds the last row
+                // that actually holds a value. UsedRange can also count rows that are formatted but
+                // empty. On a sheet with no values Find gives null, so no row is read.
+                int lastUsedRow =
+                    ws.Cells.Find(
+                        "*",
+                        System.Reflection.Missing.Value,
+                        System.Reflection.Missing.Value,
+                        System.Reflection.Missing.Value,
+                        Excel.XlSearchOrder.xlByRows,
+                        Excel.XlSearchDirection.xlPrevious,
+                        false,
+                        System.Reflection.Missing.Value,
+                        System.Reflection.Missing.Value
+                    )?.Row ?? 0;
+
+                List<Logic.Objects.csAssignment> assignments = new List<Logic.Objects.csAssignment>();
+                List<MeetingNote> notes = new List<MeetingNote>();
+
+                // Row 1 is the header. Columns are 2 = text, 3 = type, 4 = responsible, 5 = due date.
+                for (int i = 2; i <= lastUsedRow; i++)
                 {
-                    assignments.Add(new Logic.Objects.csAssignment
+                    var type = range.Cells[i, 3]?.Value2?.ToString();
+
+                    // The match is exact and case-sensitive, so a cell reading "action" adds only a
+                    // note.
+                    if (type == "Action")
                     {
-                        ProjectID = projectId,
-                        WorkName = range.Cells[i, 2]?.Value2?.ToString() ?? "",
-                        Status = "Pending",
-                        AssignedByID = Properties.Settings.Default.userId,
-                        AssignedToName = range.Cells[i, 4]?.Value2?.ToString() ?? "",
-                        Deadline = TryParseDateTime(range.Cells[i, 5]?.Value2)
+                        assignments.Add(new Logic.Objects.csAssignment
+                        {
+                            ProjectID = projectId,
+                            WorkName = range.Cells[i, 2]?.Value2?.ToString() ?? "",
+                            Status = "Pending",
+                            AssignedByID = Properties.Settings.Default.userId,
+                            AssignedToName = range.Cells[i, 4]?.Value2?.ToString() ?? "",
+                            Deadline = TryParseDateTime(range.Cells[i, 5]?.Value2)
+                        });
+                    }
+
+                    // Every row becomes a note, action rows included, so actions appear in both lists.
+                    notes.Add(new MeetingNote
+                    {
+                        MeetingID = meetingId,
+                        Text = range.Cells[i, 2]?.Value2?.ToString() ?? "",
+                        Type = range.Cells[i, 3]?.Value2?.ToString() ?? "",
+                        Responsible = range.Cells[i, 4]?.Value2?.ToString() ?? "",
+                        DueDate = TryParseDateTime(range.Cells[i, 5]?.Value2)
                     });
                 }
 
-                // Every row becomes a note, action rows included, so actions appear in both lists.
-                notes.Add(new MeetingNote
-                {
-                    MeetingID = meetingId,
-                    Text = range.Cells[i, 2]?.Value2?.ToString() ?? "",
-                    Type = range.Cells[i, 3]?.Value2?.ToString() ?? "",
-                    Responsible = range.Cells[i, 4]?.Value2?.ToString() ?? "",
-                    DueDate = TryParseDateTime(range.Cells[i, 5]?.Value2)
-                });
+                return (assignments, notes);
             }
-
-            releaseCOM(range, ws, wb, xlApp);
-
-            return (assignments, notes);
+            finally
+            {
+                releaseCOM(range, ws, wb, xlApp);
+            }
         }
     }
 }
