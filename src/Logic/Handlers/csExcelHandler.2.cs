@@ -110,36 +110,42 @@ namespace BraraVel.Logic.Handlers
             // With alerts off, SaveAs overwrites an existing file of the same name without asking.
             excelApp.DisplayAlerts = false;
             Workbook workbook = excelApp.Workbooks.Add(Type.Missing);
-            Worksheet excelSheet = (Worksheet)workbook.ActiveSheet;
-            excelSheet.Name = "WorksByUsers";
-
-            Range headerRow = excelSheet.get_Range(excelSheet.Cells[1, 1], excelSheet.Cells[1, 2]);
-
-            headerRow.Value2 = new string[,] { {
-                string.Format("Date : {0:dd.MM.yyyy} - {1:dd.MM.yyyy}", data.StartDate, data.EndDate), "Metric:Hours"
-            } };
-            headerRow.Font.Size = 20;
-            headerRow.Font.Bold = true;
-
-            setColumnNamesForPersonReport(ref excelSheet, data);
-
-            // Rows 1 and 2 hold the date header; row 3 is assumed to hold the column names, so
-            // data starts at row 4. startRow is passed by ref so each work table continues below
-            // the one before.
-            int startRow = 4;
-            foreach (string key in data.Pairs.Keys)
+            try
             {
-                appendWorkTableForPersonReport(ref excelSheet, ref startRow, data.Pairs[key], key);
-            }
-            setGrandTotalForPersonReport(ref excelSheet, startRow, data.Pairs);
+                Worksheet excelSheet = (Worksheet)workbook.ActiveSheet;
+                excelSheet.Name = "WorksByUsers";
 
-            string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), 
-                string.Format("PersonBasedReport_{0:dd.MM.yyyy}_{1:dd.MM.yyyy}_Metric-{2}.xlsx", data.StartDate, data.EndDate, "Hours"));
-            workbook.SaveAs(filePath, XlFileFormat.xlOpenXMLWorkbook, Type.Missing, Type.Missing, Type.Missing, Type.Missing, XlSaveAsAccessMode.xlNoChange, Type.Missing,
-                Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-            workbook.Close();
-            excelApp.Quit();
-            return filePath;
+                Range headerRow = excelSheet.get_Range(excelSheet.Cells[1, 1], excelSheet.Cells[1, 2]);
+
+                headerRow.Value2 = new string[,] { {
+                    string.Format("Date : {0:dd.MM.yyyy} - {1:dd.MM.yyyy}", data.StartDate, data.EndDate), "Metric:Hours"
+                } };
+                headerRow.Font.Size = 20;
+                headerRow.Font.Bold = true;
+
+                setColumnNamesForPersonReport(ref excelSheet, data);
+
+                // Rows 1 and 2 hold the date header; row 3 is assumed to hold the column names, so
+                // data starts at row 4. startRow is passed by ref so each work table continues below
+                // the one before.
+                int startRow = 4;
+                foreach (string key in data.Pairs.Keys)
+                {
+                    appendWorkTableForPersonReport(ref excelSheet, ref startRow, data.Pairs[key], key);
+                }
+                setGrandTotalForPersonReport(ref excelSheet, startRow, data.Pairs);
+
+                string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), 
+                    string.Format("PersonBasedReport_{0:dd.MM.yyyy}_{1:dd.MM.yyyy}_Metric-{2}.xlsx", data.StartDate, data.EndDate, "Hours"));
+                workbook.SaveAs(filePath, XlFileFormat.xlOpenXMLWorkbook, Type.Missing, Type.Missing, Type.Missing, Type.Missing, XlSaveAsAccessMode.xlNoChange, Type.Missing,
+                    Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                return filePath;
+            }
+            finally
+            {
+                workbook.Close();
+                excelApp.Quit();
+            }
         }
 
         private static void setGrandTotalForPersonReport(ref Worksheet excelSheet, int currentRow, Dictionary<string, List<csWorkReportItem>> pairs)

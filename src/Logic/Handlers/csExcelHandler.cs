@@ -22,45 +22,51 @@ namespace BraraVel.Logic.Handlers
             // With alerts off, SaveAs overwrites an existing file of the same name without asking.
             _excelApp.DisplayAlerts = false;
             Microsoft.Office.Interop.Excel._Workbook _workbook = _excelApp.Workbooks.Add();
-            Microsoft.Office.Interop.Excel.Worksheet excelSheet = (Microsoft.Office.Interop.Excel.Worksheet)_workbook.ActiveSheet;
-            excelSheet.Name = "WorksByEmployees";
-            Microsoft.Office.Interop.Excel.Range range = excelSheet.Range[excelSheet.Cells[1, 1], excelSheet.Cells[1, 4]];
-            // The title row takes four cells: project name, date range, metric and first entry
-            // date.
-            range.Value2 = new[,]
+            try
             {
-                 {
-                     data.projectName,
-                     "Date : " + data.startDate.ToString("dd.MM.yyyy") + " - " + data.endDate.ToString("dd.MM.yyyy"),
-                     "Metric:" + Settings.Default.projectReportMetric,
-                     "First Work Afford Entry Date: " + firstWorkAfford
+                Microsoft.Office.Interop.Excel.Worksheet excelSheet = (Microsoft.Office.Interop.Excel.Worksheet)_workbook.ActiveSheet;
+                excelSheet.Name = "WorksByEmployees";
+                Microsoft.Office.Interop.Excel.Range range = excelSheet.Range[excelSheet.Cells[1, 1], excelSheet.Cells[1, 4]];
+                // The title row takes four cells: project name, date range, metric and first entry
+                // date.
+                range.Value2 = new[,]
+                {
+                     {
+                         data.projectName,
+                         "Date : " + data.startDate.ToString("dd.MM.yyyy") + " - " + data.endDate.ToString("dd.MM.yyyy"),
+                         "Metric:" + Settings.Default.projectReportMetric,
+                         "First Work Afford Entry Date: " + firstWorkAfford
+                    }
+                };
+                range.Font.Size = 20;
+                range.Font.Bold = true;
+                setColumnNames(ref excelSheet, data);
+                // Rows 1 to 3 are left for the title and for the column names that setColumnNames
+                // writes.
+                int currentRow = 4;
+                // Iterate over each report item and add its data to the Excel sheet
+                foreach (string key in data.WorkEmployeePairs.Keys)
+                {
+                    // Each work's items are split so that regular and revision rows go into separate
+                    // tables under their own headers.
+                    var employeesRevisionWorks = data.WorkEmployeePairs[key].Where(r => r.IsRevision).ToList();
+                    var employeesWorks = data.WorkEmployeePairs[key].Where(r => !r.IsRevision).ToList();
+                    appendWorkTable(ref excelSheet, ref currentRow, employeesWorks, key);
+                    appendWorkTable(ref excelSheet, ref currentRow, employeesRevisionWorks, key, true);
                 }
-            };
-            range.Font.Size = 20;
-            range.Font.Bold = true;
-            setColumnNames(ref excelSheet, data);
-            // Rows 1 to 3 are left for the title and for the column names that setColumnNames
-            // writes.
-            int currentRow = 4;
-            // Iterate over each report item and add its data to the Excel sheet
-            foreach (string key in data.WorkEmployeePairs.Keys)
-            {
-                // Each work's items are split so that regular and revision rows go into separate
-                // tables under their own headers.
-                var employeesRevisionWorks = data.WorkEmployeePairs[key].Where(r => r.IsRevision).ToList();
-                var employeesWorks = data.WorkEmployeePairs[key].Where(r => !r.IsRevision).ToList();
-                appendWorkTable(ref excelSheet, ref currentRow, employeesWorks, key);
-                appendWorkTable(ref excelSheet, ref currentRow, employeesRevisionWorks, key, true);
+                // The revision total is written before the grand total, so the grand total ends up as
+                // the last row of the sheet.
+                setTotal(ref excelSheet, ref currentRow, data.WorkEmployeePairs, true);
+                setTotal(ref excelSheet, ref currentRow, data.WorkEmployeePairs);
+                // Save the workbook and close the Excel application
+                _workbook.SaveAs(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\" + data.projectName + "_" + data.startDate.ToString("dd.MM.yyyy") + "_" + data.endDate.ToString("dd.MM.yyyy") + "_Metric-" + Settings.Default.projectReportMetric + ".xlsx", Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook, Type.Missing, Type.Missing, false, false, XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                return true;
             }
-            // The revision total is written before the grand total, so the grand total ends up as
-            // the last row of the sheet.
-            setTotal(ref excelSheet, ref currentRow, data.WorkEmployeePairs, true);
-            setTotal(ref excelSheet, ref currentRow, data.WorkEmployeePairs);
-            // Save the workbook and close the Excel application
-            _workbook.SaveAs(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\" + data.projectName + "_" + data.startDate.ToString("dd.MM.yyyy") + "_" + data.endDate.ToString("dd.MM.yyyy") + "_Metric-" + Settings.Default.projectReportMetric + ".xlsx", Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook, Type.Missing, Type.Missing, false, false, XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-            _workbook.Close(Type.Missing, Type.Missing, Type.Missing);
-            _excelApp.Quit();
-            return true;
+            finally
+            {
+                _workbook.Close(Type.Missing, Type.Missing, Type.Missing);
+                _excelApp.Quit();
+            }
         }
 
         private static void setTotal(ref Microsoft.Office.Interop.Excel.Worksheet excelSheet,ref int currentRow, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<csWorkReportItem>> employeesWorks, bool revisionTotal = false)
