@@ -38,7 +38,7 @@ namespace BraraVel.Logic.Handlers
                     xlapp = new Application();
                     wb = xlapp.Workbooks.Open(filePath, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
                     worksheet = (_Worksheet)wb.Sheets[1];
-                    usedRange = worksheet.UsedRange;
+                    usedRange = worksheet.Cells;
                     // Searching backwards by rows for any value finds the last row that holds data.
                     // This ignores trailing rows that are only formatted, which UsedRange would still
                     // include. On a sheet with no values Find gives null, so no row is read.
@@ -46,9 +46,9 @@ namespace BraraVel.Logic.Handlers
                     works = new List<csWork>();
 
 
-                    // The loop starts at row 2 because row 1 holds the column headers. Cell indexes
-                    // are counted from the top-left cell of the used range, so the column layout
-                    // assumes the data starts in column A.
+                    // The loop starts at row 2 because row 1 holds the column headers. usedRange
+                    // holds every cell of the sheet, so rows and columns count from A1, as Find's
+                    // row does, wherever the used cells begin.
                     for (i = 2; i <= lastRow; i++)
                     {
                         work = new csWork();
@@ -167,7 +167,7 @@ namespace BraraVel.Logic.Handlers
                     xlapp = new Application();
                     wb = xlapp.Workbooks.Open(filePath, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
                     worksheet = (_Worksheet)wb.Sheets[1];
-                    usedRange = worksheet.UsedRange;
+                    usedRange = worksheet.Cells;
                     lastRow = worksheet.Cells.Find("*", Missing.Value, Missing.Value, Missing.Value, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, false, Missing.Value, Missing.Value)?.Row ?? 0;
                     works = new List<csWork>();
 

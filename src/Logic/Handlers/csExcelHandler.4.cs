@@ -19,7 +19,8 @@ namespace BraraVel.Logic.Handlers
             {
                 workbook = excelApp.Workbooks.Open(filePath);
                 worksheet = (Excel._Worksheet)workbook.Sheets[1];
-                range = worksheet.UsedRange;
+                // Every cell of the sheet, so rows and columns count from A1, as Find's row does.
+                range = worksheet.Cells;
 
                 // Searching backwards by rows for any value gives the last row that has content, so
                 // trailing formatted but empty rows are not read. On a sheet with no values, Find

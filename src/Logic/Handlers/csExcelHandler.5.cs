@@ -37,7 +37,8 @@ namespace BraraVel.Logic.Handlers
                 wb = xlApp.Workbooks.Open(filePath);
                 // Excel sheet indexes start at 1, so this is the first sheet.
                 ws = wb.Sheets[1];
-                range = ws.UsedRange;
+                // Every cell of the sheet, so rows and columns count from A1, as Find's row does.
+                range = ws.Cells;
 
                 // Searching backwards by rows from the start for any value ("*") finds the last row
                 // that actually holds a value. UsedRange can also count rows that are formatted but
