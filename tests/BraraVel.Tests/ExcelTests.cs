@@ -154,11 +154,11 @@ namespace BraraVel.Tests
                 "Person|Project|Folder|Drawing Number|Work|Estimated|Actual in Selected Date|Actual in Selected Date Percentage|Actual Cumulative|Actual Cumulative Percentage|Variance Cumulative|Percentage of Variance Cumulative|Actual Cumulative Of Person|Actual Cumulative Percentage Of Person",
                 "",
                 "Anna||||||5.50",
-                "|Yacht 1|Hull|VD-1|Hull plan|10.00|2.50|25.00%|8.00|80.00%|2.00|20.00%|40.00%|50.00%",
-                "|Yacht 1|Hull|VD-1|Keel|10.00|2.00|20.00%|8.00|80.00%|2.00|20.00%|40.00%|50.00%",
-                "|Yacht 2|Hull|VD-1|Deck plan|10.00|1.00|10.00%|8.00|80.00%|2.00|20.00%|40.00%|50.00%",
+                "|Yacht 1|Hull|VD-1|Hull plan|10.00|2.50|25.00%|8.00|80.00%|2.00|20.00%|40.00|50.00%",
+                "|Yacht 1|Hull|VD-1|Keel|10.00|2.00|20.00%|8.00|80.00%|2.00|20.00%|40.00|50.00%",
+                "|Yacht 2|Hull|VD-1|Deck plan|10.00|1.00|10.00%|8.00|80.00%|2.00|20.00%|40.00|50.00%",
                 "Ben||||||4.00",
-                "|Yacht 1|Hull|VD-1|Hull plan|10.00|4.00|40.00%|8.00|80.00%|2.00|20.00%|40.00%|50.00%",
+                "|Yacht 1|Hull|VD-1|Hull plan|10.00|4.00|40.00%|8.00|80.00%|2.00|20.00%|40.00|50.00%",
                 "Grand Total||||||9.50",
             }), Rows(Read(file)));
         }

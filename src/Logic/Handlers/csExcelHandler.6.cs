@@ -70,7 +70,7 @@ namespace BraraVel.Logic.Handlers
                         reportItem.ActualCumulativePercentage.ToString("F2")+"%",
                         FormatDecimal(reportItem.Variance),
                         reportItem.VariancePercentage.ToString("F2")+"%",
-                        reportItem.ActualCumulativeOfPerson.ToString("F2")+"%",
+                        FormatDecimal(reportItem.ActualCumulativeOfPerson),
                         reportItem.ActualCumulativePercentageOfPerson.ToString("F2")+"%"
                     }
                 };
