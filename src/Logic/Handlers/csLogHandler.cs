@@ -17,14 +17,14 @@ namespace BraraVel.Logic.Handlers
             {
                 // Owning the dialog with a top-most, screen-centred form keeps it in front of
                 // other windows.
-                var topMostFormAlert = new Form { StartPosition = FormStartPosition.CenterScreen, TopMost = true };
+                using var topMostFormAlert = new Form { StartPosition = FormStartPosition.CenterScreen, TopMost = true };
 
                 AppMessageBox.Show(topMostFormAlert, message, "ValvivelScheduler", MessageBoxButtons.OK,
                     MessageBoxIcon.Warning);
             }
             else
             {
-                var topMostForm = new Form {StartPosition = FormStartPosition.CenterScreen, TopMost = true};
+                using var topMostForm = new Form {StartPosition = FormStartPosition.CenterScreen, TopMost = true};
                 
                 AppMessageBox.Show(topMostForm, message,"ValvivelScheduler");
             }
@@ -35,7 +35,7 @@ namespace BraraVel.Logic.Handlers
         /// </summary>
         internal static DialogResult ask(string question)
         {
-            var topMostForm = new Form { StartPosition = FormStartPosition.CenterScreen,TopMost = true};
+            using var topMostForm = new Form { StartPosition = FormStartPosition.CenterScreen,TopMost = true};
 
             return AppMessageBox.Show(topMostForm, question, "ValvivelScheduler", MessageBoxButtons.YesNo,
                 MessageBoxIcon.Question);

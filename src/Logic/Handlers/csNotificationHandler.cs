@@ -534,7 +534,8 @@ namespace BraraVel.Logic.Handlers
                 // WorkEntry form on top of the cs.Program.mdi (app) now
                 csAppConfig.workEntryFlag = true;
                 // A new TopMost form is used as owner so the prompt appears above other windows.
-                if (AppMessageBox.Show(new Form { TopMost = true }, "Gunluk iş bilgisi girmek ister misin?",
+                using var topMostForm = new Form { TopMost = true };
+                if (AppMessageBox.Show(topMostForm, "Gunluk iş bilgisi girmek ister misin?",
                                                 "Reminder", MessageBoxButtons.YesNo,
                                                 MessageBoxIcon.Exclamation) == DialogResult.Yes)
                 {
