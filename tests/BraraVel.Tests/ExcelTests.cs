@@ -113,6 +113,20 @@ namespace BraraVel.Tests
         }
 
         [Fact]
+        public void TwoWorksOfOneNameInThePeriodGetATableEach()
+        {
+            Settings.Default.projectReportMetric = "Hours";
+            var works = new List<Work> { new Work { ID = 1, Name = "Hull plan", EstimatedDuration = 2 }, new Work { ID = 2, Name = "Hull plan", EstimatedDuration = 1 } };
+            var selected = new List<csWorkAfford> { new csWorkAfford { WorkID = 1, PersonID = 1, PersonName = "Anna", FolderName = "Hull", Hours = 4 },
+                new csWorkAfford { WorkID = 2, PersonID = 1, PersonName = "Anna", FolderName = "Deck", Hours = 2 } };
+            var data = new csProjectReportData { projectName = "Yacht 1", startDate = first, endDate = last, WorkEmployeePairs = csExcelHandler.ExtractEmployeeWorks(selected, works, new List<WorkAfford>()) };
+
+            Assert.True(csExcelHandler.CreateProjectReport(data, "03.11.2026"));
+            string[] rows = Read(Path.Combine(desktop, "Yacht 1_01.12.2026_14.12.2026_Metric-Hours.xlsx"));
+            Assert.Equal(new[] { "Hull|Hull plan", "Deck|Hull plan (2)" }, rows.Where(r => r.Contains(" plan")).Select(r => string.Join("|", r.Split('|').Take(2))));
+        }
+
+        [Fact]
         public void ThePersonReportListsEachPersonsWorksByProjectThenWorkWithTheGrandTotal()
         {
             csWorkReportItem item(string project, string work, double hours) => new csWorkReportItem
@@ -140,11 +154,11 @@ namespace BraraVel.Tests
                 "Person|Project|Folder|Drawing Number|Work|Estimated|Actual in Selected Date|Actual in Selected Date Percentage|Actual Cumulative|Actual Cumulative Percentage|Variance Cumulative|Percentage of Variance Cumulative|Actual Cumulative Of Person|Actual Cumulative Percentage Of Person",
                 "",
                 "Anna||||||5.50",
-                "|Yacht 1|Hull|VD-1|Hull plan|10.00|2.50|25.00%|8.00|80.00%|2.00|20.00%|40.00%|50.00%",
-                "|Yacht 1|Hull|VD-1|Keel|10.00|2.00|20.00%|8.00|80.00%|2.00|20.00%|40.00%|50.00%",
-                "|Yacht 2|Hull|VD-1|Deck plan|10.00|1.00|10.00%|8.00|80.00%|2.00|20.00%|40.00%|50.00%",
+                "|Yacht 1|Hull|VD-1|Hull plan|10.00|2.50|25.00%|8.00|80.00%|2.00|20.00%|40.00|50.00%",
+                "|Yacht 1|Hull|VD-1|Keel|10.00|2.00|20.00%|8.00|80.00%|2.00|20.00%|40.00|50.00%",
+                "|Yacht 2|Hull|VD-1|Deck plan|10.00|1.00|10.00%|8.00|80.00%|2.00|20.00%|40.00|50.00%",
                 "Ben||||||4.00",
-                "|Yacht 1|Hull|VD-1|Hull plan|10.00|4.00|40.00%|8.00|80.00%|2.00|20.00%|40.00%|50.00%",
+                "|Yacht 1|Hull|VD-1|Hull plan|10.00|4.00|40.00%|8.00|80.00%|2.00|20.00%|40.00|50.00%",
                 "Grand Total||||||9.50",
             }), Rows(Read(file)));
         }
@@ -284,6 +298,28 @@ namespace BraraVel.Tests
                 "SELECT group_concat(d, ';') FROM (SELECT e.[GeneralDescription] || '|' || s.[Name] || '|' || ifnull(c.[Name], '') || '|' || p.[Quantity] || '|' || p.[PoseNumber] || '|' || p.[HasDrawing] AS d " +
                 "FROM [ProjectEquipment] p JOIN [Equipment] e ON e.[ID] = p.[EquipmentID] JOIN [EquipmentSystem] s ON s.[ID] = e.[EquipmentSystemID] " +
                 "LEFT JOIN [EquipmentSubCategory] c ON c.[ID] = e.[EquipmentSubCategoryID] WHERE p.[ProjectID] = @p0 AND p.[Source] = 'Scheduler' ORDER BY p.[ID])", project));
+        }
+
+        [Fact]
+        public void AnEquipmentsSubCategoryIsTakenFromItsOwnSystem()
+        {
+            int deck = db.Insert("scheduleClient", "INSERT INTO [EquipmentSystem] ([Name], [CompanyID]) VALUES ('Deck', 1)");
+            int hull = db.Insert("scheduleClient", "INSERT INTO [EquipmentSystem] ([Name], [CompanyID]) VALUES ('Hull', 1)");
+            db.Insert("scheduleClient", "INSERT INTO [EquipmentSubCategory] ([Name], [EquipmentSystemID]) VALUES ('Fwd', @p0)", deck);
+            int hullFwd = db.Insert("scheduleClient", "INSERT INTO [EquipmentSubCategory] ([Name], [EquipmentSystemID]) VALUES ('Fwd', @p0)", hull);
+            string file = Book(Enumerable.Repeat<object>("Head", 6).ToArray(), new object[] { "Hull", "Fwd", "P1", "Hatch", "Bow", 1 });
+
+            var (equipment, _, _, _) = csExcelHandler.GetEquipmentFromFile(file, 1, WorkRows.Project(db, "Alpha"));
+
+            Assert.Equal($"Hatch {hull} {hullFwd}", string.Join("|", equipment.Select(e => $"{e.GeneralDescription} {e.EquipmentSystemID} {e.EquipmentSubCategoryID}")));
+        }
+
+        [Fact]
+        public void AnEmptySheetGivesNoAssignmentsAndNoNotes()
+        {
+            var (assignments, notes) = csExcelHandler.GetAssignmentsFromFile(Book(), WorkRows.Project(db, "Alpha"), 1);
+            Assert.Empty(assignments);
+            Assert.Empty(notes);
         }
 
         [Fact]
