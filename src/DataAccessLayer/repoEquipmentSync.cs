@@ -8,8 +8,8 @@ namespace BraraVel.DataAccessLayer
     /// <summary>
     /// Keeps project equipment in step with ValvivelAnalytics: new scheduler rows go up as Pending
     /// weight items on the linked yacht, and catalog edits are mirrored to the linked items. Both
-    /// run after the scheduler save, which an Analytics outage never undoes: a failed push is
-    /// thrown to the caller, a failed mirror is shown to the user.
+    /// run after the scheduler save, which an Analytics outage never undoes: both failures are
+    /// shown to the user (a failed push by projectEquipmentUpdateRecs, which it is thrown to).
     /// </summary>
     internal static class repoEquipmentSync
     {

@@ -186,8 +186,11 @@ namespace BraraVel.Tests
             int fan = Add("scheduleClient", "INSERT INTO [Equipment] ([EquipmentSystemID], [CompanyID], [GeneralDescription]) VALUES (@p0, 1, 'Fan')", deck);
             AnalyticsOutage();
 
-            // The failed push is reported (-1) and the failed mirror shown; the scheduler side stays saved.
-            Assert.Equal((-1, "", -1), repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = fan, ProjectID = alpha, Position = "Aft" } }));
+            // The failed push and the failed mirror are shown; the saved batch's own counts are returned.
+            (int, string, int) saved = (-1, "", -1);
+            var push = Dialogs.Answer("OK", () => saved = repoEquipment.projectEquipmentUpdateRecs(new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = fan, ProjectID = alpha, Position = "Aft" } }));
+            Assert.Equal((0, "", 1), saved);
+            Assert.Contains(push, s => s.StartsWith("Scheduler item(s) saved, but the new item(s) could not be added to Analytics: "));
             Assert.Equal(1, Count("scheduleClient", "[EquipmentLink]"));
             var mirror = Dialogs.Answer("OK", () => repoEquipment.equipmentUpdateAndSync(new List<repoEquipment.EquipmentEditInfo> { new repoEquipment.EquipmentEditInfo { ProjectEquipmentId = row, Equipment = new Equipment { ID = pump, GeneralDescription = "Bilge pump" } } }));
             Assert.Contains(mirror, s => s.StartsWith("Equipment details saved, but the linked Analytics item(s) could not be updated: "));
