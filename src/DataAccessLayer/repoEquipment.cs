@@ -449,14 +449,9 @@ namespace BraraVel.DataAccessLayer
 
                     if (ids.Count > 0)
                     {
-                        // This runs after the scheduler commit, so a failure here is shown and the
-                        // batch's own counts are still returned: the scheduler rows are saved.
-                        try { repoEquipmentSync.PushNewSchedulerItemsToAnalytics(kvp.Key, ids); }
-                        catch (System.Exception ex)
-                        {
-                            BraraVel.Logic.Handlers.csLogHandler.msb(
-                                "Scheduler item(s) saved, but the new item(s) could not be added to Analytics: " + (ex.InnerException?.Message ?? ex.Message), false);
-                        }
+                        // This runs after the scheduler commit; the push shows its own failure, so
+                        // the batch's own counts are still returned: the scheduler rows are saved.
+                        repoEquipmentSync.PushNewSchedulerItemsToAnalytics(kvp.Key, ids);
                     }
 
 

@@ -8,8 +8,8 @@ namespace BraraVel.DataAccessLayer
     /// <summary>
     /// Keeps project equipment in step with ValvivelAnalytics: new scheduler rows go up as Pending
     /// weight items on the linked yacht, and catalog edits are mirrored to the linked items. Both
-    /// run after the scheduler save, which an Analytics outage never undoes: both failures are
-    /// shown to the user (a failed push by projectEquipmentUpdateRecs, which it is thrown to).
+    /// run after the scheduler save, which an Analytics outage never undoes: both show their
+    /// failure to the user.
     /// </summary>
     internal static class repoEquipmentSync
     {
@@ -21,45 +21,53 @@ namespace BraraVel.DataAccessLayer
         /// </summary>
         internal static void PushNewSchedulerItemsToAnalytics(int schedulerProjectId, List<int> projectEquipmentIds)
         {
-            var link = repoProjectLink.GetLinkForProject(schedulerProjectId);
-            if (link == null || !link.WeightID.HasValue) return;
-
-            using (var x = new scheduleClientEntities())
-            using (var analytics = new analyticsEntities())
+            try
             {
-                var rows = x.ProjectEquipment.Where(pe => projectEquipmentIds.Contains(pe.ID)).ToList();
-                var subCategories = analytics.SubCategory.ToList();
-                var yachtItems = analytics.WeightInfo.Where(w => w.YachtID == link.WeightID.Value).ToList();
-                var items = new List<WeightInfo>();
-                foreach (var pe in rows)
-                {
-                    var existing = yachtItems.FirstOrDefault(w => w.Item == pe.Equipment.GeneralDescription && w.Brand == pe.Equipment.Brand);
-                    if (existing != null)
-                    {
-                        items.Add(existing);
-                        continue;
-                    }
-                    double? unitWeight = ParseWeight(pe.Equipment.Weight);
-                    items.Add(analytics.WeightInfo.Add(new WeightInfo
-                    {
-                        YachtID = link.WeightID.Value,
-                        Item = pe.Equipment.GeneralDescription,
-                        Brand = pe.Equipment.Brand,
-                        Category = pe.Equipment.EquipmentSystem.Name,
-                        SubCategoryID = SubCategoryId(subCategories, x.EquipmentSubCategory.Find(pe.Equipment.EquipmentSubCategoryID)?.Name),
-                        Location = pe.Position,
-                        Quantity = pe.Quantity,
-                        UnitWeight = unitWeight,
-                        Weight = (unitWeight ?? 0) * pe.Quantity,
-                        Status = "Pending",
-                        LastEdit = DateTime.Now
-                    }));
-                }
-                analytics.SaveChanges();
+                var link = repoProjectLink.GetLinkForProject(schedulerProjectId);
+                if (link == null || !link.WeightID.HasValue) return;
 
-                for (int i = 0; i < rows.Count; i++)
-                    x.EquipmentLink.Add(new EquipmentLink { SchedulerID = rows[i].ID, WeightID = items[i].ID });
-                x.SaveChanges();
+                using (var x = new scheduleClientEntities())
+                using (var analytics = new analyticsEntities())
+                {
+                    var rows = x.ProjectEquipment.Where(pe => projectEquipmentIds.Contains(pe.ID)).ToList();
+                    var subCategories = analytics.SubCategory.ToList();
+                    var yachtItems = analytics.WeightInfo.Where(w => w.YachtID == link.WeightID.Value).ToList();
+                    var items = new List<WeightInfo>();
+                    foreach (var pe in rows)
+                    {
+                        var existing = yachtItems.FirstOrDefault(w => w.Item == pe.Equipment.GeneralDescription && w.Brand == pe.Equipment.Brand);
+                        if (existing != null)
+                        {
+                            items.Add(existing);
+                            continue;
+                        }
+                        double? unitWeight = ParseWeight(pe.Equipment.Weight);
+                        items.Add(analytics.WeightInfo.Add(new WeightInfo
+                        {
+                            YachtID = link.WeightID.Value,
+                            Item = pe.Equipment.GeneralDescription,
+                            Brand = pe.Equipment.Brand,
+                            Category = pe.Equipment.EquipmentSystem.Name,
+                            SubCategoryID = SubCategoryId(subCategories, x.EquipmentSubCategory.Find(pe.Equipment.EquipmentSubCategoryID)?.Name),
+                            Location = pe.Position,
+                            Quantity = pe.Quantity,
+                            UnitWeight = unitWeight,
+                            Weight = (unitWeight ?? 0) * pe.Quantity,
+                            Status = "Pending",
+                            LastEdit = DateTime.Now
+                        }));
+                    }
+                    analytics.SaveChanges();
+
+                    for (int i = 0; i < rows.Count; i++)
+                        x.EquipmentLink.Add(new EquipmentLink { SchedulerID = rows[i].ID, WeightID = items[i].ID });
+                    x.SaveChanges();
+                }
+            }
+            catch (Exception ex)
+            {
+                BraraVel.Logic.Handlers.csLogHandler.msb(
+                    "Scheduler item(s) saved, but the new item(s) could not be added to Analytics: " + (ex.InnerException?.Message ?? ex.Message), false);
             }
         }
 

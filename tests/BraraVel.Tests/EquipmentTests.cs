@@ -200,6 +200,11 @@ namespace BraraVel.Tests
             var seen = Dialogs.Answer("OK", () => repoEquipment.deleteProjectEquipmentRecords(new List<int> { row }, true));
             Assert.Contains(seen, s => s.StartsWith("Scheduler item(s) deleted, but the linked Analytics item(s) could not be removed: "));
             Assert.Equal("Aft", Assert.Single(repoEquipment.getAllProjectEquipment()).Position);
+            (int, int) imported = (-1, -1);
+            var import = Dialogs.Answer("OK", () => imported = repoEquipment.excelImportAdd(new List<EquipmentSystem>(), new List<EquipmentSubCategory>(),
+                new List<Equipment> { new Equipment { ID = fan } }, new List<ProjectEquipment> { new ProjectEquipment { EquipmentID = fan, ProjectID = alpha, PoseNumber = "P2" } }));
+            Assert.Equal((0, 1), imported);
+            Assert.Contains(import, s => s.StartsWith("Scheduler item(s) saved, but the new item(s) could not be added to Analytics: "));
         }
 
         [Fact]
