@@ -482,7 +482,7 @@ namespace BraraVel.DataAccessLayer
         {
             if (edits == null || edits.Count == 0) return;
 
-            // --- (a) Local: save the edited Equipment record(s) ---
+            // --- Local: save the edited Equipment record(s) ---
             try
             {
                 using (var x = new scheduleClientEntities())
@@ -525,7 +525,7 @@ namespace BraraVel.DataAccessLayer
                 return;
             }
 
-            // --- (b) Push the edit out to the other linked scheduler/project records ---
+            // --- Push the edit out to the linked Analytics items ---
             repoEquipmentSync.UpdateLinkedWeightInfo(edits);
         }
 

@@ -595,7 +595,7 @@ namespace BraraVel.DataAccessLayer
 
                     List<int> workIDs = workList.Select(r => r.ID).ToList();
 
-                    // Step 1: Get grouped totals by WorkID (basic aggregation, EF-compatible)
+                    // Get grouped totals by WorkID (basic aggregation, EF-compatible)
                     var afford = db.WorkAfford
                         .Where(r => r.ProjectID == projectID && workIDs.Contains(r.WorkID))
                         .GroupBy(r => r.WorkID)
@@ -639,7 +639,7 @@ namespace BraraVel.DataAccessLayer
 
                     List<int> workIDs = workList.Select(r => r.ID).ToList();
 
-                    // Step 1: Get grouped totals by WorkID (basic aggregation, EF-compatible)
+                    // Get grouped totals by WorkID (basic aggregation, EF-compatible)
                     var afford = db.WorkAfford
                         .Where(r => r.ProjectID == projectID && workIDs.Contains(r.WorkID))
                         .GroupBy(r => r.WorkID)
