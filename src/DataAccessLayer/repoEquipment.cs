@@ -181,14 +181,14 @@ namespace BraraVel.DataAccessLayer
         /// Update multiple equipment data
         /// </summary>
         /// <param name="updateData">equipment records to insert or update</param>
-        /// <returns>(TotalUpdated, strExceedingEquipment, totalTransactionProcessed) totalUpdated = no. of updated equipment details, strExceedingEquipment = list of exceeding equipment details, totalTransactionProcessed = total items processed</returns>
+        /// <returns>(duplicateCount, strExceedingEquipment, totalTransactionProcessed) duplicateCount = no. of duplicate equipment details not saved, strExceedingEquipment = list of exceeding equipment details, totalTransactionProcessed = total items processed</returns>
         internal static (int, string, int) equipmentsUpdateRecs(List<Equipment> updateData)
         {
                              
             try 
             {
                 string strExceedingEquipment = "";
-                int totalUpdated = 0;
+                int duplicateCount = 0;
                 int totalTransactionProcessed = 0;
                
                 using (var x = new scheduleClientEntities())
@@ -207,7 +207,7 @@ namespace BraraVel.DataAccessLayer
                             // incoming CompanyID, not the configured one.
                             if (occuredEquipment != null && occuredEquipment.ID != equipment.ID)
                             {
-                                totalUpdated++;
+                                duplicateCount++;
                                 strExceedingEquipment += "Equipment: " + equipment.GeneralDescription + 
                                                        " (Brand: " + equipment.Brand + 
                                                        ", Model: " + equipment.Model +") already exists.\n---------------------------------------\n";                                    
@@ -257,7 +257,7 @@ namespace BraraVel.DataAccessLayer
                     x.SaveChanges();
                 }
 
-                return (totalUpdated, strExceedingEquipment, totalTransactionProcessed);
+                return (duplicateCount, strExceedingEquipment, totalTransactionProcessed);
             }
             catch { return (-1, "", -1); }
         }
@@ -349,13 +349,13 @@ namespace BraraVel.DataAccessLayer
         /// Update multiple Project Equipment data
         /// </summary>
         /// <param name="updateData">project equipment records to insert or update</param>
-        /// <returns>(TotalUpdated, strExceedingProjectEquipment, totalTransactionProcessed) totalUpdated = no. of updated project equipment details, strExceedingProjectEquipment = list of exceeding Project equipment details, totalTransactionProcessed = total items processed</returns>
+        /// <returns>(duplicateCount, strExceedingProjectEquipment, totalTransactionProcessed) duplicateCount = no. of duplicate project equipment details not saved, strExceedingProjectEquipment = list of exceeding Project equipment details, totalTransactionProcessed = total items processed</returns>
         internal static (int, string, int) projectEquipmentUpdateRecs(List<ProjectEquipment> updateData)
         {
             try
             {
                 string strExceedingProjectEquipment = "";
-                int totalUpdated = 0;
+                int duplicateCount = 0;
                 int totalTransactionProcessed = 0;
 
                 // Track newly inserted Scheduler-created records, grouped by project,
@@ -379,8 +379,7 @@ namespace BraraVel.DataAccessLayer
                             // must have them loaded.
                             if (occuredProjectEquipment != null && occuredProjectEquipment.ID != projectEquipment.ID)
                             {
-                                // Despite its name this counts rejected duplicates, not updates.
-                                totalUpdated++;
+                                duplicateCount++;
                                 strExceedingProjectEquipment += "ProjectEquipment: " + projectEquipment.Equipment.GeneralDescription + " already exists for Project: " + projectEquipment.Project.Name + ".\n---------------------------------------\n";
                             }
                             else if (selectedProjectEquipment == null) // insert
@@ -457,7 +456,7 @@ namespace BraraVel.DataAccessLayer
 
                 }
 
-                return (totalUpdated, strExceedingProjectEquipment, totalTransactionProcessed);
+                return (duplicateCount, strExceedingProjectEquipment, totalTransactionProcessed);
             }
             catch { return (-1, "", -1); }
         }
@@ -676,7 +675,7 @@ namespace BraraVel.DataAccessLayer
         /// <summary>
         /// Add records from excel
         /// </summary>
-        internal static (int added, int skipped) excelImportAdd(
+        internal static (int equipmentAdded, int rowsAdded) excelImportAdd(
             List<EquipmentSystem> equipmentSystemList,
             List<EquipmentSubCategory> equipmentSubCategoryList,
             List<Equipment> equipmentList,
@@ -691,7 +690,7 @@ namespace BraraVel.DataAccessLayer
             var newlyInsertedEquipmentIds = new HashSet<int>();
             // Dedup: track "projectId|equipmentId|poseNumber" combos already inserted or in DB
             var insertedProjectEquipSet = new HashSet<string>();
-            int skippedCount = 0;
+            int rowsAdded = 0;
 
             // Collect only Scheduler-origin ProjectEquipment IDs, grouped by project, so each
             // project's rows can be pushed to Analytics in one batch afterwards.
@@ -811,9 +810,9 @@ namespace BraraVel.DataAccessLayer
                     // committed; nothing is rolled back.
                     x.SaveChanges(); // SaveChanges needed here so we get the DB-assigned ProjectEquipment.ID below
                     insertedProjectEquipSet.Add(dedupKey);
-                    // Despite its name this counts inserted project rows. Skipped duplicates go
+                    // Only inserted project rows are counted. Skipped duplicates go
                     // through the continue statements above and are never counted.
-                    skippedCount++;
+                    rowsAdded++;
 
                     // A source value supplied by the caller other than "Scheduler" is kept as is
                     // and is not pushed.
@@ -845,7 +844,7 @@ namespace BraraVel.DataAccessLayer
             }
 
             // Number of equipment and of project equipment that have actually been inserted into database.
-            return (newlyInsertedEquipmentIds.Count, skippedCount);
+            return (newlyInsertedEquipmentIds.Count, rowsAdded);
         }
 
         /// <summary>
@@ -891,7 +890,7 @@ namespace BraraVel.DataAccessLayer
         /// new rows, skipping anything already in the scheduler (same Description + Brand).
         /// Returns the number of equipment records and project rows added.
         /// </summary>
-        internal static (bool linkFound, int systemsAdded, int rowsAdded) bringEquipmentFromAnalytics(int projectId)
+        internal static (bool linkFound, int equipmentAdded, int rowsAdded) bringEquipmentFromAnalytics(int projectId)
         {
             var link = repoProjectLink.GetLinkForProject(projectId);
             // Without a linked yacht there is nothing to pull; linkFound = false lets the caller
