@@ -14,9 +14,9 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns>
         internal static List<EquipmentSystem> getAllEquipmentSystem()
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
-                return x.EquipmentSystem
+                return db.EquipmentSystem
                 .Where(r => r.CompanyID == csAppConfig.CompanyID)
                 .OrderBy(r => r.Name).ToList();
             }
@@ -28,11 +28,11 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns>
         internal static List<EquipmentSubCategory> getAllSubEquipmentSystem()
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 // Unlike getAllSubCategory this is not filtered by company, so it returns the
                 // sub-categories of every company.
-                return x.EquipmentSubCategory
+                return db.EquipmentSubCategory
                 .OrderBy(r => r.Name).ToList();
             }
         }
@@ -43,10 +43,10 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns>
         internal static List<EquipmentSubCategory> getEquipmentSubCategoryById(int id)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
 
-                var list = x.EquipmentSubCategory
+                var list = db.EquipmentSubCategory
                .Where(r => r.EquipmentSystemID == id)
                .OrderBy(r => r.Name).ToList();
                 return list;
@@ -59,9 +59,9 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns>
         internal static List<EquipmentSubCategory> getAllSubCategory()
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
-                return x.EquipmentSubCategory
+                return db.EquipmentSubCategory
                 .Where(r => r.EquipmentSystem.CompanyID == csAppConfig.CompanyID)
                 .OrderBy(r => r.Name).ToList();
             }
@@ -72,13 +72,13 @@ namespace BraraVel.DataAccessLayer
         /// </summary>
         internal static void createEquipmentSubCategory(int systemId, string name)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 var newEq = new EquipmentSubCategory();
                 newEq.EquipmentSystemID = systemId;
                 newEq.Name = name;
-                x.EquipmentSubCategory.Add(newEq);
-                x.SaveChanges();
+                db.EquipmentSubCategory.Add(newEq);
+                db.SaveChanges();
             }
         }
         /// <summary>
@@ -88,9 +88,9 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns>
         internal static ProjectEquipment GetProjectEquipmentByEquipmentID(int equipmentID, int projectID)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
-                return x.ProjectEquipment
+                return db.ProjectEquipment
                     .FirstOrDefault(pe => pe.EquipmentID == equipmentID && pe.ProjectID == projectID);
             }
 
@@ -103,13 +103,13 @@ namespace BraraVel.DataAccessLayer
         /// <param name="name"></param>
         internal static void createEquipmentSystem(string name)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 var newEq = new EquipmentSystem();
                 newEq.Name = name;
                 newEq.CompanyID = csAppConfig.CompanyID;
-                x.EquipmentSystem.Add(newEq);
-                x.SaveChanges();
+                db.EquipmentSystem.Add(newEq);
+                db.SaveChanges();
             }
 
         }
@@ -121,11 +121,11 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns>
         internal static EquipmentSystem getEquipmentSystem(string name)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 // The single & is evaluated without short-circuit, but inside this query it still
                 // means both conditions must hold.
-                return x.EquipmentSystem.Where(r => r.CompanyID == csAppConfig.CompanyID & r.Name == name)
+                return db.EquipmentSystem.Where(r => r.CompanyID == csAppConfig.CompanyID & r.Name == name)
                    .FirstOrDefault();
             }
         }
@@ -136,9 +136,9 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns>
         internal static List<Equipment> getAllEquipments()
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
-                return x.Equipment
+                return db.Equipment
                 .Where(r => r.CompanyID == csAppConfig.CompanyID)
                 .OrderBy(r => r.GeneralDescription).ToList();
             }
@@ -150,11 +150,11 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns>
         internal static int addEquipment(Equipment newEquipment)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 newEquipment.CompanyID = csAppConfig.CompanyID;
-                x.Equipment.Add(newEquipment);
-                x.SaveChanges();
+                db.Equipment.Add(newEquipment);
+                db.SaveChanges();
 
                 // The ID is set by SaveChanges; before that call it is not the database value.
                 return newEquipment.ID;
@@ -167,11 +167,11 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns>
         internal static Equipment getEquipmentsById(int id)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 // An ID that belongs to another company gives null, the same as an ID that does
                 // not exist.
-                return x.Equipment.Where(r => r.CompanyID == csAppConfig.CompanyID)
+                return db.Equipment.Where(r => r.CompanyID == csAppConfig.CompanyID)
                 .Where(r => r.ID == id)
                 .OrderBy(r => r.GeneralDescription).FirstOrDefault();
             }
@@ -191,14 +191,14 @@ namespace BraraVel.DataAccessLayer
                 int duplicateCount = 0;
                 int totalTransactionProcessed = 0;
                
-                using (var x = new scheduleClientEntities())
+                using (var db = new scheduleClientEntities())
                 {
                     foreach (Equipment equipment in updateData)
                     {   
                         if (equipment != null)
                         {
-                            var selectedEquipment = x.Equipment.Where(r => r.ID == equipment.ID).FirstOrDefault();
-                            var occuredEquipment = x.Equipment.Where(r => r.GeneralDescription == equipment.GeneralDescription 
+                            var selectedEquipment = db.Equipment.Where(r => r.ID == equipment.ID).FirstOrDefault();
+                            var occuredEquipment = db.Equipment.Where(r => r.GeneralDescription == equipment.GeneralDescription 
                                                                        && r.Brand == equipment.Brand
                                                                        && r.Model == equipment.Model
                                                                        && r.CompanyID == equipment.CompanyID).FirstOrDefault();
@@ -214,7 +214,7 @@ namespace BraraVel.DataAccessLayer
                             }
                             else if (selectedEquipment == null) // insert
                             {                                
-                                x.Equipment.Add(new Equipment
+                                db.Equipment.Add(new Equipment
                                 {
                                     EquipmentSystemID = equipment.EquipmentSystemID,
                                     EquipmentSubCategoryID = equipment.EquipmentSubCategoryID,
@@ -254,7 +254,7 @@ namespace BraraVel.DataAccessLayer
 
                     // One SaveChanges for the whole list means a failure in any row discards them
                     // all, and the catch then returns -1 for both counts.
-                    x.SaveChanges();
+                    db.SaveChanges();
                 }
 
                 return (duplicateCount, strExceedingEquipment, totalTransactionProcessed);
@@ -268,23 +268,23 @@ namespace BraraVel.DataAccessLayer
         /// <param name="recIds">list of equipment items by ID</param>
         internal static void deleteEquipmentRecords(List<int> recIds)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 // Remove related ProjectEquipment records first
-                var projectEquipmentToRemove = x.ProjectEquipment.Where(pe => recIds.Contains(pe.EquipmentID)).ToList();
+                var projectEquipmentToRemove = db.ProjectEquipment.Where(pe => recIds.Contains(pe.EquipmentID)).ToList();
                 // Project rows that refer to the equipment are removed in the same save, so no
                 // project row is left pointing at deleted equipment, and their links go before them.
                 var projectEquipmentIds = projectEquipmentToRemove.Select(pe => pe.ID).ToList();
-                x.EquipmentLink.RemoveRange(
-                    x.EquipmentLink.Where(el => el.SchedulerID.HasValue && projectEquipmentIds.Contains(el.SchedulerID.Value))
+                db.EquipmentLink.RemoveRange(
+                    db.EquipmentLink.Where(el => el.SchedulerID.HasValue && projectEquipmentIds.Contains(el.SchedulerID.Value))
                 );
-                x.ProjectEquipment.RemoveRange(projectEquipmentToRemove);
+                db.ProjectEquipment.RemoveRange(projectEquipmentToRemove);
 
                 // Now remove the Equipment records
-                var equipToRemove = x.Equipment.Where(e => recIds.Contains(e.ID)).ToList();
-                x.Equipment.RemoveRange(equipToRemove);
+                var equipToRemove = db.Equipment.Where(e => recIds.Contains(e.ID)).ToList();
+                db.Equipment.RemoveRange(equipToRemove);
 
-                x.SaveChanges();
+                db.SaveChanges();
             }
         }
 
@@ -294,10 +294,10 @@ namespace BraraVel.DataAccessLayer
         /// <param name="recIds">list of sub-category items by ID</param>
         internal static void deleteSubCategoryEquipmentRecords(List<int> recIds)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
-                x.EquipmentSubCategory.RemoveRange(x.EquipmentSubCategory.Where(r => recIds.Contains(r.ID)).ToList());
-                x.SaveChanges();
+                db.EquipmentSubCategory.RemoveRange(db.EquipmentSubCategory.Where(r => recIds.Contains(r.ID)).ToList());
+                db.SaveChanges();
 
             }
         }
@@ -310,15 +310,15 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns>
         internal static List<ProjectEquipment> getAllProjectEquipment()
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 // Left as a query and not materialised, so the Contains below becomes one SQL
                 // subquery.
-                var companyProjectIds = x.Project
+                var companyProjectIds = db.Project
                                        .Where(p => p.CompanyID == csAppConfig.CompanyID)
                                        .Select(p => p.ID);
 
-                var list = x.ProjectEquipment
+                var list = db.ProjectEquipment
                .Where(r => companyProjectIds.Contains(r.ProjectID))
                .OrderBy(r => r.Project.Name).ToList();
                 return list;
@@ -331,14 +331,14 @@ namespace BraraVel.DataAccessLayer
         /// <returns></returns> 
         internal static List<ProjectEquipment> getAllProjectEquipmentByProjectId(int projectId)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 // Get the IDs of projects that belong to the current company
-                var companyProjectIds = x.Project
+                var companyProjectIds = db.Project
                                          .Where(p => p.CompanyID == csAppConfig.CompanyID)
                                          .Select(p => p.ID);
    
-                var list = x.ProjectEquipment
+                var list = db.ProjectEquipment
                .Where(r => companyProjectIds.Contains(r.ProjectID) && r.ProjectID == projectId)
                .OrderBy(r => r.Project.Name).ToList();
                 return list;
@@ -362,14 +362,14 @@ namespace BraraVel.DataAccessLayer
                 // so each project's records are pushed to Analytics in one batch below.
                 var newSchedulerRecordsByProject = new Dictionary<int, List<ProjectEquipment>>();
 
-                using (var x = new scheduleClientEntities())
+                using (var db = new scheduleClientEntities())
                 {
                     foreach (ProjectEquipment projectEquipment in updateData)
                     {
                         if (projectEquipment != null)
                         {
-                            var selectedProjectEquipment = x.ProjectEquipment.Where(r => r.ID == projectEquipment.ID).FirstOrDefault();
-                            var occuredProjectEquipment = x.ProjectEquipment.Where(r => r.EquipmentID == projectEquipment.EquipmentID 
+                            var selectedProjectEquipment = db.ProjectEquipment.Where(r => r.ID == projectEquipment.ID).FirstOrDefault();
+                            var occuredProjectEquipment = db.ProjectEquipment.Where(r => r.EquipmentID == projectEquipment.EquipmentID 
                                                                                      && r.ProjectID == projectEquipment.ProjectID
                                                                                      && (r.PoseNumber ?? "") == (projectEquipment.PoseNumber ?? "")).FirstOrDefault();
                             // The duplicate check is on equipment, project and pose number (null and
@@ -399,7 +399,7 @@ namespace BraraVel.DataAccessLayer
                                     IsOrdered = projectEquipment.IsOrdered,
                                     Source = newSource
                                 };
-                                x.ProjectEquipment.Add(newRecord);
+                                db.ProjectEquipment.Add(newRecord);
 
                                 // Only Scheduler-created records get pushed to Analytics
                                 if (newSource == "Scheduler")
@@ -432,7 +432,7 @@ namespace BraraVel.DataAccessLayer
 
                     // Every insert and update in the batch is saved in one call, so a failure
                     // saves none of them and returns -1.
-                    x.SaveChanges();
+                    db.SaveChanges();
                 }
 
                 // Now that IDs are assigned (SaveChanges above), push the new
@@ -484,7 +484,7 @@ namespace BraraVel.DataAccessLayer
             // --- Local: save the edited Equipment record(s) ---
             try
             {
-                using (var x = new scheduleClientEntities())
+                using (var db = new scheduleClientEntities())
                 {
                     foreach (var ed in edits)
                     {
@@ -492,7 +492,7 @@ namespace BraraVel.DataAccessLayer
                         // quietly, and so are IDs not found.
                         if (ed?.Equipment == null || ed.Equipment.ID <= 0) continue;
 
-                        var target = x.Equipment.FirstOrDefault(r => r.ID == ed.Equipment.ID);
+                        var target = db.Equipment.FirstOrDefault(r => r.ID == ed.Equipment.ID);
                         if (target == null) continue;
 
                         target.GeneralDescription = ed.Equipment.GeneralDescription;
@@ -512,7 +512,7 @@ namespace BraraVel.DataAccessLayer
                         target.EquipmentSubCategoryID = ed.Equipment.EquipmentSubCategoryID;
                     }
 
-                    x.SaveChanges();
+                    db.SaveChanges();
                 }
             }
             catch (System.Exception ex)
@@ -537,9 +537,9 @@ namespace BraraVel.DataAccessLayer
             var result = new System.Collections.Generic.Dictionary<int, int>();
             if (recIds == null || recIds.Count == 0) return result;
 
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
-                var pairs = x.EquipmentLink
+                var pairs = db.EquipmentLink
                     .Where(el => el.SchedulerID.HasValue
                               && el.WeightID.HasValue
                               && recIds.Contains(el.SchedulerID.Value))
@@ -602,20 +602,20 @@ namespace BraraVel.DataAccessLayer
             }
 
             // Links are removed before the rows they point to; both go in one SaveChanges.
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
      
                 // Remove all EquipmentLink records referencing these ProjectEquipment IDs
-                x.EquipmentLink.RemoveRange(
-                    x.EquipmentLink.Where(el => el.SchedulerID.HasValue && recIds.Contains(el.SchedulerID.Value))
+                db.EquipmentLink.RemoveRange(
+                    db.EquipmentLink.Where(el => el.SchedulerID.HasValue && recIds.Contains(el.SchedulerID.Value))
                 );
 
                 // Remove the ProjectEquipment records
-                var projectEquipmentToRemove = x.ProjectEquipment.Where(r => recIds.Contains(r.ID)).ToList();
+                var projectEquipmentToRemove = db.ProjectEquipment.Where(r => recIds.Contains(r.ID)).ToList();
                     
-                x.ProjectEquipment.RemoveRange(projectEquipmentToRemove);
+                db.ProjectEquipment.RemoveRange(projectEquipmentToRemove);
 
-                x.SaveChanges();
+                db.SaveChanges();
             }
 
             // Deferred as a hard opt-in after the scheduler rows are confirmed committed - a
@@ -648,27 +648,27 @@ namespace BraraVel.DataAccessLayer
         /// </summary>
         internal static void deleteProjectEquipmentRecordsByProject(int projectId)
         {
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 // The IDs are read first because the link table is matched on SchedulerID, not
                 // through a navigation property.
-                var peIds = x.ProjectEquipment
+                var peIds = db.ProjectEquipment
                     .Where(r => r.ProjectID == projectId)
                     .Select(r => r.ID)
                     .ToList();
 
                 if (peIds.Count > 0)
                 {
-                    x.EquipmentLink.RemoveRange(
-                        x.EquipmentLink.Where(el => el.SchedulerID.HasValue && peIds.Contains(el.SchedulerID.Value))
+                    db.EquipmentLink.RemoveRange(
+                        db.EquipmentLink.Where(el => el.SchedulerID.HasValue && peIds.Contains(el.SchedulerID.Value))
                     );
                 }
 
-                x.ProjectEquipment.RemoveRange(
-                    x.ProjectEquipment.Where(r => r.ProjectID == projectId).ToList()
+                db.ProjectEquipment.RemoveRange(
+                    db.ProjectEquipment.Where(r => r.ProjectID == projectId).ToList()
                 );
 
-                x.SaveChanges();
+                db.SaveChanges();
             }
         }
 
@@ -697,7 +697,7 @@ namespace BraraVel.DataAccessLayer
             // See ProjectEquipment.Source.
             var newSchedulerRecordsByProject = new Dictionary<int, List<ProjectEquipment>>();
      
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
              
                 // Link equipment system
@@ -714,10 +714,10 @@ namespace BraraVel.DataAccessLayer
                     }
                     else
                     {
-                        x.EquipmentSystem.Add(eqSys);
+                        db.EquipmentSystem.Add(eqSys);
                         // Saved per row so the generated ID can be put in the map before any child
                         // row refers to it.
-                        x.SaveChanges();
+                        db.SaveChanges();
                         systemIdMap.Add(origId, eqSys.ID);
        
                     }
@@ -739,8 +739,8 @@ namespace BraraVel.DataAccessLayer
                         // That is why systems are saved before sub-categories, and sub-categories
                         // before equipment.
                         subCat.EquipmentSystemID = systemIdMap[subCat.EquipmentSystemID];
-                        x.EquipmentSubCategory.Add(subCat);
-                        x.SaveChanges();
+                        db.EquipmentSubCategory.Add(subCat);
+                        db.SaveChanges();
                         subCatIdMap.Add(origId, subCat.ID);
                     }    
                     
@@ -762,8 +762,8 @@ namespace BraraVel.DataAccessLayer
                         // as it is rather than failing.
                         if (equip.EquipmentSubCategoryID.HasValue && subCatIdMap.TryGetValue(equip.EquipmentSubCategoryID.Value, out var mappedSubCatId))
                             equip.EquipmentSubCategoryID = mappedSubCatId;
-                        x.Equipment.Add(equip);
-                        x.SaveChanges();
+                        db.Equipment.Add(equip);
+                        db.SaveChanges();
                         equipmentIdMap.Add(origId, equip.ID);
                         newlyInsertedEquipmentIds.Add(equip.ID);
                     }
@@ -790,10 +790,10 @@ namespace BraraVel.DataAccessLayer
                     {
                         string pn = eq.PoseNumber;
                         bool dbDup = string.IsNullOrEmpty(pn)
-                            ? x.ProjectEquipment.Any(pe => pe.ProjectID == eq.ProjectID
+                            ? db.ProjectEquipment.Any(pe => pe.ProjectID == eq.ProjectID
                                                         && pe.EquipmentID == eq.EquipmentID
                                                         && (pe.PoseNumber == null || pe.PoseNumber == ""))
-                            : x.ProjectEquipment.Any(pe => pe.ProjectID == eq.ProjectID
+                            : db.ProjectEquipment.Any(pe => pe.ProjectID == eq.ProjectID
                                                         && pe.EquipmentID == eq.EquipmentID
                                                         && pe.PoseNumber == pn);
                         if (dbDup)
@@ -805,10 +805,10 @@ namespace BraraVel.DataAccessLayer
                     if (string.IsNullOrEmpty(eq.Source))
                         eq.Source = "Scheduler";
 
-                    x.ProjectEquipment.Add(eq);
+                    db.ProjectEquipment.Add(eq);
                     // Saving row by row means a failure part way leaves the earlier rows
                     // committed; nothing is rolled back.
-                    x.SaveChanges(); // SaveChanges needed here so we get the DB-assigned ProjectEquipment.ID below
+                    db.SaveChanges(); // SaveChanges needed here so we get the DB-assigned ProjectEquipment.ID below
                     insertedProjectEquipSet.Add(dedupKey);
                     // Only inserted project rows are counted. Skipped duplicates go
                     // through the continue statements above and are never counted.
@@ -925,15 +925,15 @@ namespace BraraVel.DataAccessLayer
             int equipmentAdded = 0;
             int rowsAdded = 0;
 
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 // Full, unfiltered catalogs of the current company, so a genuine duplicate
                 // is never hidden and re-created here.
-                var existingSystems = x.EquipmentSystem.Where(s => s.CompanyID == csAppConfig.CompanyID).ToList();
-                var existingEquipment = x.Equipment.Where(e => e.CompanyID == csAppConfig.CompanyID).ToList();
+                var existingSystems = db.EquipmentSystem.Where(s => s.CompanyID == csAppConfig.CompanyID).ToList();
+                var existingEquipment = db.Equipment.Where(e => e.CompanyID == csAppConfig.CompanyID).ToList();
                 // Load all sub-categories up front so each name is resolved once, before
                 // any equipment record is inserted.
-                var existingSubCategories = x.EquipmentSubCategory.Where(sc => sc.EquipmentSystem.CompanyID == csAppConfig.CompanyID).ToList();
+                var existingSubCategories = db.EquipmentSubCategory.Where(sc => sc.EquipmentSystem.CompanyID == csAppConfig.CompanyID).ToList();
 
                 // Cache keyed by normalized name, so "Glass/ Ports Aft vice funnel" and
                 // "Glass/Ports Aft vice funnel" share one EquipmentSystem and one
@@ -973,11 +973,11 @@ namespace BraraVel.DataAccessLayer
                             // system.
                             var suffix = string.IsNullOrEmpty(rawCategoryName) ? "Uncategorized (Analytics)" : rawCategoryName + " (Analytics)";
                             var newSystem = new EquipmentSystem { Name = suffix, CompanyID = csAppConfig.CompanyID };
-                            x.EquipmentSystem.Add(newSystem);
+                            db.EquipmentSystem.Add(newSystem);
                             // Saved at once so the new ID exists for the sub-categories and
                             // equipment created in this same pass; it is also added to the cached
                             // list so later rows find it.
-                            x.SaveChanges();
+                            db.SaveChanges();
                             existingSystems.Add(newSystem);
                             systemId = newSystem.ID;
                         }
@@ -1012,8 +1012,8 @@ namespace BraraVel.DataAccessLayer
                             if (existingSub == null)
                             {
                                 var newSub = new EquipmentSubCategory { Name = rawSubCategory, EquipmentSystemID = systemId };
-                                x.EquipmentSubCategory.Add(newSub);
-                                x.SaveChanges();
+                                db.EquipmentSubCategory.Add(newSub);
+                                db.SaveChanges();
                                 existingSubCategories.Add(newSub);
                                 eSubId = newSub.ID;
                             }
@@ -1059,11 +1059,11 @@ namespace BraraVel.DataAccessLayer
                         // a record already set to something specific is never overwritten.
                         if (subCategoryId.HasValue && !resolved.EquipmentSubCategoryID.HasValue && resolved.EquipmentSystemID == systemId)
                         {
-                            var toUpdate = x.Equipment.FirstOrDefault(e => e.ID == resolvedId);
+                            var toUpdate = db.Equipment.FirstOrDefault(e => e.ID == resolvedId);
                             if (toUpdate != null)
                             {
                                 toUpdate.EquipmentSubCategoryID = subCategoryId;
-                                x.SaveChanges();
+                                db.SaveChanges();
                             }
                             // The cached copy is updated too, so a later analytics row for the
                             // same item sees the slot as filled and does not write it again.
@@ -1087,8 +1087,8 @@ namespace BraraVel.DataAccessLayer
                             EquipmentSubCategoryID = subCategoryId,
                             CompanyID = csAppConfig.CompanyID
                         };
-                        x.Equipment.Add(newEquipment);
-                        x.SaveChanges();
+                        db.Equipment.Add(newEquipment);
+                        db.SaveChanges();
                         existingEquipment.Add(newEquipment);
                         resolvedId = newEquipment.ID;
                         equipmentAdded++;
@@ -1099,14 +1099,14 @@ namespace BraraVel.DataAccessLayer
                     // two different locations gets two project rows, while a second analytics row
                     // for the same item at the same location adds nothing and its quantity is
                     // dropped.
-                    bool alreadyLinked = x.ProjectEquipment.Any(pe =>
+                    bool alreadyLinked = db.ProjectEquipment.Any(pe =>
                         pe.ProjectID == projectId
                         && pe.EquipmentID == resolvedId
                         && (pe.Position ?? "") == position);
 
                     if (!alreadyLinked)
                     {
-                        x.ProjectEquipment.Add(new ProjectEquipment
+                        db.ProjectEquipment.Add(new ProjectEquipment
                         {
                             EquipmentID = resolvedId,
                             ProjectID = projectId,
@@ -1118,7 +1118,7 @@ namespace BraraVel.DataAccessLayer
                             IsOrdered = false,
                             Source = "Analytics"
                         });
-                        x.SaveChanges();
+                        db.SaveChanges();
                         rowsAdded++;
                     }
             }
@@ -1135,25 +1135,25 @@ namespace BraraVel.DataAccessLayer
         {
             if (equipmentSystemIds == null || equipmentSystemIds.Count == 0) return;
 
-            using (var x = new scheduleClientEntities())
+            using (var db = new scheduleClientEntities())
             {
                 // Remove related project equipment and their links
-                var projectEquipmentToRemove = x.ProjectEquipment.Where(eq => equipmentSystemIds.Contains(eq.Equipment.EquipmentSystemID)).ToList();
+                var projectEquipmentToRemove = db.ProjectEquipment.Where(eq => equipmentSystemIds.Contains(eq.Equipment.EquipmentSystemID)).ToList();
 
                 var projectEquipmentIds = projectEquipmentToRemove.Select(pe => pe.ID).ToList();
 
-                x.EquipmentLink.RemoveRange(
-                    x.EquipmentLink.Where(el => el.SchedulerID.HasValue && projectEquipmentIds.Contains(el.SchedulerID.Value))
+                db.EquipmentLink.RemoveRange(
+                    db.EquipmentLink.Where(el => el.SchedulerID.HasValue && projectEquipmentIds.Contains(el.SchedulerID.Value))
                 );
 
-                x.ProjectEquipment.RemoveRange(projectEquipmentToRemove);
-                x.Equipment.RemoveRange(x.Equipment.Where(eq => equipmentSystemIds.Contains(eq.EquipmentSystemID)).ToList());
-                x.EquipmentSystem.RemoveRange(x.EquipmentSystem.Where(eq => equipmentSystemIds.Contains(eq.ID)).ToList());
+                db.ProjectEquipment.RemoveRange(projectEquipmentToRemove);
+                db.Equipment.RemoveRange(db.Equipment.Where(eq => equipmentSystemIds.Contains(eq.EquipmentSystemID)).ToList());
+                db.EquipmentSystem.RemoveRange(db.EquipmentSystem.Where(eq => equipmentSystemIds.Contains(eq.ID)).ToList());
 
                 // Remove all child sub category equipment record
-                x.EquipmentSubCategory.RemoveRange(x.EquipmentSubCategory.Where(eq => equipmentSystemIds.Contains(eq.EquipmentSystemID)).ToList());
+                db.EquipmentSubCategory.RemoveRange(db.EquipmentSubCategory.Where(eq => equipmentSystemIds.Contains(eq.EquipmentSystemID)).ToList());
                 
-                x.SaveChanges();
+                db.SaveChanges();
 
             }
 

@@ -26,10 +26,10 @@ namespace BraraVel.DataAccessLayer
                 var link = repoProjectLink.GetLinkForProject(schedulerProjectId);
                 if (link == null || !link.WeightID.HasValue) return;
 
-                using (var x = new scheduleClientEntities())
+                using (var db = new scheduleClientEntities())
                 using (var analytics = new analyticsEntities())
                 {
-                    var rows = x.ProjectEquipment.Where(pe => projectEquipmentIds.Contains(pe.ID)).ToList();
+                    var rows = db.ProjectEquipment.Where(pe => projectEquipmentIds.Contains(pe.ID)).ToList();
                     var subCategories = analytics.SubCategory.ToList();
                     var yachtItems = analytics.WeightInfo.Where(w => w.YachtID == link.WeightID.Value).ToList();
                     var items = new List<WeightInfo>();
@@ -48,7 +48,7 @@ namespace BraraVel.DataAccessLayer
                             Item = pe.Equipment.GeneralDescription,
                             Brand = pe.Equipment.Brand,
                             Category = pe.Equipment.EquipmentSystem.Name,
-                            SubCategoryID = SubCategoryId(subCategories, x.EquipmentSubCategory.Find(pe.Equipment.EquipmentSubCategoryID)?.Name),
+                            SubCategoryID = SubCategoryId(subCategories, db.EquipmentSubCategory.Find(pe.Equipment.EquipmentSubCategoryID)?.Name),
                             Location = pe.Position,
                             Quantity = pe.Quantity,
                             UnitWeight = unitWeight,
@@ -60,8 +60,8 @@ namespace BraraVel.DataAccessLayer
                     analytics.SaveChanges();
 
                     for (int i = 0; i < rows.Count; i++)
-                        x.EquipmentLink.Add(new EquipmentLink { SchedulerID = rows[i].ID, WeightID = items[i].ID });
-                    x.SaveChanges();
+                        db.EquipmentLink.Add(new EquipmentLink { SchedulerID = rows[i].ID, WeightID = items[i].ID });
+                    db.SaveChanges();
                 }
             }
             catch (Exception ex)
