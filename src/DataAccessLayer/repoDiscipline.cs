@@ -89,7 +89,7 @@ namespace BraraVel.DataAccessLayer
         /// <summary>
         /// یک کاربر به رشته هایی که دسترسی دارد ، دیسپیلن هایش را برمیگرداند 
         /// </summary>
-        internal static List<Discipline> getUserDisciplinesId(int userID)
+        internal static List<Discipline> getUserDisciplines(int userID)
         {
             using (scheduleClientEntities db = new scheduleClientEntities())
             {

@@ -95,7 +95,7 @@ namespace BraraVel.DataAccessLayer
         {
             using (var db = new scheduleClientEntities())
             {
-                bool failProcess = false;
+                bool duplicateFound = false;
                 bool userNotFound = false;
                 foreach (var note in notes)
                 {
@@ -114,14 +114,14 @@ namespace BraraVel.DataAccessLayer
                     // value stored below.
                     if (db.MeetingNote.Any(r => r.Meeting.ProjectID == projectId && r.Text == note.Text && r.Type == note.Type && r.Responsible == name))
                     {
-                        failProcess = true;
+                        duplicateFound = true;
                         continue;
                     }
                     note.Responsible = name;
                     db.MeetingNote.Add(note);
                 }
                 db.SaveChanges();
-                return (failProcess, userNotFound);
+                return (duplicateFound, userNotFound);
             }
         }
 

@@ -76,7 +76,7 @@ namespace BraraVel.DataAccessLayer
         /// <summary>
         /// Returns false on any exception, for example a database error, instead of throwing.
         /// </summary>
-        internal static bool ResourceCreate(string folderName)
+        internal static bool ResourceCreate(string resourceName)
         {
             try
             {
@@ -84,7 +84,7 @@ namespace BraraVel.DataAccessLayer
                 {
                     var resource = new Resource
                     {
-                        Name = folderName,
+                        Name = resourceName,
                         CompanyID = csAppConfig.CompanyID
                     };
                     

@@ -583,7 +583,7 @@ namespace BraraVel.DataAccessLayer
 
                 // Fixed work IDs; for the project and company checked below, these are the only
                 // works returned regardless of the user's assignments.
-                int[] numbers = new int[] { 4873, 6462, 6829, 7172, 5168, 4874, 4883, 5803, 7454, 8045, 8131, 8180 };
+                int[] fixedWorkIds = new int[] { 4873, 6462, 6829, 7172, 5168, 4874, 4883, 5803, 7454, 8045, 8131, 8180 };
 
                 // Company 2 projevts that isn't accessable by users others than the users who are assigned to it
                 if (csAppConfig.CompanyID == 2
@@ -591,7 +591,7 @@ namespace BraraVel.DataAccessLayer
                         projectID == 473    // Quality check
                         ))
                 {
-                    workList = workList.Where(r => numbers.Contains(r.ID)).ToList();
+                    workList = workList.Where(r => fixedWorkIds.Contains(r.ID)).ToList();
 
                     List<int> workIDs = workList.Select(r => r.ID).ToList();
 

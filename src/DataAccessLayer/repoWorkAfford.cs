@@ -256,7 +256,7 @@ namespace BraraVel.DataAccessLayer
 
                 foreach (var wa in rawList)
                 {
-                    var obj = new csWorkAfford
+                    var afford = new csWorkAfford
                     {
                         ID = wa.ID,
                         ProjectID = wa.ProjectID,
@@ -274,7 +274,7 @@ namespace BraraVel.DataAccessLayer
                     // Entries are grouped by WorkID. Works with no entries get no key.
                     if (!result.ContainsKey(wa.WorkID))
                         result[wa.WorkID] = new List<csWorkAfford>();
-                    result[wa.WorkID].Add(obj);
+                    result[wa.WorkID].Add(afford);
                 }
             }
 

@@ -127,11 +127,11 @@ namespace BraraVel.Tests
             Assert.Equal(new[] { "Interior", "Structure" }, repoDiscipline.GetDisciplinesByFolderText(1, "Design"));
             Assert.Equal(new[] { "All", "Electric", "Interior", "Structure" }, repoDiscipline.getAllRecords().Select(d => d.Name));
             Assert.Equal(new[] { "Interior", "Structure" }, repoDiscipline.getUserDisciplinesName(3).OrderBy(n => n));
-            Assert.Equal(new[] { 1, 2 }, repoDiscipline.getUserDisciplinesId(3).Select(d => d.ID).OrderBy(i => i));
+            Assert.Equal(new[] { 1, 2 }, repoDiscipline.getUserDisciplines(3).Select(d => d.ID).OrderBy(i => i));
 
             foreach (int user in new[] { 1, 1, 2, 3, 99 })
                 repoDiscipline.setUserDisciplinesAllForDMandAdmin(user);
-            Assert.Equal(new[] { 6 }, repoDiscipline.getUserDisciplinesId(1).Select(d => d.ID));
+            Assert.Equal(new[] { 6 }, repoDiscipline.getUserDisciplines(1).Select(d => d.ID));
             Assert.Equal(new[] { "All" }, repoDiscipline.getUserDisciplinesName(2));
             Assert.DoesNotContain("All", repoDiscipline.getUserDisciplinesName(3));
         }
