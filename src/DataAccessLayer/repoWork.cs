@@ -284,7 +284,7 @@ namespace BraraVel.DataAccessLayer
                     EndDate = work.EndDate,
                     ResourceID = work.ResourceId,
                     IsStarted = work.IsStarted,
-                    ActivationID = string.IsNullOrWhiteSpace(work.ActivationId) ? (string)null : work.ActivationId.Trim()
+                    ActivationID = string.IsNullOrWhiteSpace(work.ActivationId) ? null : work.ActivationId.Trim()
                 };
 
                 db.Work.Add(newWork);
@@ -325,7 +325,7 @@ namespace BraraVel.DataAccessLayer
                         EndDate = w.EndDate,
 
                         // Resource usage report
-                        EstFromActual = (double?)w.EstimatedDurationFromActual
+                        EstFromActual = w.EstimatedDurationFromActual
                     })
                     .ToList();
             }
@@ -830,7 +830,7 @@ namespace BraraVel.DataAccessLayer
                 relatedWork.ResourceID = work.ResourceId;
                 relatedWork.IsStarted = work.IsStarted;
                 // Unlike the import paths, a blank activation ID here clears the stored value.
-                relatedWork.ActivationID = string.IsNullOrWhiteSpace(work.ActivationId) ? (string)null : work.ActivationId.Trim();
+                relatedWork.ActivationID = string.IsNullOrWhiteSpace(work.ActivationId) ? null : work.ActivationId.Trim();
 
                 db.SaveChanges();
             }

@@ -165,7 +165,7 @@ namespace BraraVel.DataAccessLayer
 
                 foreach (var group in groups)
                 {
-                    double totalEst = group.Sum(w => (double)w.EstimatedDuration);
+                    double totalEst = group.Sum(w => w.EstimatedDuration);
                     // Groups with no estimated duration are left out of the result, which also
                     // keeps the ratios below from dividing by zero.
                     if (totalEst == 0) continue;
@@ -459,7 +459,7 @@ namespace BraraVel.DataAccessLayer
         internal static double GetTotalApprovedHoursByWorkId(int workID)
         {
             // Only entries whose status contains "Approved" are summed. No entries gives 0.
-            return getWorkAffordsByWorkId(workID).Sum(a => Convert.ToDouble(a.Hours));
+            return getWorkAffordsByWorkId(workID).Sum(a => a.Hours);
         }
 
         internal static List<WorkAfford> getWorkAffordsByWorkId(int workID)
