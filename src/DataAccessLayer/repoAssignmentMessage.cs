@@ -21,7 +21,7 @@ namespace BraraVel.DataAccessLayer
                 // The projection and Distinct run in SQL; tuples cannot be built inside an Entity
                 // Framework query, so rows are materialized first and only then turned into named
                 // tuples.
-                var data = db.AssignmentMessage
+                return db.AssignmentMessage
                 .Where(r => recIds.Contains(r.ID))
                 .Select(r => new 
                 {
@@ -43,8 +43,6 @@ namespace BraraVel.DataAccessLayer
                                 x.ownerStatus
                                       ))
                 .ToList();  // ← دیگر نیازی به string.Equals و همه چیز LINQ-to-Objects است
-
-                return data;
             }
         }
 

@@ -46,10 +46,9 @@ namespace BraraVel.DataAccessLayer
             using (var db = new scheduleClientEntities())
             {
 
-                var list = db.EquipmentSubCategory
+                return db.EquipmentSubCategory
                .Where(r => r.EquipmentSystemID == id)
                .OrderBy(r => r.Name).ToList();
-                return list;
             }
         }
 
@@ -318,10 +317,9 @@ namespace BraraVel.DataAccessLayer
                                        .Where(p => p.CompanyID == csAppConfig.CompanyID)
                                        .Select(p => p.ID);
 
-                var list = db.ProjectEquipment
+                return db.ProjectEquipment
                .Where(r => companyProjectIds.Contains(r.ProjectID))
                .OrderBy(r => r.Project.Name).ToList();
-                return list;
             }
         }
 
@@ -338,10 +336,9 @@ namespace BraraVel.DataAccessLayer
                                          .Where(p => p.CompanyID == csAppConfig.CompanyID)
                                          .Select(p => p.ID);
    
-                var list = db.ProjectEquipment
+                return db.ProjectEquipment
                .Where(r => companyProjectIds.Contains(r.ProjectID) && r.ProjectID == projectId)
                .OrderBy(r => r.Project.Name).ToList();
-                return list;
             }
         }
         

@@ -49,7 +49,7 @@ namespace BraraVel.DataAccessLayer
                 // callers always get a date.
                 if (master == null)
                 {
-                    return new DateTime(1995, 6, 1); ;
+                    return new DateTime(1995, 6, 1);
                 }
                 else
                 {

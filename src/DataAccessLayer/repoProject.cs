@@ -16,10 +16,9 @@ namespace BraraVel.DataAccessLayer
         {
             using (var sce = new scheduleClientEntities())
             {
-                List<Project> records = sce.Project.Where(r => r.CompanyID == csAppConfig.CompanyID)
-                                                  .OrderBy(r => r.Name)
-                                                  .ToList();
-                return records;
+                return sce.Project.Where(r => r.CompanyID == csAppConfig.CompanyID)
+                                  .OrderBy(r => r.Name)
+                                  .ToList();
             }
         }
 
@@ -43,10 +42,9 @@ namespace BraraVel.DataAccessLayer
             {
                 // Only rows with IsComplete false are returned; getFinishedRecords returns the
                 // complement.
-                List<Project> records = sce.Project.Where(r => r.CompanyID == csAppConfig.CompanyID && r.IsComplete == false)
-                                                  .OrderBy(r => r.Name)
-                                                  .ToList();
-                return records;
+                return sce.Project.Where(r => r.CompanyID == csAppConfig.CompanyID && r.IsComplete == false)
+                                  .OrderBy(r => r.Name)
+                                  .ToList();
             }
         }
 
@@ -54,10 +52,9 @@ namespace BraraVel.DataAccessLayer
         {
             using (var sce = new scheduleClientEntities())
             {
-                List<Project> finishedRecords = sce.Project.Where(r => r.CompanyID == csAppConfig.CompanyID && r.IsComplete == true)
-                                                          .OrderBy(r => r.Name)
-                                                          .ToList();
-                return finishedRecords;
+                return sce.Project.Where(r => r.CompanyID == csAppConfig.CompanyID && r.IsComplete == true)
+                                  .OrderBy(r => r.Name)
+                                  .ToList();
             }
         }
 
@@ -78,10 +75,9 @@ namespace BraraVel.DataAccessLayer
 
                 // A user with no assignments gets an empty list, since Contains on an empty list
                 // matches nothing.
-                List<Project> records = sce.Project.Where(r => r.CompanyID == csAppConfig.CompanyID && projectsIds.Contains(r.ID))
-                                                  .OrderBy(r => r.Name)
-                                                  .ToList();
-                return records;
+                return sce.Project.Where(r => r.CompanyID == csAppConfig.CompanyID && projectsIds.Contains(r.ID))
+                                  .OrderBy(r => r.Name)
+                                  .ToList();
             }
         }
     }

@@ -74,8 +74,7 @@ namespace BraraVel.DataAccessLayer
             using (var sce = new scheduleClientEntities())
             {
                 // Returns null when no subject of the current company has this name.
-                var rec = sce.QASubject.Where(r => r.Name == name && r.CompanyID == csAppConfig.CompanyID).FirstOrDefault();
-                return rec;
+                return sce.QASubject.Where(r => r.Name == name && r.CompanyID == csAppConfig.CompanyID).FirstOrDefault();
             }
         }
 
@@ -83,8 +82,7 @@ namespace BraraVel.DataAccessLayer
         {
             using (var sce = new scheduleClientEntities())
             {
-                var recs = sce.QASubject.Where(r => r.CompanyID == csAppConfig.CompanyID).OrderBy(r=> r.Name).ToList();
-                return recs;
+                return sce.QASubject.Where(r => r.CompanyID == csAppConfig.CompanyID).OrderBy(r=> r.Name).ToList();
             }
         }
 

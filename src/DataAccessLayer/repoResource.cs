@@ -14,10 +14,9 @@ namespace BraraVel.DataAccessLayer
         {
             using (var sce = new scheduleClientEntities())
                 {
-                    List<Resource> records = sce.Resource.Where(r => r.CompanyID == csAppConfig.CompanyID)
-                                                      .OrderBy(r => r.Name)
-                                                      .ToList();
-                    return records;
+                    return sce.Resource.Where(r => r.CompanyID == csAppConfig.CompanyID)
+                                       .OrderBy(r => r.Name)
+                                       .ToList();
                 }
         }
 
@@ -38,8 +37,7 @@ namespace BraraVel.DataAccessLayer
         {
             using (var sce = new scheduleClientEntities())
             {
-                var rec = sce.Resource.Where(r => r.CompanyID == csAppConfig.CompanyID && r.ID == id ).FirstOrDefault();
-                return rec;
+                return sce.Resource.Where(r => r.CompanyID == csAppConfig.CompanyID && r.ID == id ).FirstOrDefault();
             }
         }
 

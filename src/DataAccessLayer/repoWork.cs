@@ -350,9 +350,7 @@ namespace BraraVel.DataAccessLayer
         {
             using (var db = new scheduleClientEntities())
             {
-                var workList = db.Work.Where(r => r.ProjectID == projectID).OrderBy(r => r.Name).ToList();
-
-                return workList;
+                return db.Work.Where(r => r.ProjectID == projectID).OrderBy(r => r.Name).ToList();
             }
         }
 
@@ -365,7 +363,7 @@ namespace BraraVel.DataAccessLayer
         {
             using (var db = new scheduleClientEntities())
             {
-                var workList = db.Work
+                return db.Work
                     .Include("Assignment")
                     .Include("Project")
                     .Include("Folder")
@@ -373,8 +371,6 @@ namespace BraraVel.DataAccessLayer
                     .Include("Resource")
                     .Where(w => w.ProjectID == projectId)
                     .ToList();
-
-                return workList;
             }
         }
 
@@ -391,12 +387,10 @@ namespace BraraVel.DataAccessLayer
                     .Select(a => a.WorkID)
                     .ToList();
 
-                List<Work> workList = db.Work
+                return db.Work
                     .Where(w => w.ProjectID == projectID && !assignedWorkIDs.Contains(w.ID)) // EF will translate this
                     .OrderBy(w => w.Name)
                     .ToList();
-
-                return workList;
             }
         }
 
@@ -409,12 +403,10 @@ namespace BraraVel.DataAccessLayer
                     .Select(a => a.WorkID)
                     .ToList();
 
-                List<Work> workList = db.Work
+                return db.Work
                     .Where(w => w.ProjectID == projectID && assignedWorkIDs.Contains(w.ID)) // EF translates this into WHERE IN (...)
                     .OrderBy(w => w.Name)
                     .ToList();
-
-                return workList;
             }
         }
 

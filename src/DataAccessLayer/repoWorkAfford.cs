@@ -536,8 +536,7 @@ namespace BraraVel.DataAccessLayer
                 recList.AddRange(dbContext.WorkAfford.Where(r => engineerChildIDs.Contains(r.PersonID) && r.Status == "TLPending"));
                 recList.AddRange(dbContext.WorkAfford.Where(r => tlChildIDs.Contains(r.PersonID) && r.Status == "DMPending"));
 
-                var csList = ConvertRecsToObjects(recList);
-                return csList;
+                return ConvertRecsToObjects(recList);
             }
         }
 
@@ -588,10 +587,7 @@ namespace BraraVel.DataAccessLayer
         {
             using (var dbContext = new scheduleClientEntities())
             {
-                int workId = workID;
-                int personId = personID;
-
-                var asgRec = dbContext.Assignment.Where(r => r.WorkID == workId && r.AssignedToID == personId).FirstOrDefault();
+                var asgRec = dbContext.Assignment.Where(r => r.WorkID == workID && r.AssignedToID == personID).FirstOrDefault();
                 if (asgRec != null)
                 {
                     if (asgRec.Status == "Pending")
@@ -610,8 +606,7 @@ namespace BraraVel.DataAccessLayer
             {
                 // Returns entries rejected at either approval stage.
                 var recList = dbContext.WorkAfford.Where(r => r.PersonID == userID & (r.Status == "TLRejected" | r.Status == "DMRejected")).ToList();
-                var csList = ConvertRecsToObjects(recList);
-                return csList;
+                return ConvertRecsToObjects(recList);
             }
         }
 
@@ -629,8 +624,7 @@ namespace BraraVel.DataAccessLayer
                 // A week with no entries returns 0 without summing.
                 if (recList.Count() == 0) return 0;
 
-                var totalHours = recList.Select(r => r.Hours).Sum();
-                return totalHours;
+                return recList.Select(r => r.Hours).Sum();
             }
         }
     }
