@@ -14,10 +14,9 @@ namespace BraraVel.DataAccessLayer
         {
             using (var sce = new scheduleClientEntities())
                 {
-                    List<Resource> records = sce.Resource.Where(r => r.CompanyID == csAppConfig.CompanyID)
-                                                      .OrderBy(r => r.Name)
-                                                      .ToList();
-                    return records;
+                    return sce.Resource.Where(r => r.CompanyID == csAppConfig.CompanyID)
+                                       .OrderBy(r => r.Name)
+                                       .ToList();
                 }
         }
 
@@ -38,8 +37,7 @@ namespace BraraVel.DataAccessLayer
         {
             using (var sce = new scheduleClientEntities())
             {
-                var rec = sce.Resource.Where(r => r.CompanyID == csAppConfig.CompanyID && r.ID == id ).FirstOrDefault();
-                return rec;
+                return sce.Resource.Where(r => r.CompanyID == csAppConfig.CompanyID && r.ID == id ).FirstOrDefault();
             }
         }
 
@@ -76,7 +74,7 @@ namespace BraraVel.DataAccessLayer
         /// <summary>
         /// Returns false on any exception, for example a database error, instead of throwing.
         /// </summary>
-        internal static bool ResourceCreate(string folderName)
+        internal static bool ResourceCreate(string resourceName)
         {
             try
             {
@@ -84,7 +82,7 @@ namespace BraraVel.DataAccessLayer
                 {
                     var resource = new Resource
                     {
-                        Name = folderName,
+                        Name = resourceName,
                         CompanyID = csAppConfig.CompanyID
                     };
                     

@@ -284,7 +284,7 @@ namespace BraraVel.DataAccessLayer
                     EndDate = work.EndDate,
                     ResourceID = work.ResourceId,
                     IsStarted = work.IsStarted,
-                    ActivationID = string.IsNullOrWhiteSpace(work.ActivationId) ? (string)null : work.ActivationId.Trim()
+                    ActivationID = string.IsNullOrWhiteSpace(work.ActivationId) ? null : work.ActivationId.Trim()
                 };
 
                 db.Work.Add(newWork);
@@ -325,7 +325,7 @@ namespace BraraVel.DataAccessLayer
                         EndDate = w.EndDate,
 
                         // Resource usage report
-                        EstFromActual = (double?)w.EstimatedDurationFromActual
+                        EstFromActual = w.EstimatedDurationFromActual
                     })
                     .ToList();
             }
@@ -350,9 +350,7 @@ namespace BraraVel.DataAccessLayer
         {
             using (var db = new scheduleClientEntities())
             {
-                var workList = db.Work.Where(r => r.ProjectID == projectID).OrderBy(r => r.Name).ToList();
-
-                return workList;
+                return db.Work.Where(r => r.ProjectID == projectID).OrderBy(r => r.Name).ToList();
             }
         }
 
@@ -365,7 +363,7 @@ namespace BraraVel.DataAccessLayer
         {
             using (var db = new scheduleClientEntities())
             {
-                var workList = db.Work
+                return db.Work
                     .Include("Assignment")
                     .Include("Project")
                     .Include("Folder")
@@ -373,8 +371,6 @@ namespace BraraVel.DataAccessLayer
                     .Include("Resource")
                     .Where(w => w.ProjectID == projectId)
                     .ToList();
-
-                return workList;
             }
         }
 
@@ -391,12 +387,10 @@ namespace BraraVel.DataAccessLayer
                     .Select(a => a.WorkID)
                     .ToList();
 
-                List<Work> workList = db.Work
+                return db.Work
                     .Where(w => w.ProjectID == projectID && !assignedWorkIDs.Contains(w.ID)) // EF will translate this
                     .OrderBy(w => w.Name)
                     .ToList();
-
-                return workList;
             }
         }
 
@@ -409,12 +403,10 @@ namespace BraraVel.DataAccessLayer
                     .Select(a => a.WorkID)
                     .ToList();
 
-                List<Work> workList = db.Work
+                return db.Work
                     .Where(w => w.ProjectID == projectID && assignedWorkIDs.Contains(w.ID)) // EF translates this into WHERE IN (...)
                     .OrderBy(w => w.Name)
                     .ToList();
-
-                return workList;
             }
         }
 
@@ -583,7 +575,7 @@ namespace BraraVel.DataAccessLayer
 
                 // Fixed work IDs; for the project and company checked below, these are the only
                 // works returned regardless of the user's assignments.
-                int[] numbers = new int[] { 4873, 6462, 6829, 7172, 5168, 4874, 4883, 5803, 7454, 8045, 8131, 8180 };
+                int[] fixedWorkIds = new int[] { 4873, 6462, 6829, 7172, 5168, 4874, 4883, 5803, 7454, 8045, 8131, 8180 };
 
                 // Company 2 projevts that isn't accessable by users others than the users who are assigned to it
                 if (csAppConfig.CompanyID == 2
@@ -591,11 +583,11 @@ namespace BraraVel.DataAccessLayer
                         projectID == 473    // Quality check
                         ))
                 {
-                    workList = workList.Where(r => numbers.Contains(r.ID)).ToList();
+                    workList = workList.Where(r => fixedWorkIds.Contains(r.ID)).ToList();
 
                     List<int> workIDs = workList.Select(r => r.ID).ToList();
 
-                    // Step 1: Get grouped totals by WorkID (basic aggregation, EF-compatible)
+                    // Get grouped totals by WorkID (basic aggregation, EF-compatible)
                     var afford = db.WorkAfford
                         .Where(r => r.ProjectID == projectID && workIDs.Contains(r.WorkID))
                         .GroupBy(r => r.WorkID)
@@ -639,7 +631,7 @@ namespace BraraVel.DataAccessLayer
 
                     List<int> workIDs = workList.Select(r => r.ID).ToList();
 
-                    // Step 1: Get grouped totals by WorkID (basic aggregation, EF-compatible)
+                    // Get grouped totals by WorkID (basic aggregation, EF-compatible)
                     var afford = db.WorkAfford
                         .Where(r => r.ProjectID == projectID && workIDs.Contains(r.WorkID))
                         .GroupBy(r => r.WorkID)
@@ -830,7 +822,7 @@ namespace BraraVel.DataAccessLayer
                 relatedWork.ResourceID = work.ResourceId;
                 relatedWork.IsStarted = work.IsStarted;
                 // Unlike the import paths, a blank activation ID here clears the stored value.
-                relatedWork.ActivationID = string.IsNullOrWhiteSpace(work.ActivationId) ? (string)null : work.ActivationId.Trim();
+                relatedWork.ActivationID = string.IsNullOrWhiteSpace(work.ActivationId) ? null : work.ActivationId.Trim();
 
                 db.SaveChanges();
             }

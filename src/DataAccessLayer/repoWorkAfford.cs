@@ -165,7 +165,7 @@ namespace BraraVel.DataAccessLayer
 
                 foreach (var group in groups)
                 {
-                    double totalEst = group.Sum(w => (double)w.EstimatedDuration);
+                    double totalEst = group.Sum(w => w.EstimatedDuration);
                     // Groups with no estimated duration are left out of the result, which also
                     // keeps the ratios below from dividing by zero.
                     if (totalEst == 0) continue;
@@ -256,7 +256,7 @@ namespace BraraVel.DataAccessLayer
 
                 foreach (var wa in rawList)
                 {
-                    var obj = new csWorkAfford
+                    var afford = new csWorkAfford
                     {
                         ID = wa.ID,
                         ProjectID = wa.ProjectID,
@@ -274,7 +274,7 @@ namespace BraraVel.DataAccessLayer
                     // Entries are grouped by WorkID. Works with no entries get no key.
                     if (!result.ContainsKey(wa.WorkID))
                         result[wa.WorkID] = new List<csWorkAfford>();
-                    result[wa.WorkID].Add(obj);
+                    result[wa.WorkID].Add(afford);
                 }
             }
 
@@ -459,7 +459,7 @@ namespace BraraVel.DataAccessLayer
         internal static double GetTotalApprovedHoursByWorkId(int workID)
         {
             // Only entries whose status contains "Approved" are summed. No entries gives 0.
-            return getWorkAffordsByWorkId(workID).Sum(a => Convert.ToDouble(a.Hours));
+            return getWorkAffordsByWorkId(workID).Sum(a => a.Hours);
         }
 
         internal static List<WorkAfford> getWorkAffordsByWorkId(int workID)
@@ -536,8 +536,7 @@ namespace BraraVel.DataAccessLayer
                 recList.AddRange(dbContext.WorkAfford.Where(r => engineerChildIDs.Contains(r.PersonID) && r.Status == "TLPending"));
                 recList.AddRange(dbContext.WorkAfford.Where(r => tlChildIDs.Contains(r.PersonID) && r.Status == "DMPending"));
 
-                var csList = ConvertRecsToObjects(recList);
-                return csList;
+                return ConvertRecsToObjects(recList);
             }
         }
 
@@ -588,10 +587,7 @@ namespace BraraVel.DataAccessLayer
         {
             using (var dbContext = new scheduleClientEntities())
             {
-                int workId = workID;
-                int personId = personID;
-
-                var asgRec = dbContext.Assignment.Where(r => r.WorkID == workId && r.AssignedToID == personId).FirstOrDefault();
+                var asgRec = dbContext.Assignment.Where(r => r.WorkID == workID && r.AssignedToID == personID).FirstOrDefault();
                 if (asgRec != null)
                 {
                     if (asgRec.Status == "Pending")
@@ -610,8 +606,7 @@ namespace BraraVel.DataAccessLayer
             {
                 // Returns entries rejected at either approval stage.
                 var recList = dbContext.WorkAfford.Where(r => r.PersonID == userID & (r.Status == "TLRejected" | r.Status == "DMRejected")).ToList();
-                var csList = ConvertRecsToObjects(recList);
-                return csList;
+                return ConvertRecsToObjects(recList);
             }
         }
 
@@ -629,8 +624,7 @@ namespace BraraVel.DataAccessLayer
                 // A week with no entries returns 0 without summing.
                 if (recList.Count() == 0) return 0;
 
-                var totalHours = recList.Select(r => r.Hours).Sum();
-                return totalHours;
+                return recList.Select(r => r.Hours).Sum();
             }
         }
     }
