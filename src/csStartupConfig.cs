@@ -30,14 +30,14 @@ namespace BraraVel
                 if (entities.Params.Where(r => r.Name == "doControl").Single().Value == "0")
                     return;
 
-                string NVersion = csMethods.getAssemblyVersion();
-                System.Version currentVersion = new System.Version(NVersion);
+                string assemblyVersion = csMethods.getAssemblyVersion();
+                System.Version currentVersion = new System.Version(assemblyVersion);
                 Params storedVersionParam = entities.Params.Where(r => r.Name.Equals("Version")).SingleOrDefault();
                 // A Version row must exist in Params.
                 System.Version storedVersion = new System.Version(storedVersionParam.Value);
                 if (currentVersion > storedVersion)// anlaşmalı paketleri yükledikten sonra versiyon düzelemek için
                 {
-                    storedVersionParam.Value = NVersion;
+                    storedVersionParam.Value = assemblyVersion;
                     entities.SaveChanges();
                 }
                 else if (storedVersion > currentVersion)
