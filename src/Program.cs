@@ -23,9 +23,9 @@ namespace BraraVel
             // kayıtlı tema tercihini uygula
             try
             {
-                var skin = Properties.Settings.Default.ApplicationTheme;
-                csAppConfig.ApplicationTheme = skin;
-                AppTheme.SetMode(skin);
+                var lightTheme = Properties.Settings.Default.ApplicationTheme;
+                csAppConfig.ApplicationTheme = lightTheme;
+                AppTheme.SetMode(lightTheme);
             }
             catch { }
 
