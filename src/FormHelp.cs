@@ -60,7 +60,7 @@ namespace BraraVel
         private static Color ClrRowHover  => AppTheme.PageBg;
         private static Color ClrRowSelect => Color.FromArgb(30, AppTheme.Accent);
         // --- custom tree renderer state ---
-        private static Color ClrToolbar2   => AppTheme.PageBg;
+        private static Color ClrSearchBg   => AppTheme.PageBg;
         private readonly Font _fCatNode        = new Font("Segoe UI", 8f, FontStyle.Bold);
         private readonly Font _fTopicNode      = new Font("Segoe UI", 9f, FontStyle.Regular);
         private readonly Font _fTopicNodeSel   = new Font("Segoe UI", 9f, FontStyle.Bold);
@@ -309,10 +309,10 @@ namespace BraraVel
             pnlLeftCard.BackColor = ClrCard;
             pnlLeftHead.BackColor = ClrCard;
             pnlTreeHost.BackColor = ClrCard;
-            pnlSearchBox.BackColor = ClrToolbar2;
-            txtSearch.BackColor = ClrToolbar2;
+            pnlSearchBox.BackColor = ClrSearchBg;
+            txtSearch.BackColor = ClrSearchBg;
             txtSearch.ForeColor = ClrText;
-            lblSearchIcon.BackColor = ClrToolbar2;
+            lblSearchIcon.BackColor = ClrSearchBg;
             lblSearchIcon.ForeColor = ClrMuted;
             lblResultInfo.BackColor = ClrCard;
             lblResultInfo.ForeColor = ClrAccent;
