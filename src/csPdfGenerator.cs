@@ -127,22 +127,22 @@ namespace BraraVel
             document.Add(new Paragraph(""));
             //new line
             
-            Paragraph hi = new Paragraph();
+            Paragraph greeting = new Paragraph();
 
 
-            hi.Add(new Text("Dear Mr.,\n")
+            greeting.Add(new Text("Dear Mr.,\n")
                 .SetTextAlignment(iText.Layout.Properties.TextAlignment.LEFT)
                 .SetFontSize(9f)
                 .SetFont(font));
 
 
-            hi.Add(new Text("The following drawings and/or files have been sent to you today:\n")
+            greeting.Add(new Text("The following drawings and/or files have been sent to you today:\n")
                 .SetTextAlignment(iText.Layout.Properties.TextAlignment.LEFT)
                 .SetFontSize(9f)
                 .SetFont(font));
 
 
-            document.Add(hi);
+            document.Add(greeting);
 
 
             // The table goes between the greeting and the note, so it must be added in this order.
