@@ -33,7 +33,7 @@ namespace BraraVel.Logic.Handlers
                 Work currentWork = workRecords.Where(r => r.ID == workID).FirstOrDefault();
                 // EstimatedDuration is in days; in "Hours" mode it is scaled so estimate and
                 // actual share one unit, e.g. 2.5 days at 8 hours per day gives 20.
-                double estimatedDays = Properties.Settings.Default.projectReportMetric == "Hours" ? currentWork.EstimatedDuration * csAppConfig.WorkHoursPerDay : currentWork.EstimatedDuration;
+                double estimated = Properties.Settings.Default.projectReportMetric == "Hours" ? currentWork.EstimatedDuration * csAppConfig.WorkHoursPerDay : currentWork.EstimatedDuration;
 
                 List<csWorkAfford> affordsForSelectedWork = workAffordsSelectedDate.Where(r => r.WorkID == workID).ToList();
                 List<WorkAfford> allAffordsForSelectedWork = allWorkAffords.Where(r => r.WorkID == workID).ToList();
@@ -62,11 +62,11 @@ namespace BraraVel.Logic.Handlers
                         Employee = employeeAfford.PersonName,
                         FolderName = employeeAfford.FolderName,
                         WorkName = currentWork.Name,
-                        Estimated = estimatedDays,
+                        Estimated = estimated,
                         ActualSelectedDate = actualSelectedDate,
-                        ActualSelectedDatePercentage = (100 * actualSelectedDate) / estimatedDays,
+                        ActualSelectedDatePercentage = (100 * actualSelectedDate) / estimated,
                         ActualCumulative = actualCumulative,
-                        ActualCumulativePercentage = (100 * actualCumulative) / estimatedDays,
+                        ActualCumulativePercentage = (100 * actualCumulative) / estimated,
                         Variance = 0,
                         VariancePercentage = 0,
                         IsRevision = false
@@ -84,11 +84,11 @@ namespace BraraVel.Logic.Handlers
                             Employee = employeeAfford.PersonName,
                             FolderName = employeeAfford.FolderName,
                             WorkName = currentWork.Name,
-                            Estimated = estimatedDays,
+                            Estimated = estimated,
                             ActualSelectedDate = actualSelectedDateRevision,
-                            ActualSelectedDatePercentage = (100 * actualSelectedDateRevision) / estimatedDays,
+                            ActualSelectedDatePercentage = (100 * actualSelectedDateRevision) / estimated,
                             ActualCumulative = actualCumulativeRevision,
-                            ActualCumulativePercentage = (100 * actualCumulativeRevision) / estimatedDays,
+                            ActualCumulativePercentage = (100 * actualCumulativeRevision) / estimated,
                             Variance = 0,
                             VariancePercentage = 0,
                             IsRevision = true

@@ -88,8 +88,8 @@ namespace BraraVel.Logic.Handlers
             // row.
             currentRow++;
             var tmpRange = excelSheet.Range[excelSheet.Cells[currentRow, 1], excelSheet.Cells[currentRow, 10]];
-            // The total row sums hours on the selected date, despite the variable name.
-            var estimated = list.Select(r => r.ActualSelectedDate).Sum();
+            // The total row sums hours on the selected date.
+            var actualSelectedDateTotal = list.Select(r => r.ActualSelectedDate).Sum();
             tmpRange.Value2 = new string[1, 12]
             {
                 {
@@ -99,7 +99,7 @@ namespace BraraVel.Logic.Handlers
                     "",
                     "",
                     "",
-                    FormatDecimal(estimated),
+                    FormatDecimal(actualSelectedDateTotal),
                     "",
                     "",
                     "",

@@ -523,13 +523,13 @@ namespace BraraVel.Logic.Handlers
             }
 
 
-            DateTime nowY = DateTime.Now;
+            DateTime now = DateTime.Now;
             // The daily work entry prompt opens only after 18:10 local time.
-            DateTime newTime = new DateTime(nowY.Year, nowY.Month, nowY.Day, 18, 10, 0); // 18:10:00
+            DateTime reminderTime = new DateTime(now.Year, now.Month, now.Day, 18, 10, 0); // 18:10:00
 
             // workEntryFlag is set before the dialog, so polls during the open dialog or after a
             // No answer do not ask again.
-            if ((!workEntryWarned) && (DateTime.Now > newTime) && (!csAppConfig.workEntryFlag))
+            if ((!workEntryWarned) && (DateTime.Now > reminderTime) && (!csAppConfig.workEntryFlag))
             {
                 // WorkEntry form on top of the cs.Program.mdi (app) now
                 csAppConfig.workEntryFlag = true;
