@@ -53,10 +53,10 @@ namespace BraraVel.Logic.Handlers
                 currentRow++;
                 // Items start in column 2 so column 1 stays empty below the person's name; the 13
                 // values fill columns 2 to 14.
-                var tmpRange = excelSheet.Range[excelSheet.Cells[currentRow, 2], excelSheet.Cells[currentRow, 14]];
+                var rowRange = excelSheet.Range[excelSheet.Cells[currentRow, 2], excelSheet.Cells[currentRow, 14]];
                 // Every cell, numbers included, is written as text, and percentages get a "%"
                 // suffix.
-                tmpRange.Value2 = new string[1, 13]
+                rowRange.Value2 = new string[1, 13]
                 {
                     {
                         reportItem.ProjectName,
@@ -76,8 +76,8 @@ namespace BraraVel.Logic.Handlers
                 };
                 // Autofit runs after each row so column widths keep up with the widest value so
                 // far.
-                tmpRange.EntireColumn.AutoFit();
-                tmpRange.Interior.Color = ColorTranslator.ToOle(Color.LightBlue);
+                rowRange.EntireColumn.AutoFit();
+                rowRange.Interior.Color = ColorTranslator.ToOle(Color.LightBlue);
             }
 
         }
@@ -87,10 +87,10 @@ namespace BraraVel.Logic.Handlers
             // Increments first, so the caller passes the last used row, such as 3 for the header
             // row.
             currentRow++;
-            var tmpRange = excelSheet.Range[excelSheet.Cells[currentRow, 1], excelSheet.Cells[currentRow, 10]];
+            var rowRange = excelSheet.Range[excelSheet.Cells[currentRow, 1], excelSheet.Cells[currentRow, 10]];
             // The total row sums hours on the selected date.
             var actualSelectedDateTotal = list.Select(r => r.ActualSelectedDate).Sum();
-            tmpRange.Value2 = new string[1, 12]
+            rowRange.Value2 = new string[1, 12]
             {
                 {
                     person,
@@ -107,8 +107,8 @@ namespace BraraVel.Logic.Handlers
                     ""
                 }
             };
-            tmpRange.EntireRow.Font.Bold = true;
-            tmpRange.Interior.Color = ColorTranslator.ToOle(Color.LightGray);
+            rowRange.EntireRow.Font.Bold = true;
+            rowRange.Interior.Color = ColorTranslator.ToOle(Color.LightGray);
         }
 
         /// <summary>
@@ -117,8 +117,8 @@ namespace BraraVel.Logic.Handlers
         /// </summary>
         private static void setColumnNamesForPersonReport(ref Worksheet excelSheet, csPersonReportData data)
         {
-            var tmpRange = excelSheet.Range[excelSheet.Cells[3, 1], excelSheet.Cells[3, 14]];
-            tmpRange.Value2 = new string[1, 14]
+            var headerRow = excelSheet.Range[excelSheet.Cells[3, 1], excelSheet.Cells[3, 14]];
+            headerRow.Value2 = new string[1, 14]
             {
                 {
                     "Person",
@@ -137,7 +137,7 @@ namespace BraraVel.Logic.Handlers
                     "Actual Cumulative Percentage Of Person"
                 }
             };
-            tmpRange.EntireRow.Font.Bold = true;
+            headerRow.EntireRow.Font.Bold = true;
         }
         #endregion
     }

@@ -16,7 +16,7 @@ namespace BraraVel.Logic.Handlers
         {
             var resources = repoResource.getAllRecords();
 
-            object _temp;
+            object cellValue;
 
             Application xlapp = null;
             Workbook wb = null;
@@ -92,13 +92,13 @@ namespace BraraVel.Logic.Handlers
                             return null;
                         }
 
-                        if ((_temp = ((Range)usedRange.Cells[i, 6]).Value2) != null)
-                            work.StartDate = DateTime.FromOADate(Convert.ToDouble(_temp));
+                        if ((cellValue = ((Range)usedRange.Cells[i, 6]).Value2) != null)
+                            work.StartDate = DateTime.FromOADate(Convert.ToDouble(cellValue));
                         else
                             work.StartDate = null;
 
-                        if ((_temp = ((Range)usedRange.Cells[i, 7]).Value2) != null)
-                            work.EndDate = DateTime.FromOADate(Convert.ToDouble(_temp));
+                        if ((cellValue = ((Range)usedRange.Cells[i, 7]).Value2) != null)
+                            work.EndDate = DateTime.FromOADate(Convert.ToDouble(cellValue));
                         else
                             work.EndDate = null;
 
@@ -134,13 +134,13 @@ namespace BraraVel.Logic.Handlers
                             work.ResourceId = resource?.ID;
                         }
 
-                        _temp = ((Range)usedRange.Cells[i, 10])?.Value2;
-                        if (_temp != null)
+                        cellValue = ((Range)usedRange.Cells[i, 10])?.Value2;
+                        if (cellValue != null)
                         {
                             // Unlike the completed column, this value is trimmed and lowercased first.
                             // "YES" and " No " are accepted, and any other text leaves the started
                             // state unknown (null) rather than false.
-                            string started = _temp.ToString().Trim().ToLower();
+                            string started = cellValue.ToString().Trim().ToLower();
                             if (started == "yes")
                                 work.IsStarted = true;
                             else if (started == "no")
@@ -151,9 +151,9 @@ namespace BraraVel.Logic.Handlers
                         else
                             work.IsStarted = null;
 
-                        _temp = ((Range)usedRange.Cells[i, 11])?.Value2;
-                        if (_temp != null)
-                            work.ActivationId = _temp.ToString().Trim();
+                        cellValue = ((Range)usedRange.Cells[i, 11])?.Value2;
+                        if (cellValue != null)
+                            work.ActivationId = cellValue.ToString().Trim();
                         else
                             work.ActivationId = "";
 
@@ -235,13 +235,13 @@ namespace BraraVel.Logic.Handlers
                             return null;
                         }
 
-                        if ((_temp = ((Range)usedRange.Cells[i, 11]).Value2) != null)
-                            work.StartDate = DateTime.FromOADate(Convert.ToDouble(_temp));
+                        if ((cellValue = ((Range)usedRange.Cells[i, 11]).Value2) != null)
+                            work.StartDate = DateTime.FromOADate(Convert.ToDouble(cellValue));
                         else
                             work.StartDate = null;
 
-                        if ((_temp = ((Range)usedRange.Cells[i, 12]).Value2) != null)
-                            work.EndDate = DateTime.FromOADate(Convert.ToDouble(_temp));
+                        if ((cellValue = ((Range)usedRange.Cells[i, 12]).Value2) != null)
+                            work.EndDate = DateTime.FromOADate(Convert.ToDouble(cellValue));
                         else
                             work.EndDate = null;
 
