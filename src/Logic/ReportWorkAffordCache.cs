@@ -67,13 +67,11 @@ namespace BraraVel.Logic
             }
 
             // Iterate through all work IDs in the project's work cache
-            var allWorkAfforadancesList = _reportWorkAffordCache[projectID]
+            return _reportWorkAffordCache[projectID]
                 .SelectMany(kvp => kvp.Value)
                 .OrderBy(wa => wa.Date)
                 .Select(wa => (DateTime?)wa.Date)
                 .FirstOrDefault();
-                
-            return allWorkAfforadancesList;
         }
     }
 }

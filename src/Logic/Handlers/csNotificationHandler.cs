@@ -25,9 +25,7 @@ namespace BraraVel.Logic.Handlers
         /// </summary>
         internal static List<int> FindDifference(List<int> oldList, List<int> newList)
         {
-            var difference = newList.Where(value => !oldList.Contains(value)).ToList();
-
-            return difference;
+            return newList.Where(value => !oldList.Contains(value)).ToList();
         }
 
 
