@@ -18,13 +18,13 @@ namespace BraraVel.Logic.Handlers
 
         internal static bool CreateProjectReport(csProjectReportData data, string firstWorkAfford)
         {
-            Microsoft.Office.Interop.Excel.Application _excelApp = new Microsoft.Office.Interop.Excel.Application();
+            Microsoft.Office.Interop.Excel.Application excelApp = new Microsoft.Office.Interop.Excel.Application();
             // With alerts off, SaveAs overwrites an existing file of the same name without asking.
-            _excelApp.DisplayAlerts = false;
-            Microsoft.Office.Interop.Excel._Workbook _workbook = _excelApp.Workbooks.Add();
+            excelApp.DisplayAlerts = false;
+            Microsoft.Office.Interop.Excel._Workbook workbook = excelApp.Workbooks.Add();
             try
             {
-                Microsoft.Office.Interop.Excel.Worksheet excelSheet = (Microsoft.Office.Interop.Excel.Worksheet)_workbook.ActiveSheet;
+                Microsoft.Office.Interop.Excel.Worksheet excelSheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.ActiveSheet;
                 excelSheet.Name = "WorksByEmployees";
                 Microsoft.Office.Interop.Excel.Range range = excelSheet.Range[excelSheet.Cells[1, 1], excelSheet.Cells[1, 4]];
                 // The title row takes four cells: project name, date range, metric and first entry
@@ -59,13 +59,13 @@ namespace BraraVel.Logic.Handlers
                 setTotal(ref excelSheet, ref currentRow, data.WorkEmployeePairs, true);
                 setTotal(ref excelSheet, ref currentRow, data.WorkEmployeePairs);
                 // Save the workbook and close the Excel application
-                _workbook.SaveAs(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\" + data.projectName + "_" + data.startDate.ToString("dd.MM.yyyy") + "_" + data.endDate.ToString("dd.MM.yyyy") + "_Metric-" + Settings.Default.projectReportMetric + ".xlsx", Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook, Type.Missing, Type.Missing, false, false, XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                workbook.SaveAs(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\" + data.projectName + "_" + data.startDate.ToString("dd.MM.yyyy") + "_" + data.endDate.ToString("dd.MM.yyyy") + "_Metric-" + Settings.Default.projectReportMetric + ".xlsx", Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook, Type.Missing, Type.Missing, false, false, XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                 return true;
             }
             finally
             {
-                _workbook.Close(Type.Missing, Type.Missing, Type.Missing);
-                _excelApp.Quit();
+                workbook.Close(Type.Missing, Type.Missing, Type.Missing);
+                excelApp.Quit();
             }
         }
 
@@ -74,7 +74,7 @@ namespace BraraVel.Logic.Handlers
             // Every writer advances currentRow before writing. currentRow therefore always points
             // at the last row written, and no blank rows appear between blocks.
             currentRow++;
-            Microsoft.Office.Interop.Excel.Range _worksRange = excelSheet.Range[excelSheet.Cells[currentRow, 1], excelSheet.Cells[currentRow, 10]];
+            Microsoft.Office.Interop.Excel.Range totalRange = excelSheet.Range[excelSheet.Cells[currentRow, 1], excelSheet.Cells[currentRow, 10]];
             // Each work's estimate is read from its first item, so every item of one work must
             // carry the same estimate and every list must hold at least one item. Works estimated
             // 10 and 5 give 15. The revision total uses this same all-work estimate.
@@ -91,7 +91,7 @@ namespace BraraVel.Logic.Handlers
                 totalText = "Revision Total";
             }
             
-            _worksRange.Value2 = new[,]
+            totalRange.Value2 = new[,]
             {
                  {totalText,
                      "",
@@ -105,11 +105,11 @@ namespace BraraVel.Logic.Handlers
                      getPercStr(total_estimated_hours - total_actual_cummulative_hours , total_estimated_hours)
                 }
             };
-            _worksRange.EntireRow.Font.Bold = true;
-            Borders borders = _worksRange.Borders;
+            totalRange.EntireRow.Font.Bold = true;
+            Borders borders = totalRange.Borders;
             borders.LineStyle = XlLineStyle.xlContinuous;
             borders.Weight = 2d;
-            _worksRange.EntireColumn.AutoFit();
+            totalRange.EntireColumn.AutoFit();
         }
 
         private static void appendWorkTable(ref Microsoft.Office.Interop.Excel.Worksheet excelSheet, ref int currentRow, System.Collections.Generic.List<csWorkReportItem> list , string work, bool revisionTable = false)
@@ -132,8 +132,8 @@ namespace BraraVel.Logic.Handlers
                 // Employee rows start at column 3, leaving columns 1 and 2 for the folder and work
                 // name on the header row. The blank column 4 is there because the estimate appears
                 // only on the header.
-                Microsoft.Office.Interop.Excel.Range _rowRange = excelSheet.Range[excelSheet.Cells[currentRow, 3], excelSheet.Cells[currentRow, 8]];
-                _rowRange.Value2 = new[,]
+                Microsoft.Office.Interop.Excel.Range rowRange = excelSheet.Range[excelSheet.Cells[currentRow, 3], excelSheet.Cells[currentRow, 8]];
+                rowRange.Value2 = new[,]
                 {
                      {item.Employee,
                     "",
@@ -142,16 +142,16 @@ namespace BraraVel.Logic.Handlers
                      FormatDecimal(item.ActualCumulative),
                     item.ActualCumulativePercentage.ToString("F2")+ "%"}
                 };
-                _rowRange.EntireColumn.AutoFit();
+                rowRange.EntireColumn.AutoFit();
                 if (revisionTable)
                 {
                     // A darker shade marks revision rows so they stand apart from the regular
                     // rows.
-                    _rowRange.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.DimGray);
+                    rowRange.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.DimGray);
                 }
                 else
                 {
-                    _rowRange.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.LightGray);
+                    rowRange.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.LightGray);
                 }
 
             }
@@ -160,10 +160,10 @@ namespace BraraVel.Logic.Handlers
         private static void setWorkHeader(ref Microsoft.Office.Interop.Excel.Worksheet excelSheet, ref int currentRow, System.Collections.Generic.List<csWorkReportItem> list, string work, string folderName, bool revisionTable)
         {
             currentRow++;
-            Microsoft.Office.Interop.Excel.Range _rowRange = excelSheet.Range[excelSheet.Cells[currentRow, 1], excelSheet.Cells[currentRow, 10]];
+            Microsoft.Office.Interop.Excel.Range rowRange = excelSheet.Range[excelSheet.Cells[currentRow, 1], excelSheet.Cells[currentRow, 10]];
             if (list.Count == 0)
             {
-                _rowRange.Value2 = new[,]
+                rowRange.Value2 = new[,]
              {
                  {folderName,
                     work,
@@ -184,7 +184,7 @@ namespace BraraVel.Logic.Handlers
                 double estimated = list.First().Estimated;
                 double actual_selected_date_hours = list.Select(r => r.ActualSelectedDate).Sum();
                 double actual_cummulative_hours = list.Select(r => r.ActualCumulative).Sum();
-                _rowRange.Value2 = new[,]
+                rowRange.Value2 = new[,]
                 {
                  {folderName,
                     work,
@@ -199,14 +199,14 @@ namespace BraraVel.Logic.Handlers
             };
 
             }
-            _rowRange.EntireRow.Font.Bold = true;
+            rowRange.EntireRow.Font.Bold = true;
             if (revisionTable)
             {
-                _rowRange.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.DodgerBlue);
+                rowRange.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.DodgerBlue);
             }
             else
             {
-                _rowRange.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.LightBlue);
+                rowRange.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.LightBlue);
             }
         }
 
