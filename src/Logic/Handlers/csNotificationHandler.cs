@@ -486,7 +486,7 @@ namespace BraraVel.Logic.Handlers
 
                 if (assignmentsControlPermissionMessageDetailsTrue.Count > 0)
                 {
-                    foreach ((int recID, int assignmentID, int? workID, string projectName, string workName, string controlVerbe) item in assignmentsControlPermissionMessageDetailsTrue)
+                    foreach ((int recID, int assignmentID, int? workID, string projectName, string workName, string controlVerb) item in assignmentsControlPermissionMessageDetailsTrue)
                     {
 
                         int id = item.workID.HasValue ? item.workID.Value : -1;
