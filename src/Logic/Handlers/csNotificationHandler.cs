@@ -25,9 +25,7 @@ namespace BraraVel.Logic.Handlers
         /// </summary>
         internal static List<int> FindDifference(List<int> oldList, List<int> newList)
         {
-            var difference = newList.Where(value => !oldList.Contains(value)).ToList();
-
-            return difference;
+            return newList.Where(value => !oldList.Contains(value)).ToList();
         }
 
 
@@ -488,7 +486,7 @@ namespace BraraVel.Logic.Handlers
 
                 if (assignmentsControlPermissionMessageDetailsTrue.Count > 0)
                 {
-                    foreach ((int recID, int assignmentID, int? workID, string projectName, string workName, string controlVerbe) item in assignmentsControlPermissionMessageDetailsTrue)
+                    foreach ((int recID, int assignmentID, int? workID, string projectName, string workName, string controlVerb) item in assignmentsControlPermissionMessageDetailsTrue)
                     {
 
                         int id = item.workID.HasValue ? item.workID.Value : -1;
@@ -523,13 +521,13 @@ namespace BraraVel.Logic.Handlers
             }
 
 
-            DateTime nowY = DateTime.Now;
+            DateTime now = DateTime.Now;
             // The daily work entry prompt opens only after 18:10 local time.
-            DateTime newTime = new DateTime(nowY.Year, nowY.Month, nowY.Day, 18, 10, 0); // 18:10:00
+            DateTime reminderTime = new DateTime(now.Year, now.Month, now.Day, 18, 10, 0); // 18:10:00
 
             // workEntryFlag is set before the dialog, so polls during the open dialog or after a
             // No answer do not ask again.
-            if ((!workEntryWarned) && (DateTime.Now > newTime) && (!csAppConfig.workEntryFlag))
+            if ((!workEntryWarned) && (DateTime.Now > reminderTime) && (!csAppConfig.workEntryFlag))
             {
                 // WorkEntry form on top of the cs.Program.mdi (app) now
                 csAppConfig.workEntryFlag = true;
