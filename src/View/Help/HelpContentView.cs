@@ -383,12 +383,12 @@ namespace BraraVel.View.Help
                 int rowTop = _y;
                 int drawCheckpoint = _draw.Count;
 
-                int midLabel = LayoutRichReturnHeight(g, row[0], _fBold, CText, 0, labelW, rowTop);
-                int midValue = LayoutRichReturnHeight(g, row.Length > 1 ? row[1] : string.Empty, _fBody, CText,
+                int labelBottom = LayoutRich(g, row[0], _fBold, CText, 0, labelW, rowTop);
+                int valueBottom = LayoutRich(g, row.Length > 1 ? row[1] : string.Empty, _fBody, CText,
                     valueX, _w - valueX, rowTop);
                 // Both columns start at rowTop, so the row height is the taller of the two bottoms
                 // minus rowTop.
-                int rowH = Math.Max(midLabel, midValue) - rowTop;
+                int rowH = Math.Max(labelBottom, valueBottom) - rowTop;
 
                 if (shade)
                 {
@@ -493,8 +493,8 @@ namespace BraraVel.View.Help
                 for (int c = 0; c < cols; c++)
                 {
                     string cell = c < b.Headers.Count ? b.Headers[c] : string.Empty;
-                    int h = LayoutRichReturnHeight(g, cell, _fTblHead, CTitle, xs[c] + 9, widths[c] - 18, cellTop);
-                    after = Math.Max(after, h);
+                    int cellBottom = LayoutRich(g, cell, _fTblHead, CTitle, xs[c] + 9, widths[c] - 18, cellTop);
+                    after = Math.Max(after, cellBottom);
                 }
                 int headBottom = after + 7;
                 Color headBg = CTblHeadBg;
@@ -516,17 +516,17 @@ namespace BraraVel.View.Help
             foreach (string[] row in b.Rows)
             {
                 int rowTop = _y;
-                int rowBottomTop = rowTop + 6;
-                int rowBottom = rowBottomTop;
+                int cellTop = rowTop + 6;
+                int rowBottom = cellTop;
                 int drawAt = _draw.Count;
 
                 for (int c = 0; c < cols; c++)
                 {
                     string val = c < row.Length ? row[c] : string.Empty;
                     // The first column of a table is bold, like a row label.
-                    int h = LayoutRichReturnHeight(g, val, c == 0 ? _fBold : _fBody, CText,
-                        xs[c] + 9, widths[c] - 18, rowBottomTop);
-                    rowBottom = Math.Max(rowBottom, h);
+                    int cellBottom = LayoutRich(g, val, c == 0 ? _fBold : _fBody, CText,
+                        xs[c] + 9, widths[c] - 18, cellTop);
+                    rowBottom = Math.Max(rowBottom, cellBottom);
                 }
 
                 if (shade)
@@ -598,9 +598,9 @@ namespace BraraVel.View.Help
 
             // Callout body text starts to the right of the label on the same first line. The value
             // returned is an absolute y, so boxH below subtracts top to get a height.
-            int bodyH = LayoutRichReturnHeight(g, b.Text, _fBody, CText, textX + labelW + 8, textW - labelW - 8,
+            int bodyBottom = LayoutRich(g, b.Text, _fBody, CText, textX + labelW + 8, textW - labelW - 8,
                 textTop);
-            int boxH = bodyH + gapBelow - top;
+            int boxH = bodyBottom + gapBelow - top;
 
             // Mixes 9% of the accent into the card colour for the fill and 28% for the border.
             // Blend works per channel: fg 200 with bg 255 at 0.09 gives (int)(18 + 232.05) = 250.
@@ -699,7 +699,7 @@ namespace BraraVel.View.Help
 
         private void EmitRich(Graphics g, string markup, Font font, Color color, int x, int w)
         {
-            _y = LayoutRichReturnHeight(g, markup, font, color, x, w, _y);
+            _y = LayoutRich(g, markup, font, color, x, w, _y);
         }
 
         // --- inline markup ( **bold** and `code` ) ---
@@ -787,7 +787,7 @@ namespace BraraVel.View.Help
         /// Empty or null markup queues nothing and returns top plus one font height, so blank cells
         /// still take up a line.
         /// </summary>
-        private int LayoutRichReturnHeight(Graphics g, string markup, Font font, Color color,
+        private int LayoutRich(Graphics g, string markup, Font font, Color color,
             int x, int w, int top)
         {
             if (w < 40)
