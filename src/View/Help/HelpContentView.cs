@@ -327,9 +327,9 @@ namespace BraraVel.View.Help
                 {
                     SmoothingMode sm = gg.SmoothingMode;
                     gg.SmoothingMode = SmoothingMode.AntiAlias;
-                    using (var b2 = new SolidBrush(dot))
+                    using (var brush = new SolidBrush(dot))
                     {
-                        gg.FillEllipse(b2, Off(6, dotY, 5, 5));
+                        gg.FillEllipse(brush, Off(6, dotY, 5, 5));
                     }
                     gg.SmoothingMode = sm;
                 });
@@ -400,9 +400,9 @@ namespace BraraVel.View.Help
                     // the row.
                     _draw.Insert(drawCheckpoint, gg =>
                     {
-                        using (var b2 = new SolidBrush(soft))
+                        using (var brush = new SolidBrush(soft))
                         {
-                            gg.FillRectangle(b2, Off(-6, rowTop - 5, w + 12, h));
+                            gg.FillRectangle(brush, Off(-6, rowTop - 5, w + 12, h));
                         }
                     });
                 }
@@ -502,9 +502,9 @@ namespace BraraVel.View.Help
                 // spanning from headTop to 7 px below the tallest cell.
                 _draw.Insert(drawAt, gg =>
                 {
-                    using (var b2 = new SolidBrush(headBg))
+                    using (var brush = new SolidBrush(headBg))
                     {
-                        gg.FillRectangle(b2, Off(0, headTop, tblW, headBottom - headTop));
+                        gg.FillRectangle(brush, Off(0, headTop, tblW, headBottom - headTop));
                     }
                 });
                 _y = headBottom;
@@ -532,19 +532,19 @@ namespace BraraVel.View.Help
                 if (shade)
                 {
                     Color soft = CAltRow;
-                    int rowH = rowBottom - rowTop + 6;
+                    int stripeH = rowBottom - rowTop + 6;
                     _draw.Insert(drawAt, gg =>
                     {
-                        using (var b2 = new SolidBrush(soft))
+                        using (var brush = new SolidBrush(soft))
                         {
-                            gg.FillRectangle(b2, Off(0, rowTop, tblW, rowH));
+                            gg.FillRectangle(brush, Off(0, rowTop, tblW, stripeH));
                         }
                     });
                 }
                 shade = !shade;
 
-                int rowH2 = rowBottom - rowTop + 6;
-                _y = rowTop + rowH2;
+                int rowH = rowBottom - rowTop + 6;
+                _y = rowTop + rowH;
                 EmitHairline(0, tblW);
             }
 
@@ -589,10 +589,10 @@ namespace BraraVel.View.Help
             int drawCheckpoint = _draw.Count;
             int textTop = top + padV;
             Rectangle labelRect = new Rectangle(textX, textTop, labelW, _fBody.Height + 3);
-            Font fBoldLocal = _fTblHead;
+            Font labelFont = _fTblHead;
             _draw.Add(gg =>
             {
-                TextRenderer.DrawText(gg, label, fBoldLocal, Off(labelRect),
+                TextRenderer.DrawText(gg, label, labelFont, Off(labelRect),
                     accent, TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPadding);
             });
 
@@ -616,9 +616,9 @@ namespace BraraVel.View.Help
             _draw.Insert(drawCheckpoint, gg =>
             {
                 Rectangle shellRect = Off(coreLeft, coreTop, coreW - 1, coreH - 1);
-                using (var b2 = new SolidBrush(soft))
+                using (var brush = new SolidBrush(soft))
                 {
-                    gg.FillRectangle(b2, shellRect);
+                    gg.FillRectangle(brush, shellRect);
                 }
                 using (var edgePen = new Pen(edge))
                 {
@@ -685,12 +685,12 @@ namespace BraraVel.View.Help
         private void EmitHairline(int x, int w)
         {
             Color border = CBorder;
-            int yy = _y;
+            int lineY = _y;
             _draw.Add(gg =>
             {
                 using (var pen = new Pen(border))
                 {
-                    gg.DrawLine(pen, x + _ox, yy + _oy, x + w + _ox, yy + _oy);
+                    gg.DrawLine(pen, x + _ox, lineY + _oy, x + w + _ox, lineY + _oy);
                 }
             });
             // A hairline takes exactly 1 px of vertical space.
