@@ -327,9 +327,9 @@ namespace BraraVel.View.Help
                 {
                     SmoothingMode sm = gg.SmoothingMode;
                     gg.SmoothingMode = SmoothingMode.AntiAlias;
-                    using (var b2 = new SolidBrush(dot))
+                    using (var brush = new SolidBrush(dot))
                     {
-                        gg.FillEllipse(b2, Off(6, dotY, 5, 5));
+                        gg.FillEllipse(brush, Off(6, dotY, 5, 5));
                     }
                     gg.SmoothingMode = sm;
                 });
@@ -383,12 +383,12 @@ namespace BraraVel.View.Help
                 int rowTop = _y;
                 int drawCheckpoint = _draw.Count;
 
-                int midLabel = LayoutRichReturnHeight(g, row[0], _fBold, CText, 0, labelW, rowTop);
-                int midValue = LayoutRichReturnHeight(g, row.Length > 1 ? row[1] : string.Empty, _fBody, CText,
+                int labelBottom = LayoutRich(g, row[0], _fBold, CText, 0, labelW, rowTop);
+                int valueBottom = LayoutRich(g, row.Length > 1 ? row[1] : string.Empty, _fBody, CText,
                     valueX, _w - valueX, rowTop);
                 // Both columns start at rowTop, so the row height is the taller of the two bottoms
                 // minus rowTop.
-                int rowH = Math.Max(midLabel, midValue) - rowTop;
+                int rowH = Math.Max(labelBottom, valueBottom) - rowTop;
 
                 if (shade)
                 {
@@ -400,9 +400,9 @@ namespace BraraVel.View.Help
                     // the row.
                     _draw.Insert(drawCheckpoint, gg =>
                     {
-                        using (var b2 = new SolidBrush(soft))
+                        using (var brush = new SolidBrush(soft))
                         {
-                            gg.FillRectangle(b2, Off(-6, rowTop - 5, w + 12, h));
+                            gg.FillRectangle(brush, Off(-6, rowTop - 5, w + 12, h));
                         }
                     });
                 }
@@ -493,8 +493,8 @@ namespace BraraVel.View.Help
                 for (int c = 0; c < cols; c++)
                 {
                     string cell = c < b.Headers.Count ? b.Headers[c] : string.Empty;
-                    int h = LayoutRichReturnHeight(g, cell, _fTblHead, CTitle, xs[c] + 9, widths[c] - 18, cellTop);
-                    after = Math.Max(after, h);
+                    int cellBottom = LayoutRich(g, cell, _fTblHead, CTitle, xs[c] + 9, widths[c] - 18, cellTop);
+                    after = Math.Max(after, cellBottom);
                 }
                 int headBottom = after + 7;
                 Color headBg = CTblHeadBg;
@@ -502,9 +502,9 @@ namespace BraraVel.View.Help
                 // spanning from headTop to 7 px below the tallest cell.
                 _draw.Insert(drawAt, gg =>
                 {
-                    using (var b2 = new SolidBrush(headBg))
+                    using (var brush = new SolidBrush(headBg))
                     {
-                        gg.FillRectangle(b2, Off(0, headTop, tblW, headBottom - headTop));
+                        gg.FillRectangle(brush, Off(0, headTop, tblW, headBottom - headTop));
                     }
                 });
                 _y = headBottom;
@@ -516,35 +516,35 @@ namespace BraraVel.View.Help
             foreach (string[] row in b.Rows)
             {
                 int rowTop = _y;
-                int rowBottomTop = rowTop + 6;
-                int rowBottom = rowBottomTop;
+                int cellTop = rowTop + 6;
+                int rowBottom = cellTop;
                 int drawAt = _draw.Count;
 
                 for (int c = 0; c < cols; c++)
                 {
                     string val = c < row.Length ? row[c] : string.Empty;
                     // The first column of a table is bold, like a row label.
-                    int h = LayoutRichReturnHeight(g, val, c == 0 ? _fBold : _fBody, CText,
-                        xs[c] + 9, widths[c] - 18, rowBottomTop);
-                    rowBottom = Math.Max(rowBottom, h);
+                    int cellBottom = LayoutRich(g, val, c == 0 ? _fBold : _fBody, CText,
+                        xs[c] + 9, widths[c] - 18, cellTop);
+                    rowBottom = Math.Max(rowBottom, cellBottom);
                 }
 
                 if (shade)
                 {
                     Color soft = CAltRow;
-                    int rowH = rowBottom - rowTop + 6;
+                    int stripeH = rowBottom - rowTop + 6;
                     _draw.Insert(drawAt, gg =>
                     {
-                        using (var b2 = new SolidBrush(soft))
+                        using (var brush = new SolidBrush(soft))
                         {
-                            gg.FillRectangle(b2, Off(0, rowTop, tblW, rowH));
+                            gg.FillRectangle(brush, Off(0, rowTop, tblW, stripeH));
                         }
                     });
                 }
                 shade = !shade;
 
-                int rowH2 = rowBottom - rowTop + 6;
-                _y = rowTop + rowH2;
+                int rowH = rowBottom - rowTop + 6;
+                _y = rowTop + rowH;
                 EmitHairline(0, tblW);
             }
 
@@ -589,18 +589,18 @@ namespace BraraVel.View.Help
             int drawCheckpoint = _draw.Count;
             int textTop = top + padV;
             Rectangle labelRect = new Rectangle(textX, textTop, labelW, _fBody.Height + 3);
-            Font fBoldLocal = _fTblHead;
+            Font labelFont = _fTblHead;
             _draw.Add(gg =>
             {
-                TextRenderer.DrawText(gg, label, fBoldLocal, Off(labelRect),
+                TextRenderer.DrawText(gg, label, labelFont, Off(labelRect),
                     accent, TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPadding);
             });
 
             // Callout body text starts to the right of the label on the same first line. The value
             // returned is an absolute y, so boxH below subtracts top to get a height.
-            int bodyH = LayoutRichReturnHeight(g, b.Text, _fBody, CText, textX + labelW + 8, textW - labelW - 8,
+            int bodyBottom = LayoutRich(g, b.Text, _fBody, CText, textX + labelW + 8, textW - labelW - 8,
                 textTop);
-            int boxH = bodyH + gapBelow - top;
+            int boxH = bodyBottom + gapBelow - top;
 
             // Mixes 9% of the accent into the card colour for the fill and 28% for the border.
             // Blend works per channel: fg 200 with bg 255 at 0.09 gives (int)(18 + 232.05) = 250.
@@ -616,9 +616,9 @@ namespace BraraVel.View.Help
             _draw.Insert(drawCheckpoint, gg =>
             {
                 Rectangle shellRect = Off(coreLeft, coreTop, coreW - 1, coreH - 1);
-                using (var b2 = new SolidBrush(soft))
+                using (var brush = new SolidBrush(soft))
                 {
-                    gg.FillRectangle(b2, shellRect);
+                    gg.FillRectangle(brush, shellRect);
                 }
                 using (var edgePen = new Pen(edge))
                 {
@@ -685,12 +685,12 @@ namespace BraraVel.View.Help
         private void EmitHairline(int x, int w)
         {
             Color border = CBorder;
-            int yy = _y;
+            int lineY = _y;
             _draw.Add(gg =>
             {
                 using (var pen = new Pen(border))
                 {
-                    gg.DrawLine(pen, x + _ox, yy + _oy, x + w + _ox, yy + _oy);
+                    gg.DrawLine(pen, x + _ox, lineY + _oy, x + w + _ox, lineY + _oy);
                 }
             });
             // A hairline takes exactly 1 px of vertical space.
@@ -699,7 +699,7 @@ namespace BraraVel.View.Help
 
         private void EmitRich(Graphics g, string markup, Font font, Color color, int x, int w)
         {
-            _y = LayoutRichReturnHeight(g, markup, font, color, x, w, _y);
+            _y = LayoutRich(g, markup, font, color, x, w, _y);
         }
 
         // --- inline markup ( **bold** and `code` ) ---
@@ -787,7 +787,7 @@ namespace BraraVel.View.Help
         /// Empty or null markup queues nothing and returns top plus one font height, so blank cells
         /// still take up a line.
         /// </summary>
-        private int LayoutRichReturnHeight(Graphics g, string markup, Font font, Color color,
+        private int LayoutRich(Graphics g, string markup, Font font, Color color,
             int x, int w, int top)
         {
             if (w < 40)
